@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Consumable is 0, so an unset value reads as Consumable.
+/// </summary>
+public enum ISN_InAppType : int {
+	Consumable = 0,
+	NonConsumable = 1
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace TTB.Business
+{
+	/// <summary>
+	/// There is no id 2, and AchievementType maps only ids 1 and 4.
+	/// </summary>
+	public class  EventIds 
+	{
+		public const int PresitentialEvent = 1;
+		public const int SummerGamesEvent = 3;
+		public const int SpookyHollowEvent = 4;
+		public const int EgyptEvent = 5;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[System.Serializable]
+public class TranslationFontSize
+{
+    public Text TranslateText;
+    public int OrgFontSize;
+}
