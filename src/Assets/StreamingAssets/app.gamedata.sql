@@ -821,10 +821,10 @@ INSERT INTO task_list (task_id, task_type) VALUES
 
 -- Event store items of events 1 and 4 (event ids from the event server); Bonus = collection reward.
 INSERT INTO event_gacha (item_name, item_rare_type, item_type, item_id, event_code, event_id, chance) VALUES
- ('', 'Normal', 'Trader', 151, 'presidential', 1, 0.4),
+ ('', 'Normal', 'Trader', 151, 'presidential', 1, 0.3),
  ('', 'Normal', 'PlayerCustom', 111, 'presidential', 1, 0.3),
  ('', 'Normal', 'PlayerCustom', 112, 'presidential', 1, 0.3),
- ('', 'Rare', 'Decoration', 25, 'presidential', 1, 0.0),
+ ('', 'Rare', 'Decoration', 25, 'presidential', 1, 0.1),
  ('', 'Bonus', 'Decoration', 25, 'presidential', 1, 1.0),
  ('', 'Normal', 'PlayerCustom', 111, 'spooky', 4, 0.5),
  ('', 'Normal', 'PlayerCustom', 112, 'spooky', 4, 0.5),
