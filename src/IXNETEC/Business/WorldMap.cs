@@ -1,4 +1,4 @@
-namespace IXNETEC.Business
+namespace TTB.Business
 {
     public class WorldMap
     {

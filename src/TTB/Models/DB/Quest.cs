@@ -1,11 +1,6 @@
 using System;
 using UnityEngine;
-using RotaryHeart.Lib.SerializableDictionary;
 using Melsatra.Data;
-using TTB.Datatypes;
-using Melsatra.Text;
-using TTB.Models.Game;
-using Melsatra.Data.Extensions;
 using SQLite4Unity3d;
 using System.Collections.Concurrent;
 

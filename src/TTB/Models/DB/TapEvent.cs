@@ -1,10 +1,5 @@
 using UnityEngine;
-using RotaryHeart.Lib.SerializableDictionary;
 using Melsatra.Data;
-using TTB.Datatypes;
-using Melsatra.Text;
-using TTB.Models.Game;
-using Melsatra.Data.Extensions;
 using SQLite4Unity3d;
 using System.Collections.Concurrent;
 
