@@ -1,9 +1,9 @@
-using IXNETEC.Business;
+using TTB.Business;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-namespace IXNETEC.Services
+namespace TTB.Services
 {
     /// <summary>
     /// Drives a simulated index chart and per-company recommendations, tallying per recommendation

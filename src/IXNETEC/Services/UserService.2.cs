@@ -4,13 +4,11 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using UnityEngine;
-using IXNETEC.Utils;
-using IXNETEC.Business;
-using IXNETEC.Models;
+using TTB.Business;
+using TTB.Models;
 using Debug = UnityEngine.Debug;
-using Stores.Services.Analytics;
 
-namespace IXNETEC.Services
+namespace TTB.Services
 {
     public partial class UserService
     {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IXNETEC.Business;
-using IXNETEC.Models;
+using TTB.Business;
+using TTB.Models;
 using UnityEngine;
 
-namespace IXNETEC.Services
+namespace TTB.Services
 {
 	public partial class UserService
 	{

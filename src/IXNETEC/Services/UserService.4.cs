@@ -1,14 +1,12 @@
 using UnityEngine;
-using IXNETEC.Views;
-using IXNETEC.Business;
-using IXNETEC.Models;
-using IXNETEC.Authenticators;
+using TTB.Business;
+using TTB.Models;
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace IXNETEC.Services
+namespace TTB.Services
 {
     public partial class UserService
     {

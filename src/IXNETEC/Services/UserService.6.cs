@@ -1,13 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using IXNETEC.Business;
-using IXNETEC.Models;
+using TTB.Business;
+using TTB.Models;
 using UnityEngine;
 using System.Linq;
 
 
-namespace IXNETEC.Services
+namespace TTB.Services
 {
 	public partial class UserService
 	{

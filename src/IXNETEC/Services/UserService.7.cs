@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using UnityEngine;
-using IXNETEC.Business;
-using IXNETEC.Models;
+using TTB.Business;
+using TTB.Models;
 
-namespace IXNETEC.Services
+namespace TTB.Services
 {
     public partial class UserService
     {

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Analytics;
-using IXNETEC.Business;
-using IXNETEC.Models;
+using TTB.Business;
+using TTB.Models;
 using UnityEngine.Purchasing;
-using MiniJSON;
 using System.IO;
 using SQLite4Unity3d;
-using Stores;
-using Tapjoy;
 
-namespace IXNETEC.Services
+namespace TTB.Services
 {
     public partial class UserService
     {

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using IXNETEC.Models;
-using IXNETEC.Business;
+using TTB.Models;
+using TTB.Business;
 
-namespace IXNETEC.Services
+namespace TTB.Services
 {
 	public partial class UserService
 	{

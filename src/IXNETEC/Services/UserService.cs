@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
-using IXNETEC.Business;
-using IXNETEC.Models;
+using TTB.Business;
+using TTB.Models;
 using System;
 using UnityEngine;
-using IXNETEC.Business.Translation;
+using static TTB.Business.Translation;
 
-namespace IXNETEC.Services
+namespace TTB.Services
 {
     public partial class UserService
     {

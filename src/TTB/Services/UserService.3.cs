@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using TTB.Business;
 using TTB.Models;
-using Stores;
 
 namespace TTB.Services
 {

@@ -454,7 +454,7 @@ namespace TTB.Services
             UserQuestDao.Save (uq);
         }
 
-        public void GainRewardFomrMail (MailService.MailRewardInfo rInfo, out bool isAlreadyOwned, out int duplicateGem)
+        public void GainRewardFomrMail (Melsatra.MailService.MailRewardInfo rInfo, out bool isAlreadyOwned, out int duplicateGem)
         {
             isAlreadyOwned = false;
             if (rInfo.RewardType == "coin") {

@@ -2,26 +2,17 @@ using System.Collections.Generic;
 using System.Linq;
 using TTB.Business;
 using TTB.Models;
-using Melsatra.Implements.LitJson;
-using Melsatra.SQLite;
 using System;
 using Melsatra;
-using Melsatra.Models;
 using StringConverter = System.Func<string, object>;
 using UnityEngine;
-using Mono.Data.SqliteClient;
-using Stores;
-using TTB.Utility;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Melsatra.DTween;
 using DG.Tweening;
 using TTB.Managers;
-using UnityEngine.Networking;
-using Melsatra.Models.Attributes;
 
 namespace TTB.Services
 {

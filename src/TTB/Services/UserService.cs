@@ -5,7 +5,6 @@ using TTB.Models;
 using TTB.Business;
 using System;
 using TTB.Managers;
-using TTB.Misc;
 
 namespace TTB.Services {
     public partial class UserService {
