@@ -1,0 +1,145 @@
+using System.Linq;
+using System.Reflection;
+using TTB.Business;
+using TTB.Models;
+
+namespace TTB.Services
+{
+    /// <summary>
+    /// Tutorials: a row per tutorial, which starts when the game asks for it and the tutorial it
+    /// requires is finished, and finishes when the player completes it.
+    /// </summary>
+    public partial class UserService
+    {
+        /// <summary>
+        /// Makes the row of every tutorial the save lacks. A tutorial requires the one before it
+        /// in Tutorial's order, except the first of each storyline (first office, Japan, Spooky,
+        /// England), which requires nothing.
+        /// </summary>
+        public void InitUserTutorial()
+        {
+            lock (_tutorialLock)
+            {
+                string previous = string.Empty;
+                foreach (var field in typeof(Tutorial).GetFields(BindingFlags.Public | BindingFlags.Static))
+                {
+                    var name = (string)field.GetValue(null);
+                    var storylineStart = name == Tutorial.AskForNameDialog || name == Tutorial.JapanStartDialog
+                        || name == Tutorial.SpookyStartDialog || name == Tutorial.EnglandStartDialog;
+                    if (!UserTutorialDictionary.ContainsKey(name))
+                    {
+                        var userTutorial = new UserTutorial
+                        {
+                            TutorialName = name,
+                            RequireTutorialName = storylineStart ? string.Empty : previous,
+                            ActionType = UserTutorial.ActionTypes.None,
+                        };
+                        UserTutorialDao.Create(userTutorial);
+                        UserTutorialDictionary[name] = userTutorial;
+                    }
+                    previous = name;
+                }
+            }
+        }
+
+        public bool IsTutorialStarted(string tutorialName)
+        {
+            var userTutorial = GetUserTutorial(tutorialName);
+            return userTutorial != null && userTutorial.ActionType == UserTutorial.ActionTypes.Started;
+        }
+
+        public bool IsTutorialFinished(string tutorialName)
+        {
+            var userTutorial = GetUserTutorial(tutorialName);
+            return userTutorial != null && userTutorial.ActionType == UserTutorial.ActionTypes.Finished;
+        }
+
+        public bool IsAnyTutorialActive()
+        {
+            return UserTutorialDictionary.Values.Any(x => x.ActionType == UserTutorial.ActionTypes.Started);
+        }
+
+        /// <summary>
+        /// Starts the tutorial when it has not started yet and the one it requires is finished;
+        /// true when it started now.
+        /// </summary>
+        public bool CheckStartTutorial(string tutorialName)
+        {
+            lock (_tutorialLock)
+            {
+                var userTutorial = GetUserTutorial(tutorialName);
+                if (userTutorial == null || userTutorial.ActionType == UserTutorial.ActionTypes.Started
+                    || userTutorial.ActionType == UserTutorial.ActionTypes.Finished)
+                {
+                    return false;
+                }
+                if (!string.IsNullOrEmpty(userTutorial.RequireTutorialName) && !IsTutorialFinished(userTutorial.RequireTutorialName))
+                {
+                    return false;
+                }
+                userTutorial.ActionType = UserTutorial.ActionTypes.Started;
+                UserTutorialDao.Save(userTutorial);
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Finishes a started tutorial; the features it held back are switched on.
+        /// </summary>
+        public void CheckFinishTutorial(string tutorialName)
+        {
+            lock (_tutorialLock)
+            {
+                var userTutorial = GetUserTutorial(tutorialName);
+                if (userTutorial == null || userTutorial.ActionType != UserTutorial.ActionTypes.Started)
+                {
+                    return;
+                }
+                userTutorial.ActionType = UserTutorial.ActionTypes.Finished;
+                UserTutorialDao.Save(userTutorial);
+            }
+            UpdateEnableFlags();
+        }
+
+        /// <summary>
+        /// The timed features (trader recommendations, news, mail, visiting investors, the
+        /// salesmen) run once the player has been through the first-run setup.
+        /// </summary>
+        public void UpdateEnableFlags()
+        {
+            var inited = UserData.Inited;
+            _enableTraderRecommend = inited;
+            _enableNews = inited;
+            _enableMail = inited;
+            _enableTapEvent = inited;
+            _enableNpc = inited;
+        }
+
+        /// <summary>
+        /// The first-run setup: the player's name, and the first trader hired. A name from the
+        /// easter-egg list also gives its trader.
+        /// </summary>
+        public void InitGame(string playerName, int traderId)
+        {
+            UserData.PlayerName = playerName;
+            UserData.Inited = true;
+            UserDataDao.Save(UserData);
+            var userTrader = GetUserTraderByTraderId(traderId);
+            if (userTrader != null && !userTrader.IsOwned)
+            {
+                GainTraderById(traderId);
+            }
+            CheckAndClaimEasterEgg(playerName, null);
+            UpdateEnableFlags();
+        }
+
+        /// <summary>
+        /// The Katching Moment skill (105) can be used once the player has it.
+        /// </summary>
+        public bool IsKatchingReady()
+        {
+            var userSkill = GetUserSkill(105, 0);
+            return userSkill != null && userSkill.Level > 0 && !userSkill.Locked;
+        }
+    }
+}
