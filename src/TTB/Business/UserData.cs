@@ -48,6 +48,15 @@ namespace TTB.Business
         private int _lendPopularity;
         private float _dynamicQuestCooldown;
         private int _lastQuestId;
+        private UserNewsRecord _currentNewsRecord;
+        private UserTraderInvestment _buyRecommendInvestment;
+        private UserTraderInvestment _sellRecommendInvestment;
+        private bool _hasAchievementReward;
+        private bool _completeQuestTrigger;
+        private bool _newQuestTrigger;
+        private bool _earnKeyTrigger;
+        private float _lastUpdateTime;
+        private bool _loadUIFinish;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -283,6 +292,90 @@ namespace TTB.Business
         {
             get { return _lastQuestId; }
             set { if (_lastQuestId != value) { _lastQuestId = value; OnPropertyChanged("LastQuestId"); } }
+        }
+
+        /// <summary>
+        /// The news item now on the ticker, or null.
+        /// </summary>
+        public UserNewsRecord CurrentNewsRecord
+        {
+            get { return _currentNewsRecord; }
+            set { if (_currentNewsRecord != value) { _currentNewsRecord = value; OnPropertyChanged("CurrentNewsRecord"); } }
+        }
+
+        /// <summary>
+        /// The trader investment now offered to buy, or null.
+        /// </summary>
+        public UserTraderInvestment BuyRecommendInvestment
+        {
+            get { return _buyRecommendInvestment; }
+            set { if (_buyRecommendInvestment != value) { _buyRecommendInvestment = value; OnPropertyChanged("BuyRecommendInvestment"); } }
+        }
+
+        /// <summary>
+        /// The trader investment now offered to sell, or null.
+        /// </summary>
+        public UserTraderInvestment SellRecommendInvestment
+        {
+            get { return _sellRecommendInvestment; }
+            set { if (_sellRecommendInvestment != value) { _sellRecommendInvestment = value; OnPropertyChanged("SellRecommendInvestment"); } }
+        }
+
+        /// <summary>
+        /// True while some achievement has a reward to collect.
+        /// </summary>
+        public bool HasAchievementReward
+        {
+            get { return _hasAchievementReward; }
+            set { if (_hasAchievementReward != value) { _hasAchievementReward = value; OnPropertyChanged("HasAchievementReward"); } }
+        }
+
+        /// <summary>
+        /// True when the current quest has finished; set false when its reward is taken.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public bool CompleteQuestTrigger
+        {
+            get { return _completeQuestTrigger; }
+            set { _completeQuestTrigger = value; OnPropertyChanged("CompleteQuestTrigger"); }
+        }
+
+        /// <summary>
+        /// True when a new quest has started.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public bool NewQuestTrigger
+        {
+            get { return _newQuestTrigger; }
+            set { _newQuestTrigger = value; OnPropertyChanged("NewQuestTrigger"); }
+        }
+
+        /// <summary>
+        /// Set when a world key is earned.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public bool EarnKeyTrigger
+        {
+            get { return _earnKeyTrigger; }
+            set { _earnKeyTrigger = value; OnPropertyChanged("EarnKeyTrigger"); }
+        }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime
+        {
+            get { return _lastUpdateTime; }
+            set { if (_lastUpdateTime != value) { _lastUpdateTime = value; OnPropertyChanged("LastUpdateTime"); } }
+        }
+
+        /// <summary>
+        /// True once the views have finished loading; not stored.
+        /// </summary>
+        public bool LoadUIFinish
+        {
+            get { return _loadUIFinish; }
+            set { if (_loadUIFinish != value) { _loadUIFinish = value; OnPropertyChanged("LoadUIFinish"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -12,6 +12,13 @@ namespace TTB.Business
         private int _playerCharacterId;
         private string _actionType;
         private int _actionRemainTime;
+        private int _tapCountPerSecond;
+        private int _popEarnCoin;
+        private int _triggerPopGem;
+        private int _triggerPopLearning;
+        private string _triggerBubbleText;
+        private bool _triggerEquip;
+        private bool _walkUpFlag;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -37,6 +44,83 @@ namespace TTB.Business
         {
             get { return _actionRemainTime; }
             set { if (_actionRemainTime != value) { _actionRemainTime = value; OnPropertyChanged("ActionRemainTime"); } }
+        }
+
+        /// <summary>
+        /// Taps a second credited while a coin-hold skill or buff runs; 0 when none.
+        /// </summary>
+        public int TapCountPerSecond
+        {
+            get { return _tapCountPerSecond; }
+            set { if (_tapCountPerSecond != value) { _tapCountPerSecond = value; OnPropertyChanged("TapCountPerSecond"); } }
+        }
+
+        /// <summary>
+        /// Coin earned by one tap, for the coin pop over the player.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public int PopEarnCoin
+        {
+            get { return _popEarnCoin; }
+            set { _popEarnCoin = value; OnPropertyChanged("PopEarnCoin"); }
+        }
+
+        /// <summary>
+        /// Gems just gained, for the gem pop over the player.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public int TriggerPopGem
+        {
+            get { return _triggerPopGem; }
+            set { _triggerPopGem = value; OnPropertyChanged("TriggerPopGem"); }
+        }
+
+        /// <summary>
+        /// Learning just gained, for the learning pop over the player.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public int TriggerPopLearning
+        {
+            get { return _triggerPopLearning; }
+            set { _triggerPopLearning = value; OnPropertyChanged("TriggerPopLearning"); }
+        }
+
+        /// <summary>
+        /// Text of a speech bubble to show over the player.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public string TriggerBubbleText
+        {
+            get { return _triggerBubbleText; }
+            set { _triggerBubbleText = value; OnPropertyChanged("TriggerBubbleText"); }
+        }
+
+        /// <summary>
+        /// Set when the worn outfit changed.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public bool TriggerEquip
+        {
+            get { return _triggerEquip; }
+            set { _triggerEquip = value; OnPropertyChanged("TriggerEquip"); }
+        }
+
+        /// <summary>
+        /// When it turns true the player calls out to wake the traders; cleared when a trader falls
+        /// asleep.
+        /// </summary>
+        public bool WalkUpFlag
+        {
+            get { return _walkUpFlag; }
+            set { if (_walkUpFlag != value) { _walkUpFlag = value; OnPropertyChanged("WalkUpFlag"); } }
+        }
+
+        /// <summary>
+        /// Male characters have ids in the 100s (player_101), female ones in the 200s (player_201).
+        /// </summary>
+        public bool IsMale()
+        {
+            return PlayerCharacterId < 200;
         }
 
         private void OnPropertyChanged(string propertyName)
