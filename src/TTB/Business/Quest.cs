@@ -1,3 +1,5 @@
+using System;
+
 namespace TTB.Business
 {
     /// <summary>
@@ -14,5 +16,13 @@ namespace TTB.Business
         public string RewardType { get; set; }
         public long RewardAmount { get; set; }
         public long RewardAmount2 { get; set; }
+
+        /// <summary>
+        /// Type ("Story", "Dynamic", "Limit") as a QuestType.
+        /// </summary>
+        public QuestType QuestType
+        {
+            get { return (QuestType)Enum.Parse(typeof(QuestType), Type); }
+        }
     }
 }

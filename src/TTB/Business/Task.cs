@@ -44,7 +44,12 @@ namespace TTB.Business
         HaveLevelTraders20 = 32,
         HaveLevelTraders30 = 33,
         HaveLevelTraders40 = 34,
-        HaveLevelTraders50 = 35
+        HaveLevelTraders50 = 35,
+        /// <summary>
+        /// Reach a coin amount of TaskAmount times the max coin of world map TypeId1 (0 = map 1),
+        /// fixed when the quest starts.
+        /// </summary>
+        RecordProfit = 36
     }
 
     /// <summary>

@@ -9,5 +9,13 @@ namespace TTB.Business
         public string CurrencyType { get; set; }
         public int TraderRank { get; set; }
         public float Chance { get; set; }
+
+        /// <summary>
+        /// True for a row of the top rank, 5.
+        /// </summary>
+        public bool IsRank5()
+        {
+            return TraderRank == 5;
+        }
     }
 }

@@ -14,6 +14,12 @@ namespace TTB.Business
         private string _actionType;
         private int _actionRemainTime;
         private int _worldMapId;
+        private Skill _skill;
+        private SkillUpgrade _currentSkillUpgrade;
+        private bool _locked;
+        private float _holdingLastUpdateTime = -1f;
+        private float _holdingCoolDownRemainTime;
+        private float _holdingCoolDownTime = 1f;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -51,6 +57,60 @@ namespace TTB.Business
         {
             get { return _worldMapId; }
             set { if (_worldMapId != value) { _worldMapId = value; OnPropertyChanged("WorldMapId"); } }
+        }
+
+        /// <summary>
+        /// The skill's catalogue row; UserService sets it at load.
+        /// </summary>
+        public Skill Skill
+        {
+            get { return _skill; }
+            set { if (_skill != value) { _skill = value; OnPropertyChanged("Skill"); } }
+        }
+
+        /// <summary>
+        /// The upgrade row of the current level, or null (level 0).
+        /// </summary>
+        public SkillUpgrade CurrentSkillUpgrade
+        {
+            get { return _currentSkillUpgrade; }
+            set { if (_currentSkillUpgrade != value) { _currentSkillUpgrade = value; OnPropertyChanged("CurrentSkillUpgrade"); } }
+        }
+
+        /// <summary>
+        /// True while the skill's requirements are not met.
+        /// </summary>
+        public bool Locked
+        {
+            get { return _locked; }
+            set { if (_locked != value) { _locked = value; OnPropertyChanged("Locked"); } }
+        }
+
+        /// <summary>
+        /// Game time the coin-hold tapping started; negative while unset.
+        /// </summary>
+        public float HoldingLastUpdateTime
+        {
+            get { return _holdingLastUpdateTime; }
+            set { if (_holdingLastUpdateTime != value) { _holdingLastUpdateTime = value; OnPropertyChanged("HoldingLastUpdateTime"); } }
+        }
+
+        /// <summary>
+        /// Seconds left before the coin-hold skill credits its next burst of taps.
+        /// </summary>
+        public float HoldingCoolDownRemainTime
+        {
+            get { return _holdingCoolDownRemainTime; }
+            set { if (_holdingCoolDownRemainTime != value) { _holdingCoolDownRemainTime = value; OnPropertyChanged("HoldingCoolDownRemainTime"); } }
+        }
+
+        /// <summary>
+        /// Seconds between two bursts of taps of the coin-hold skill: one burst a second.
+        /// </summary>
+        public float HoldingCoolDownTime
+        {
+            get { return _holdingCoolDownTime; }
+            set { if (_holdingCoolDownTime != value) { _holdingCoolDownTime = value; OnPropertyChanged("HoldingCoolDownTime"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -5,6 +5,15 @@ namespace TTB.Business
     /// </summary>
     public class UserStats
     {
+        /// <summary>
+        /// Keys for UserService.UpdateStatsAction: the name of the property each one counts.
+        /// </summary>
+        public const string TRADER_COIN_GETCHA_COUNT = "TraderCoinGetchaCount";
+        public const string TRADER_GEM_GETCHA_COUNT = "TraderGemGetchaCount";
+        public const string TRADER_COIN_DUPLICATE_COUNT = "TraderCoinDuplicateCount";
+        public const string TRADER_GEM_DUPLICATE_COUNT = "TraderGemDuplicateCount";
+        public const string RECOMMEND_TRADER_GEM_COUNT = "RecommendTraderGemCount";
+
         public int UserStatsId { get; set; }
         public string Tutorial { get; set; }
         public bool Retained { get; set; }

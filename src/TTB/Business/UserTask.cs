@@ -1,3 +1,5 @@
+using TTB.Models;
+
 namespace TTB.Business
 {
     /// <summary>
@@ -16,5 +18,23 @@ namespace TTB.Business
         public double TaskAmount { get; set; }
         public double TargetAmount { get; set; }
         public int RefTaskGroupId { get; set; }
+
+        /// <summary>
+        /// The amount that finishes the task: TaskAmount times TargetAmount. TargetAmount is 1
+        /// except where the quest fixes a base when it starts (RecordProfit: the max coin).
+        /// </summary>
+        public double FinalReachAmount
+        {
+            get { return TaskAmount * TargetAmount; }
+        }
+
+        /// <summary>
+        /// Marks the task Finished and saves it.
+        /// </summary>
+        public void ChangeToFinishState()
+        {
+            TaskState = TaskState.Finished;
+            UserTaskDao.Save(this);
+        }
     }
 }
