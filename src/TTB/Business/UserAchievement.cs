@@ -12,6 +12,7 @@ namespace TTB.Business
         private string _achievementType;
         private int _rating;
         private long _amount;
+        private Achievement _achievement;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -37,6 +38,15 @@ namespace TTB.Business
         {
             get { return _amount; }
             set { if (_amount != value) { _amount = value; OnPropertyChanged("Amount"); } }
+        }
+
+        /// <summary>
+        /// The achievement row of this type and rating; UserService sets it.
+        /// </summary>
+        public Achievement Achievement
+        {
+            get { return _achievement; }
+            set { if (_achievement != value) { _achievement = value; OnPropertyChanged("Achievement"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -13,6 +13,7 @@ namespace TTB.Business
         private string _buffType;
         private int _remainTime;
         private int _worldMapId;
+        private float _lastUpdateTime;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -44,6 +45,15 @@ namespace TTB.Business
         {
             get { return _worldMapId; }
             set { if (_worldMapId != value) { _worldMapId = value; OnPropertyChanged("WorldMapId"); } }
+        }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime
+        {
+            get { return _lastUpdateTime; }
+            set { if (_lastUpdateTime != value) { _lastUpdateTime = value; OnPropertyChanged("LastUpdateTime"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

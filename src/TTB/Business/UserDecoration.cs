@@ -10,6 +10,7 @@ namespace TTB.Business
     {
         private int _decorationId;
         private bool _owned;
+        private Decoration _decoration;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -23,6 +24,15 @@ namespace TTB.Business
         {
             get { return _owned; }
             set { if (_owned != value) { _owned = value; OnPropertyChanged("Owned"); } }
+        }
+
+        /// <summary>
+        /// The decoration's catalogue row; UserService sets it at load.
+        /// </summary>
+        public Decoration Decoration
+        {
+            get { return _decoration; }
+            set { if (_decoration != value) { _decoration = value; OnPropertyChanged("Decoration"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

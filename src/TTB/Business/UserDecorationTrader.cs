@@ -13,6 +13,9 @@ namespace TTB.Business
         private string _actionType;
         private int _actionRemainTime;
         private float _discount;
+        private Decoration _decoration;
+        private float _lastUpdateTime;
+        private bool _paused;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -44,6 +47,45 @@ namespace TTB.Business
         {
             get { return _discount; }
             set { if (_discount != value) { _discount = value; OnPropertyChanged("Discount"); } }
+        }
+
+        /// <summary>
+        /// The decoration on offer, or null; UserService sets it.
+        /// </summary>
+        public Decoration Decoration
+        {
+            get { return _decoration; }
+            set { if (_decoration != value) { _decoration = value; OnPropertyChanged("Decoration"); } }
+        }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime
+        {
+            get { return _lastUpdateTime; }
+            set { if (_lastUpdateTime != value) { _lastUpdateTime = value; OnPropertyChanged("LastUpdateTime"); } }
+        }
+
+        /// <summary>
+        /// True while the offer's panel is open: the countdown waits.
+        /// </summary>
+        public bool Paused
+        {
+            get { return _paused; }
+            set { if (_paused != value) { _paused = value; OnPropertyChanged("Paused"); } }
+        }
+
+        /// <summary>
+        /// Back to cooldown for cooldownTime seconds with nothing on offer.
+        /// </summary>
+        public void Reset(int cooldownTime)
+        {
+            DecorationId = 0;
+            Decoration = null;
+            Discount = 0f;
+            ActionType = "Cooldown";
+            ActionRemainTime = cooldownTime;
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -14,6 +14,13 @@ namespace TTB.Business
         private bool _show;
         private int _earnCurrencyRemainTime;
         private int _worldMapId;
+        private Decoration _decoration;
+        private bool _canRemove;
+        private float _lastUpdateTime;
+        private int _triggerEarnCoin;
+        private int _triggerEarnLearning;
+        private int _triggerPopGem;
+        private int _triggerPopToken;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -51,6 +58,73 @@ namespace TTB.Business
         {
             get { return _worldMapId; }
             set { if (_worldMapId != value) { _worldMapId = value; OnPropertyChanged("WorldMapId"); } }
+        }
+
+        /// <summary>
+        /// The decoration now placed, or null; UserService sets it.
+        /// </summary>
+        public Decoration Decoration
+        {
+            get { return _decoration; }
+            set { if (_decoration != value) { _decoration = value; OnPropertyChanged("Decoration"); } }
+        }
+
+        /// <summary>
+        /// Whether the placed decoration may be taken off.
+        /// </summary>
+        public bool CanRemove
+        {
+            get { return _canRemove; }
+            set { if (_canRemove != value) { _canRemove = value; OnPropertyChanged("CanRemove"); } }
+        }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime
+        {
+            get { return _lastUpdateTime; }
+            set { if (_lastUpdateTime != value) { _lastUpdateTime = value; OnPropertyChanged("LastUpdateTime"); } }
+        }
+
+        /// <summary>
+        /// Coin just earned by the decoration, for its pop.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public int TriggerEarnCoin
+        {
+            get { return _triggerEarnCoin; }
+            set { _triggerEarnCoin = value; OnPropertyChanged("TriggerEarnCoin"); }
+        }
+
+        /// <summary>
+        /// Learning just earned by the decoration, for its pop.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public int TriggerEarnLearning
+        {
+            get { return _triggerEarnLearning; }
+            set { _triggerEarnLearning = value; OnPropertyChanged("TriggerEarnLearning"); }
+        }
+
+        /// <summary>
+        /// Gems just earned by the decoration, for its pop.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public int TriggerPopGem
+        {
+            get { return _triggerPopGem; }
+            set { _triggerPopGem = value; OnPropertyChanged("TriggerPopGem"); }
+        }
+
+        /// <summary>
+        /// Tokens just earned by the decoration, for its pop.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public int TriggerPopToken
+        {
+            get { return _triggerPopToken; }
+            set { _triggerPopToken = value; OnPropertyChanged("TriggerPopToken"); }
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -33,6 +33,7 @@ namespace TTB.Business
         private int _remainRefreshTime;
         private int _currentPattern;
         private int _remainPatternCount;
+        private float _lastUpdateTime;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -184,6 +185,61 @@ namespace TTB.Business
         {
             get { return _remainPatternCount; }
             set { if (_remainPatternCount != value) { _remainPatternCount = value; OnPropertyChanged("RemainPatternCount"); } }
+        }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime
+        {
+            get { return _lastUpdateTime; }
+            set { if (_lastUpdateTime != value) { _lastUpdateTime = value; OnPropertyChanged("LastUpdateTime"); } }
+        }
+
+        /// <summary>
+        /// One of the chart's 20 points by index: 0 to 8 are ChartIndex1 to 9, 9 is
+        /// ChartIndexCurrent and 10 to 19 are NextChartIndex1 to 10.
+        /// </summary>
+        public long GetIndexPointValue(int index)
+        {
+            return new[] { ChartIndex1, ChartIndex2, ChartIndex3, ChartIndex4, ChartIndex5, ChartIndex6, ChartIndex7, ChartIndex8, ChartIndex9, ChartIndexCurrent,
+                NextChartIndex1, NextChartIndex2, NextChartIndex3, NextChartIndex4, NextChartIndex5, NextChartIndex6, NextChartIndex7, NextChartIndex8, NextChartIndex9, NextChartIndex10 }[index];
+        }
+
+        public void SetIndexPointValue(int index, long value)
+        {
+            switch (index)
+            {
+                case 0: ChartIndex1 = value; break;
+                case 1: ChartIndex2 = value; break;
+                case 2: ChartIndex3 = value; break;
+                case 3: ChartIndex4 = value; break;
+                case 4: ChartIndex5 = value; break;
+                case 5: ChartIndex6 = value; break;
+                case 6: ChartIndex7 = value; break;
+                case 7: ChartIndex8 = value; break;
+                case 8: ChartIndex9 = value; break;
+                case 9: ChartIndexCurrent = value; break;
+                case 10: NextChartIndex1 = value; break;
+                case 11: NextChartIndex2 = value; break;
+                case 12: NextChartIndex3 = value; break;
+                case 13: NextChartIndex4 = value; break;
+                case 14: NextChartIndex5 = value; break;
+                case 15: NextChartIndex6 = value; break;
+                case 16: NextChartIndex7 = value; break;
+                case 17: NextChartIndex8 = value; break;
+                case 18: NextChartIndex9 = value; break;
+                case 19: NextChartIndex10 = value; break;
+                default: throw new System.ArgumentOutOfRangeException("index");
+            }
+        }
+
+        /// <summary>
+        /// The ten upcoming points, NextChartIndex1 first.
+        /// </summary>
+        public long[] NextChartIndexPoints
+        {
+            get { return new[] { NextChartIndex1, NextChartIndex2, NextChartIndex3, NextChartIndex4, NextChartIndex5, NextChartIndex6, NextChartIndex7, NextChartIndex8, NextChartIndex9, NextChartIndex10 }; }
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -18,6 +18,37 @@ namespace TTB.Business
         public long BuyPrice { get; set; }
 
         /// <summary>
+        /// The company's catalogue row; UserService sets it at load.
+        /// </summary>
+        public IndexCompany IndexCompany { get; set; }
+
+        /// <summary>
+        /// The row of CurrentIndexRecommendationId, or null; UserService sets it with the id.
+        /// </summary>
+        public IndexRecommendationConfig CurrentIndexRecommendation { get; set; }
+
+        /// <summary>
+        /// Whether the result price went the way of the lots bought: at or above the target for
+        /// "High" lots, at or below it for "Low" lots.
+        /// </summary>
+        public bool IsWin
+        {
+            get
+            {
+                if (CurrentIndexRecommendation == null)
+                {
+                    return false;
+                }
+                long target = CurrentIndexRecommendation.TargetIndexPrice;
+                if (OwnedLotType == "High")
+                {
+                    return ResultIndexPrice >= target;
+                }
+                return OwnedLotType == "Low" && ResultIndexPrice <= target;
+            }
+        }
+
+        /// <summary>
         /// The last ten index prices, slot 0 first; stored as ten columns of the row.
         /// </summary>
         private readonly long[] _recordedIndexPrices = new long[10];

@@ -13,6 +13,8 @@ namespace TTB.Business
         private string _actionType;
         private int _actionRemainTime;
         private bool _adsWatched;
+        private Mail _mail;
+        private float _lastUpdateTime;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -44,6 +46,24 @@ namespace TTB.Business
         {
             get { return _adsWatched; }
             set { if (_adsWatched != value) { _adsWatched = value; OnPropertyChanged("AdsWatched"); } }
+        }
+
+        /// <summary>
+        /// The mail's catalogue row; UserService sets it.
+        /// </summary>
+        public Mail Mail
+        {
+            get { return _mail; }
+            set { if (_mail != value) { _mail = value; OnPropertyChanged("Mail"); } }
+        }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime
+        {
+            get { return _lastUpdateTime; }
+            set { if (_lastUpdateTime != value) { _lastUpdateTime = value; OnPropertyChanged("LastUpdateTime"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -15,5 +15,10 @@ namespace TTB.Business
         public long IndexPrice { get; set; }
         public int IndexPredictPoint { get; set; }
         public long CurrentIndexPrice { get; set; }
+
+        /// <summary>
+        /// The news item's catalogue row; UserService sets it.
+        /// </summary>
+        public News News { get; set; }
     }
 }

@@ -22,6 +22,10 @@ namespace TTB.Business
         private int _remainPatternCount;
         private bool _unlocked;
         private int _newsId;
+        private PlayerInvestment _playerInvestment;
+        private News _news;
+        private PlayerInvestmentPattern _playerInvestmentPattern;
+        private float _lastUpdateTime;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -107,6 +111,42 @@ namespace TTB.Business
         {
             get { return _newsId; }
             set { if (_newsId != value) { _newsId = value; OnPropertyChanged("NewsId"); } }
+        }
+
+        /// <summary>
+        /// The investment's catalogue row; UserService sets it at load.
+        /// </summary>
+        public PlayerInvestment PlayerInvestment
+        {
+            get { return _playerInvestment; }
+            set { if (_playerInvestment != value) { _playerInvestment = value; OnPropertyChanged("PlayerInvestment"); } }
+        }
+
+        /// <summary>
+        /// A news item whose price change waits to be applied, or null.
+        /// </summary>
+        public News News
+        {
+            get { return _news; }
+            set { if (_news != value) { _news = value; OnPropertyChanged("News"); } }
+        }
+
+        /// <summary>
+        /// The price pattern now followed, or null.
+        /// </summary>
+        public PlayerInvestmentPattern PlayerInvestmentPattern
+        {
+            get { return _playerInvestmentPattern; }
+            set { if (_playerInvestmentPattern != value) { _playerInvestmentPattern = value; OnPropertyChanged("PlayerInvestmentPattern"); } }
+        }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime
+        {
+            get { return _lastUpdateTime; }
+            set { if (_lastUpdateTime != value) { _lastUpdateTime = value; OnPropertyChanged("LastUpdateTime"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

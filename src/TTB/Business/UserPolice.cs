@@ -23,6 +23,7 @@ namespace TTB.Business
         private int _actionRemainTime;
         private bool _adsWatched;
         private int _traderInvestmentId;
+        private Trader _trader;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -114,6 +115,15 @@ namespace TTB.Business
         {
             get { return _traderInvestmentId; }
             set { if (_traderInvestmentId != value) { _traderInvestmentId = value; OnPropertyChanged("TraderInvestmentId"); } }
+        }
+
+        /// <summary>
+        /// The accused trader, or null; UserService sets it.
+        /// </summary>
+        public Trader Trader
+        {
+            get { return _trader; }
+            set { if (_trader != value) { _trader = value; OnPropertyChanged("Trader"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

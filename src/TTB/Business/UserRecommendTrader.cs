@@ -12,6 +12,9 @@ namespace TTB.Business
         private int _traderId;
         private string _actionType;
         private int _actionRemainTime;
+        private Trader _trader;
+        private float _lastUpdateTime;
+        private bool _paused;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -37,6 +40,44 @@ namespace TTB.Business
         {
             get { return _actionRemainTime; }
             set { if (_actionRemainTime != value) { _actionRemainTime = value; OnPropertyChanged("ActionRemainTime"); } }
+        }
+
+        /// <summary>
+        /// The trader on offer, or null; UserService sets it.
+        /// </summary>
+        public Trader Trader
+        {
+            get { return _trader; }
+            set { if (_trader != value) { _trader = value; OnPropertyChanged("Trader"); } }
+        }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime
+        {
+            get { return _lastUpdateTime; }
+            set { if (_lastUpdateTime != value) { _lastUpdateTime = value; OnPropertyChanged("LastUpdateTime"); } }
+        }
+
+        /// <summary>
+        /// True while the offer's panel is open: the countdown waits.
+        /// </summary>
+        public bool Paused
+        {
+            get { return _paused; }
+            set { if (_paused != value) { _paused = value; OnPropertyChanged("Paused"); } }
+        }
+
+        /// <summary>
+        /// Back to cooldown for cooldownTime seconds with no trader on offer.
+        /// </summary>
+        public void Reset(int cooldownTime)
+        {
+            TraderId = 0;
+            Trader = null;
+            ActionType = "Cooldown";
+            ActionRemainTime = cooldownTime;
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -8,5 +8,10 @@ namespace TTB.Business
         public int UserStoreProductId { get; set; }
         public int StoreProductId { get; set; }
         public int RemainCooldownTime { get; set; }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime { get; set; }
     }
 }

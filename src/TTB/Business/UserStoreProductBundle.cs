@@ -12,6 +12,7 @@ namespace TTB.Business
         private int _storeProductId;
         private int _remainTime;
         private bool _purchased;
+        private float _lastUpdateTime;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -37,6 +38,15 @@ namespace TTB.Business
         {
             get { return _purchased; }
             set { if (_purchased != value) { _purchased = value; OnPropertyChanged("Purchased"); } }
+        }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime
+        {
+            get { return _lastUpdateTime; }
+            set { if (_lastUpdateTime != value) { _lastUpdateTime = value; OnPropertyChanged("LastUpdateTime"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -20,5 +20,68 @@ namespace TTB.Business
         public int WorldMapId { get; set; }
         public int InvestmentType { get; set; }
         public float Debit { get; set; }
+
+        /// <summary>
+        /// The investment's catalogue row, or null on an empty spot; UserService sets it.
+        /// </summary>
+        public TraderInvestment TraderInvestment { get; set; }
+
+        /// <summary>
+        /// The config row the offer was made with, or null; UserService sets it.
+        /// </summary>
+        public TraderInvestmentConfig TraderInvestmentConfig { get; set; }
+
+        /// <summary>
+        /// True while the investment's panel is open: the holding countdown waits.
+        /// </summary>
+        public bool Paused { get; set; }
+
+        /// <summary>
+        /// Game time of the last once-a-second update; not stored.
+        /// </summary>
+        public float LastUpdateTime { get; set; }
+
+        /// <summary>
+        /// The price of all lots at BuyPrice (LotCount lots of TraderInvestment.Lot units).
+        /// </summary>
+        public long TotalBuyPrice
+        {
+            get { return TotalPrice(BuyPrice); }
+        }
+
+        /// <summary>
+        /// The price of all lots at SellPrice.
+        /// </summary>
+        public long TotalSellPrice
+        {
+            get { return TotalPrice(SellPrice); }
+        }
+
+        /// <summary>
+        /// Empties the spot: no investment, no offer, action "None". Spot and WorldMapId stay.
+        /// </summary>
+        public void Reset()
+        {
+            TraderInvestmentId = 0;
+            TraderInvestment = null;
+            TraderInvestmentConfigId = 0;
+            TraderInvestmentConfig = null;
+            LotCount = 0;
+            BuyPrice = 0;
+            TargetPrice = 0;
+            TargetPercentage = 0;
+            SellPrice = 0;
+            SellPercentage = 0;
+            ActionType = "None";
+            RemainTime = 0;
+            InvestmentType = 0;
+            Debit = 0;
+        }
+
+        private long TotalPrice(float price)
+        {
+            int lot = TraderInvestment != null ? TraderInvestment.Lot : 0;
+            return (long)(price * LotCount * lot);
+        }
     }
 }

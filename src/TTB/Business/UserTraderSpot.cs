@@ -13,6 +13,7 @@ namespace TTB.Business
         private int _spot;
         private bool _show;
         private int _worldMapId;
+        private UserTrader _userTrader;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -44,6 +45,15 @@ namespace TTB.Business
         {
             get { return _worldMapId; }
             set { if (_worldMapId != value) { _worldMapId = value; OnPropertyChanged("WorldMapId"); } }
+        }
+
+        /// <summary>
+        /// The trader at this desk, or null; UserService sets it with UserTraderId.
+        /// </summary>
+        public UserTrader UserTrader
+        {
+            get { return _userTrader; }
+            set { if (_userTrader != value) { _userTrader = value; OnPropertyChanged("UserTrader"); } }
         }
 
         private void OnPropertyChanged(string propertyName)
