@@ -11,6 +11,17 @@ namespace Melsatra
         /// </summary>
         private static Dictionary<object, ApplicationDetails> Presets = new Dictionary<object, ApplicationDetails>();
 
+        /// <summary>
+        /// Skins of other builds of the game, which the code compares CurrentSkin with. This
+        /// build's skins are ApplicationSkin values, so CurrentSkin is never one of these.
+        /// </summary>
+        public static class Skin
+        {
+            public const string ZYTTBMobile = "ZYTTBMobile";
+            public const string Naver = "Naver";
+            public const string JapanBull = "JapanBull";
+        }
+
         public bool EnableCheat;
 
         public IosPlatformInfo IosInfo;

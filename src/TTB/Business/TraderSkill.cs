@@ -10,5 +10,6 @@ namespace TTB.Business
         public int SkillId { get; set; }
         public int SkillUnlockLevel { get; set; }
         public float Amount { get; set; }
+        public Skill Skill { get; set; }
     }
 }

@@ -57,6 +57,7 @@ namespace TTB.Business
         private bool _earnKeyTrigger;
         private float _lastUpdateTime;
         private bool _loadUIFinish;
+        private bool _triggerCurrentLearning;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -376,6 +377,15 @@ namespace TTB.Business
         {
             get { return _loadUIFinish; }
             set { if (_loadUIFinish != value) { _loadUIFinish = value; OnPropertyChanged("LoadUIFinish"); } }
+        }
+
+        /// <summary>
+        /// Toggled when the current map's learning changes, so views redraw it; not stored.
+        /// </summary>
+        public bool TriggerCurrentLearning
+        {
+            get { return _triggerCurrentLearning; }
+            set { _triggerCurrentLearning = value; OnPropertyChanged("TriggerCurrentLearning"); }
         }
 
         private void OnPropertyChanged(string propertyName)

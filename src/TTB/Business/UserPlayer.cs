@@ -15,6 +15,7 @@ namespace TTB.Business
         private int _tapCountPerSecond;
         private int _popEarnCoin;
         private int _triggerPopGem;
+        private int _triggerPopToken;
         private int _triggerPopLearning;
         private string _triggerBubbleText;
         private bool _triggerEquip;
@@ -73,6 +74,16 @@ namespace TTB.Business
         {
             get { return _triggerPopGem; }
             set { _triggerPopGem = value; OnPropertyChanged("TriggerPopGem"); }
+        }
+
+        /// <summary>
+        /// Tokens just gained, for the token pop over the player.
+        /// Signal for the views: every set raises PropertyChanged, even with an unchanged value.
+        /// </summary>
+        public int TriggerPopToken
+        {
+            get { return _triggerPopToken; }
+            set { _triggerPopToken = value; OnPropertyChanged("TriggerPopToken"); }
         }
 
         /// <summary>

@@ -20,6 +20,7 @@ namespace TTB.Business
         private float _holdingLastUpdateTime = -1f;
         private float _holdingCoolDownRemainTime;
         private float _holdingCoolDownTime = 1f;
+        private SkillUpgrade _nextSkillUpgrade;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -111,6 +112,15 @@ namespace TTB.Business
         {
             get { return _holdingCoolDownTime; }
             set { if (_holdingCoolDownTime != value) { _holdingCoolDownTime = value; OnPropertyChanged("HoldingCoolDownTime"); } }
+        }
+
+        /// <summary>
+        /// The upgrade row of the next level; null at the top level.
+        /// </summary>
+        public SkillUpgrade NextSkillUpgrade
+        {
+            get { return _nextSkillUpgrade; }
+            set { if (_nextSkillUpgrade != value) { _nextSkillUpgrade = value; OnPropertyChanged("NextSkillUpgrade"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

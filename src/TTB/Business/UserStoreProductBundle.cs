@@ -13,6 +13,7 @@ namespace TTB.Business
         private int _remainTime;
         private bool _purchased;
         private float _lastUpdateTime;
+        private StoreProduct _storeProduct;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -47,6 +48,12 @@ namespace TTB.Business
         {
             get { return _lastUpdateTime; }
             set { if (_lastUpdateTime != value) { _lastUpdateTime = value; OnPropertyChanged("LastUpdateTime"); } }
+        }
+
+        public StoreProduct StoreProduct
+        {
+            get { return _storeProduct; }
+            set { if (_storeProduct != value) { _storeProduct = value; OnPropertyChanged("StoreProduct"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

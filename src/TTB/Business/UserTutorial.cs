@@ -8,6 +8,16 @@ namespace TTB.Business
     /// </summary>
     public class UserTutorial : INotifyPropertyChanged
     {
+        /// <summary>
+        /// The values of ActionType: a tutorial waits (None), runs (Started), then is done.
+        /// </summary>
+        public static class ActionTypes
+        {
+            public const string None = "None";
+            public const string Started = "Started";
+            public const string Finished = "Finished";
+        }
+
         private int _userTutorialId;
         private string _tutorialName;
         private string _requireTutorialName;

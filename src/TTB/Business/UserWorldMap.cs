@@ -17,6 +17,7 @@ namespace TTB.Business
         private int _tapSeqId;
         private long _offlineCoin;
         private long _playerMaxCoin;
+        private WorldMap _worldMap;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -72,6 +73,12 @@ namespace TTB.Business
         {
             get { return _playerMaxCoin; }
             set { if (_playerMaxCoin != value) { _playerMaxCoin = value; OnPropertyChanged("PlayerMaxCoin"); } }
+        }
+
+        public WorldMap WorldMap
+        {
+            get { return _worldMap; }
+            set { if (_worldMap != value) { _worldMap = value; OnPropertyChanged("WorldMap"); } }
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -102,11 +102,17 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// Starts a timed skill that is idle, for its upgrade's duration less the players' skill
-        /// time reduction. Skills without a duration (such as the coin tap) do nothing here.
+        /// The coin tap skill is used by each tap on the boss. Another skill starts when it is
+        /// idle, for its upgrade's duration less the player's skill time reduction; skills
+        /// without a duration do nothing here.
         /// </summary>
         public void ActivePlayerSkill(UserSkill userSkill)
         {
+            if (userSkill != null && userSkill == CoinTap)
+            {
+                TapCoin();
+                return;
+            }
             lock (_playerSkillLock)
             {
                 if (userSkill == null || userSkill.Level <= 0 || userSkill.Locked || userSkill.CurrentSkillUpgrade == null

@@ -626,7 +626,7 @@ namespace TTB.Services
             return true;
         }
 
-        public void TaskFullfill(TaskId task, int typeId, double amount)
+        public void TaskFullfill(TaskId task, int typeId = 0, double amount = 1)
         {
             // Progress counts only toward the current quest; actions while no quest is current are
             // lost.

@@ -56,6 +56,8 @@ namespace TTB.Services
         private Dictionary<int, Decoration> _decorationDictionary;
         private Dictionary<int, int> _decorationThemeItemCountDictionary;
         private Dictionary<int, DefaultPeriodContainer> _defaultPeriodDictionary;
+        private Dictionary<int, TraderInvestment> _traderInvestmentDictionary;
+        private Dictionary<int, List<UserTraderInvestment>> _worldToUserTraderInvestmentDictionary;
         private Dictionary<string, Dictionary<string, List<int>>> _defaultPlayerCustom;
         private bool _enableNpc;
         private Dictionary<int, EventData> _eventDataDictionary;
