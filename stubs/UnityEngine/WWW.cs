@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.WWW, for local files: file:// and the Android package URL
 // jar:file://<dataPath>!/assets/<name>, which reads <dataPath>/assets/<name>. Done at once.
+// Also WWWForm, the form data a request would carry.
 using System.IO;
 using System.Text;
 
@@ -31,6 +32,20 @@ namespace UnityEngine
 				error = "Couldn't open file " + path;
 			}
 			isDone = true;
+		}
+
+		/// <summary>Spaces become '+', as in Unity's.</summary>
+		public static string EscapeURL(string s)
+		{
+			return System.Net.WebUtility.UrlEncode(s);
+		}
+	}
+
+	public class WWWForm
+	{
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
+		{
+			Debug.Log("WWWForm: " + fieldName + " " + fileName + " (" + contents.Length + " bytes)");
 		}
 	}
 }
