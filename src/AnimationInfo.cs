@@ -8,6 +8,12 @@ using UnityEngine;
 [Serializable]
 public class AnimationInfo
 {
+    // Animation names as UserService.GetPlayerCustomAnimationSpriteName takes them.
+    public const string Idle = "idle";
+    public const string Sit = "sit";
+    public const string Walk = "walk";
+    public const string KneeFail = "kneefail";
+
     public string Name;
     public Info[] Infos;
 

@@ -1,12 +1,9 @@
 using System;
 using Melsatra;
 using Melsatra.Threading;
-using Melsatra.SQLite;
-using Melsatra.iCloudService;
 
 using UnityEngine;
 using TTB;
-using TTB.Managers;
 
 public class MainThread : MonoBehaviour
 {

@@ -5,6 +5,11 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
+		/// <summary>The stand-in player is a development build: the dev tools run.</summary>
+		public static bool isDebugBuild {
+			get { return true; }
+		}
+
 		public static void Log(object message)
 		{
 			Console.Out.WriteLine(message);

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A place in the isometric world that an IsoObject can be put on.
+/// </summary>
+public class IsoSpot : MonoBehaviour
+{
+	public Vector3 Position;
+}
