@@ -1,0 +1,176 @@
+// The Unity player's loop over the PlayerLoop: frames in real time at Application.targetFrameRate,
+// and the typed commands of the start (tap, wait, show, key, type, pause, resume, quit). The
+// program and the tests drive the game through it.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+	public static class Runner
+	{
+		private static readonly Stopwatch _clock = Stopwatch.StartNew();
+		private static double _lastFrame;
+
+		public static bool Paused { get; private set; }
+		public static bool Quitted { get; private set; }
+
+		/// <summary>Builds the scene with the builder (also on every reload) and starts the clock.</summary>
+		public static void Boot(Action buildScene)
+		{
+			Paused = Quitted = false;
+			PlayerLoop.SceneBuilder = buildScene;
+			PlayerLoop.LoadScene();
+			_lastFrame = _clock.Elapsed.TotalSeconds;
+		}
+
+		private static double FrameInterval {
+			get { return 1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30); }
+		}
+
+		/// <summary>Waits for the next frame's time, then runs it (none while paused or quitted).</summary>
+		public static void Frame()
+		{
+			var wait = _lastFrame + FrameInterval - _clock.Elapsed.TotalSeconds;
+			if (wait > 0)
+				Thread.Sleep(TimeSpan.FromSeconds(wait));
+			var now = _clock.Elapsed.TotalSeconds;
+			var delta = (float)(now - _lastFrame);
+			_lastFrame = now;
+			if (Paused || Quitted)
+				return;
+			PlayerLoop.Frame(delta);
+			if (PlayerLoop.QuitRequested)
+				Quit();
+		}
+
+		/// <summary>Runs frames for this many seconds of real time; returns how many ran.</summary>
+		public static int RunFor(float seconds)
+		{
+			var end = _clock.Elapsed.TotalSeconds + seconds;
+			int frames = 0;
+			for (; _clock.Elapsed.TotalSeconds < end && !Quitted; frames++)
+				Frame();
+			return frames;
+		}
+
+		private static void Quit()
+		{
+			PlayerLoop.Quit();
+			Quitted = true;
+		}
+
+		/// <summary>Runs one typed command and returns its result.</summary>
+		public static string Execute(string line)
+		{
+			var words = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Cast<Match>()
+				.Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToList();
+			if (words.Count == 0)
+				return "";
+			var rest = line.Trim().Substring(words[0].Length).Trim();
+			try {
+				switch (words[0]) {
+				case "tap":
+					return words.Count < 2 ? "usage: tap <object path> <Method> [args]" : Tap(words[1], words.Skip(2).ToList());
+				case "wait":
+					return "ran " + RunFor(float.Parse(rest, CultureInfo.InvariantCulture)) + " frames";
+				case "show":
+					return Show(rest);
+				case "key":
+					PlayerLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+					Frame();
+					Frame();
+					return "pressed " + rest;
+				case "type":
+					PlayerLoop.Type(rest);
+					Frame();
+					return "typed \"" + rest + "\"";
+				case "pause":
+				case "resume":
+					Paused = words[0] == "pause";
+					PlayerLoop.Pause(Paused);
+					return Paused ? "paused" : "resumed";
+				case "quit":
+					Quit();
+					return "quit";
+				}
+			} catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException || e is InvalidCastException) {
+				return "error: " + e.Message;
+			}
+			return "unknown command; commands: tap, wait, show, key, type, pause, resume, quit";
+		}
+
+		/// <summary>Calls the public method on a component of the object, as a button wired in the editor does; without a method, presses its Button.</summary>
+		private static string Tap(string path, List<string> args)
+		{
+			var go = GameObject.Find(path);
+			if (go == null)
+				return "no active object " + path;
+			if (args.Count == 0) {
+				var button = go.GetComponent<Button>();
+				if (button == null)
+					return path + " has no Button";
+				button.onClick.Invoke();
+				return "pressed " + path;
+			}
+			var name = args[0];
+			var values = args.Skip(1).ToArray();
+			foreach (var c in go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == go))
+				foreach (var method in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+					if (method.Name == name && method.GetParameters().Length == values.Length) {
+						var parameters = method.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
+						object result;
+						try {
+							result = method.Invoke(c, parameters);
+						} catch (TargetInvocationException e) {
+							UnityEngine.Debug.LogException(e.InnerException);
+							return "error: " + e.InnerException.Message;
+						}
+						return c.GetType().Name + "." + name + (method.ReturnType == typeof(void) ? " done" : " = " + result);
+					}
+			return "no public method " + name + " with " + values.Length + " arguments on " + path;
+		}
+
+		private static object Convert(string value, Type type)
+		{
+			if (type.IsEnum)
+				return Enum.Parse(type, value, true);
+			return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>The active objects below the path (or the whole scene) with their Text values, then what IMGUI drew.</summary>
+		private static string Show(string path)
+		{
+			var text = new StringBuilder();
+			var roots = path == "" ? PlayerLoop.Objects.Where(go => go.transform.parent == null) : new[] { GameObject.Find(path) };
+			foreach (var root in roots)
+				if (root != null && root.activeInHierarchy)
+					Show(root.transform, 0, text);
+			if (text.Length == 0)
+				text.AppendLine("no active object " + path);
+			foreach (var label in PlayerLoop.GuiLabels)
+				text.AppendLine("IMGUI: " + label);
+			return text.ToString().TrimEnd();
+		}
+
+		private static void Show(Transform t, int depth, StringBuilder text)
+		{
+			text.Append(' ', depth * 2).Append(t.gameObject.name);
+			var label = t.gameObject.GetComponent<Text>();
+			if (label != null)
+				text.Append(": \"").Append(label.text).Append('"');
+			text.AppendLine();
+			foreach (Transform child in t)
+				if (child.gameObject.activeSelf)
+					Show(child, depth + 1, text);
+		}
+	}
+}
