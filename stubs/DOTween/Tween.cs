@@ -188,6 +188,10 @@ namespace DG.Tweening
 			DOTween.Add(this);
 		}
 
+		internal override bool TargetGone {
+			get { return _items.Exists(item => item.Value is Tween && ((Tween)item.Value).TargetGone); }
+		}
+
 		internal void Add(object item, float length)
 		{
 			_items.Add(new KeyValuePair<float, object>(duration, item));

@@ -12,6 +12,8 @@ namespace UnityEngine
 		/// <summary>False for templates (prefabs, Resources): they get no messages and aren't found.</summary>
 		[NonSerialized] internal bool inScene;
 		internal bool activeSelfValue = true;
+		/// <summary>Being destroyed: inactive from now, but not yet equal to null.</summary>
+		[NonSerialized] internal bool dying;
 
 		public string tag { get; set; }
 
@@ -41,7 +43,7 @@ namespace UnityEngine
 		}
 
 		public bool activeInHierarchy {
-			get { return inScene && !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+			get { return inScene && !dying && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 
 		public void SetActive(bool value)

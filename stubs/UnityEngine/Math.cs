@@ -123,7 +123,7 @@ namespace UnityEngine
 		private static float Degrees(float radians)
 		{
 			float d = (float)Math.Round(radians * Mathf.Rad2Deg, 4) % 360f;
-			return d < 0 ? d + 360f : d;
+			return d < 0 ? d + 360f : d + 0f;
 		}
 
 		private static Quaternion Axis(float ax, float ay, float az, float degrees)

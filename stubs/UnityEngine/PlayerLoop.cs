@@ -193,9 +193,11 @@ namespace UnityEngine
 				c.gameObject.components.Remove(c);
 				return;
 			}
-			if (go.activeInHierarchy)
-				Activate(go, false);
 			var tree = go.Tree().ToList();
+			bool wasActive = go.activeInHierarchy;
+			tree.ForEach(each => each.dying = true);
+			if (wasActive)
+				Activate(go, false);
 			foreach (var each in tree) {
 				foreach (var c in each.components.ToList())
 					Forget(c);
@@ -336,9 +338,11 @@ namespace UnityEngine
 			GUI.BeginFrame();
 			SendAll("OnGUI");
 			ResumeCoroutines("WaitForEndOfFrame");
-			foreach (var obj in _toDestroy.ToList())
-				DestroyNow(obj);
-			_toDestroy.Clear();
+			while (_toDestroy.Count > 0) {
+				var due = _toDestroy.ToList();
+				_toDestroy.Clear();
+				due.ForEach(DestroyNow);
+			}
 			if (_reloadRequested)
 				LoadScene();
 		}
@@ -347,6 +351,7 @@ namespace UnityEngine
 		public static void LoadScene()
 		{
 			_reloadRequested = false;
+			QuitRequested = false;
 			foreach (var go in Objects.Where(go => go.transform.parent == null).ToList())
 				DestroyNow(go);
 			_coroutines.Clear();
