@@ -21,6 +21,11 @@ namespace UnityEngine
 			return min + (float)_random.NextDouble() * (max - min);
 		}
 
+		/// <summary>Setting it restarts the sequence from that seed.</summary>
+		public static int seed {
+			set { InitState(value); }
+		}
+
 		public static void InitState(int seed)
 		{
 			_random = new System.Random(seed);
