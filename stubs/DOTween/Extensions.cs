@@ -63,14 +63,19 @@ namespace DG.Tweening
 			return new TweenerCore<Vector2, Vector2, VectorOptions>(target, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration, ShortcutExtensions.Lerp);
 		}
 
-		public static TweenerCore<Color, Color, ColorOptions> DOColor(this Image target, Color endValue, float duration)
+		private static TweenerCore<Color, Color, ColorOptions> ColorOf(Graphic target, Color endValue, float duration)
 		{
 			return new TweenerCore<Color, Color, ColorOptions>(target, () => target.color, c => target.color = c, endValue, duration, ShortcutExtensions.Lerp);
 		}
 
+		public static TweenerCore<Color, Color, ColorOptions> DOColor(this Image target, Color endValue, float duration)
+		{
+			return ColorOf(target, endValue, duration);
+		}
+
 		public static TweenerCore<Color, Color, ColorOptions> DOColor(this RawImage target, Color endValue, float duration)
 		{
-			return new TweenerCore<Color, Color, ColorOptions>(target, () => target.color, c => target.color = c, endValue, duration, ShortcutExtensions.Lerp);
+			return ColorOf(target, endValue, duration);
 		}
 
 		public static TweenerCore<float, float, FloatOptions> DOFade(this CanvasGroup target, float endValue, float duration)
@@ -121,8 +126,7 @@ namespace DG.Tweening
 
 		public static T SetEase<T>(this T t, Ease ease) where T : Tween
 		{
-			t.ease = ease;
-			return t;
+			return t.SetEase(ease, t.overshoot);
 		}
 
 		public static T SetEase<T>(this T t, Ease ease, float overshoot) where T : Tween
@@ -134,8 +138,7 @@ namespace DG.Tweening
 
 		public static T SetLoops<T>(this T t, int loops) where T : Tween
 		{
-			t.loops = loops;
-			return t;
+			return t.SetLoops(loops, t.loopType);
 		}
 
 		public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
