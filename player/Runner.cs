@@ -36,8 +36,8 @@ namespace Player
 			get { return 1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30); }
 		}
 
-		/// <summary>Waits for the next frame's time, then runs it (none while paused or quitted).</summary>
-		public static void Frame()
+		/// <summary>Waits for the next frame's time, then runs it; false while paused or quitted.</summary>
+		public static bool Frame()
 		{
 			var wait = _lastFrame + FrameInterval - _clock.Elapsed.TotalSeconds;
 			if (wait > 0)
@@ -46,10 +46,11 @@ namespace Player
 			var delta = (float)(now - _lastFrame);
 			_lastFrame = now;
 			if (Paused || Quitted)
-				return;
+				return false;
 			PlayerLoop.Frame(delta);
 			if (PlayerLoop.QuitRequested)
 				Quit();
+			return true;
 		}
 
 		/// <summary>Runs frames for this many seconds of real time; returns how many ran.</summary>
@@ -57,8 +58,9 @@ namespace Player
 		{
 			var end = _clock.Elapsed.TotalSeconds + seconds;
 			int frames = 0;
-			for (; _clock.Elapsed.TotalSeconds < end && !Quitted; frames++)
-				Frame();
+			while (_clock.Elapsed.TotalSeconds < end && !Quitted)
+				if (Frame())
+					frames++;
 			return frames;
 		}
 

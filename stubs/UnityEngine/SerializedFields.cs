@@ -46,7 +46,7 @@ namespace UnityEngine
 		{
 			for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
 				foreach (var f in t.GetFields(Declared))
-					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || IsEngine(t)) && IsSerializable(f.FieldType))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || IsEngine(t)) && IsSerializable(f.FieldType))
 						yield return f;
 		}
 
