@@ -221,7 +221,9 @@ namespace Assets.External.InAppPurchase
         {
             Consumable,
             NonConsumable,
-            Subscription
+            Subscription,
+            Consume = Consumable,
+            Bundle = NonConsumable
         }
 
     }
