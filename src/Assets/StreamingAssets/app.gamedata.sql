@@ -1,51 +1,1429 @@
-CREATE TABLE "achievement" ("achievement_id" integer primary key autoincrement, "social_achievement_id" text, "title" text, "rating" integer, "achievement_type" text, "icon" text, "background_icon" text, "amount" integer, "reward_type" text, "reward_amount" integer, "new_player_only" integer, "achievement_title_id" text);
-CREATE TABLE "bubble_text" ("bubble_text_id" integer primary key autoincrement, "bubble_text_key" text, "bubble_text_type" text, "bubble_character_type" text, "trader_id" integer, "text" text);
-CREATE TABLE "daily_bonus" ("daily_bonus_id" integer primary key autoincrement, "group_id" integer, "day" integer, "reward_type" text, "reward_id" integer, "reward_id_female" integer, "reward_amount" integer);
-CREATE TABLE "decoration" ("decoration_id" integer primary key autoincrement, "prefab_id" integer, "sequence" integer, "name" text, "description" text, "sell_dialog" text, "decoration_type" text, "can_remove" integer, "default" integer, "trader_only" integer, "image" text, "prefab" text, "currency_type" text, "currency_amount" integer, "min_discount" real, "max_discount" real, "earn_currency_type" text, "earn_currency_amount" integer, "earn_cooldown_time" integer, "decoration_trader_chance" real, "theme_id" integer, "skill_id" integer, "skill_amount" real, "skill_rank" integer, "world_map_id" integer, "new_player_only" integer);
-CREATE TABLE "default_period_count" ("default_period_count_id" integer primary key autoincrement, "total_payment_count" integer, "payment_count" integer, "chance" real);
-CREATE TABLE "event_gacha" ("event_gacha_id" integer primary key autoincrement, "item_name" text, "item_rare_type" text, "item_type" text, "item_id" integer, "event_code" text, "event_id" integer, "chance" real);
-CREATE TABLE "general_config" ("general_config_id" integer primary key autoincrement, "max_trader_spot" integer, "getcha_gem_amount" integer, "coin_getcha_duplicate_learning" integer, "gem_getcha_duplicate_learning" integer, "tap_event_duration" integer, "tap_event_reward_gem_amount" integer, "tap_event_reward_token_amount" integer, "tap_event_learning_multiplier" real, "learning_tap_count_min" integer, "learning_tap_count_max" integer, "mail_cooldown_time" integer, "decoration_trader_period" integer, "decoration_trader_cooldown_time" integer, "recommend_trader_period" integer, "recommend_trader_cooldown_time" integer, "offline_vault_cap_multiplier" real, "news_cooldown_time" integer, "ads_gem_cooldown_time" integer, "player_disable_period" integer, "distinct_trader_count" integer, "bail_normal_require_gem_multiplier" real, "bail_premium_require_gem_multiplier" real, "police_success_normal_reward_gem" integer, "police_success_premium_reward_gem" integer, "police_success_count" integer, "mail_coin_min_value" integer, "facebook_gem_gain" integer, "event_start_gacha_requirement" integer, "five_star_gem_gacha_duplicate_token" integer, "four_star_gem_gacha_duplicate_token" integer, "event_gacha_unique_min" integer, "event_gacha_unique_max" integer, "token_gacha_duplicate_gem" integer, "offline_vault_cap_percentage" real, "mail_coin_cap" integer, "daily_bonus_player_custom_duplicate_token" integer, "gem_tap_count_min" integer, "gem_tap_count_max" integer, "token_tap_count_min" integer, "token_tap_count_max" integer, "base_trader_gem_trade_chance" real, "index_chart_refresh_interval" integer, "index_trading_success_count" integer, "index_trading_success_token_reward" integer, "index_trading_refresh_learning_cost_per_minute" integer, "lend_success_count" integer, "lend_success_token_reward" integer, "min_default_rate" real, "max_default_rate" real, "lender_refresh_heart_spend" integer, "lend_chart_refresh_interval" integer, "decoration_trader_max_coin_multiplier" real, "new_event" integer, "actual_buffer" real, "max_trade_chance" real, "quest_refresh_time" integer);
-CREATE TABLE "historical_default_config" ("historical_default_config_id" integer primary key autoincrement, "historical_default_rate" real, "default_rate" real);
-CREATE TABLE "index_chart_pattern" ("index_chart_pattern_id" integer primary key autoincrement, "pattern_id" integer, "pattern_type" text, "index_price" integer, "price_flat_chance" real, "change_price_unit" integer, "max_unit_change" integer, "price_rise_chance" real, "pattern_count" integer, "chart_type" text);
-CREATE TABLE "index_company" ("index_company_id" integer primary key autoincrement, "company_name" text, "company_description" text, "min_target_refresh_count" integer, "max_target_refresh_count" integer, "unlock_currency_type" text, "unlock_amount" integer, "price_multiplier" real, "max_lot" integer, "icon" text, "cooldown_time" integer, "upgrade_skill_id" integer, "recover_gem" integer, "sequence" integer);
-CREATE TABLE "index_recommendation_config" ("index_recommendation_config_id" integer primary key autoincrement, "index_company_id" integer, "index_trading_price" integer, "target_price_refresh_count" integer, "target_index_price" integer, "high_bonus" real, "low_bonus" real, "bonus_currency_type" text, "appear_chance" real, "win_bonus" real);
-CREATE TABLE "initial_config" ("initial_config_id" integer primary key autoincrement, "initial_coin" integer, "initial_gem" integer, "initial_learning" integer, "first_getcha_trader_id" integer, "initial_tap_event_require_amount" integer, "initial_trader_investment_profit_count" integer, "world_map_id" integer);
-CREATE TABLE "interest_default_config" ("interest_default_config_id" integer primary key autoincrement, "lender_class_type" integer, "interest_rate" integer, "lend_period" text, "max_default_rate" real, "min_default_rate" real, "recover_currency" text, "recover_amount" integer);
-CREATE TABLE "investor" ("investor_id" integer primary key autoincrement, "investor_name" text, "unlock_world_mapId" integer, "tap_event_jump" integer, "image_name" text, "currency_type" text, "min_tap_event_jump" integer, "max_tap_event_jump" integer);
-CREATE TABLE "lend_chart_pattern" ("lend_chart_pattern_id" integer primary key autoincrement, "pattern_id" integer, "pattern_type" text, "index_price" integer, "price_flat_chance" real, "change_price_unit" integer, "max_unit_change" integer, "price_rise_chance" real, "pattern_count" integer, "chart_type" text);
-CREATE TABLE "lender" ("lender_id" integer primary key autoincrement, "lender_name" text, "lender_class_type" integer, "lend_period" text, "display_chance" real);
-CREATE TABLE "lender_class_type_unlock" ("lender_class_type" integer primary key autoincrement, "lender_class_name" text, "lender_class_description" text, "requirement_type" text, "requirement_amount" integer);
-CREATE TABLE "lender_config" ("lender_config_id" integer primary key autoincrement, "currency" text, "lender_class_type" integer, "chance" real, "lend_period" text, "min_lend_amount" integer, "investment_cap" integer, "min_lend_portion" real, "max_lend_portion" real, "min_period_count" integer, "max_period_count" integer, "interest_return_period" integer);
-CREATE TABLE "lender_dialogue" ("lender_dialogue_id" integer primary key autoincrement, "lender_id" integer, "TextType" text, "Text" text);
-CREATE TABLE "lender_refresh" ("lender_refresh_id" integer primary key autoincrement, "popularity" integer, "refresh_time" integer);
-CREATE TABLE "mail" ("mail_id" integer primary key autoincrement, "description" text, "mail_type" text, "watch_ads" integer, "amount" real, "duration" integer, "chance" real, "unique" integer);
-CREATE TABLE "news" ("news_id" integer primary key autoincrement, "description" text, "news_type" text, "investment_id" integer, "price_change_factor" integer);
-CREATE TABLE "news_config" ("news_config_id" integer primary key autoincrement, "news_type" text, "chance" real);
-CREATE TABLE "npc_text" ("npc_text_id" integer primary key autoincrement, "trader_id" integer, "npc_text_type" text, "text" text);
-CREATE TABLE "player_custom" ("player_custom_id" integer primary key autoincrement, "sequence" integer, "item_name" text, "gender" text, "type" text, "skill_id" integer, "skill_amount" real, "skill_rank" integer, "unlock_type" text, "unlock_value" text, "image_name" text);
-CREATE TABLE "player_investment" ("player_investment_id" integer primary key autoincrement, "investment_name" text, "investment_description" text, "icon" text, "investment_type" text, "unlock_currency_type" text, "unlock_currency_amount" integer, "max_price" real, "min_price" real, "accuracy_price" real, "change_price_unit" real, "lot" integer, "max_lot" integer, "max_coin_portion" real, "investment_refresh_time" integer, "world_map_id" integer);
-CREATE TABLE "player_investment_pattern" ("player_investment_pattern_id" integer primary key autoincrement, "investment_id" integer, "pattern" integer, "accuracy" real, "change_price_bound" integer, "count" integer);
-CREATE TABLE "police_config" ("police_config_id" integer primary key autoincrement, "trader_count" integer, "police_standby_count" integer, "police_active_min_count" integer, "police_active_max_count" integer, "police_leave_min_count" integer, "police_leave_max_count" integer, "bribery_min_coin_portion" real, "bribery_max_coin_portion" real, "bribery_min_success_chance" real, "bribery_max_success_chance" real, "jail_time" integer, "fail_bribery_jail_time" integer);
-CREATE TABLE "quest" ("quest_id" integer primary key, "type" text, "location" integer, "coin_unlock" integer, "task_group_id" integer, "reward_type" text, "reward_amount" integer, "reward_amount_2" integer);
-CREATE TABLE "skill" ("skill_id" integer primary key autoincrement, "name" text, "description" text, "require_skill_id" integer, "require_skill_level" integer, "require_competition_id" integer, "skill_type" text, "icon" text, "display_location" text);
-CREATE TABLE "skill_upgrade" ("skill_upgrade_id" integer primary key autoincrement, "skill_id" integer, "level" integer, "currency_type" text, "currency_cost" integer, "amount" real, "duration" integer, "cooldown_time" integer);
-CREATE TABLE "store_product" ("store_product_id" integer primary key autoincrement, "name" text, "product_type" text, "duration" integer, "amount" integer, "bonus" text, "description" text, "sku" text, "purchase_type" text, "purchase_cost" real, "icon" text, "bundle_duration" integer, "bundle_value" text, "sequence" integer, "is_enabled" integer, "purchase_cooldown" integer);
-CREATE TABLE "store_product_bundle" ("store_product_bundle_id" integer primary key autoincrement, "store_product_id" integer, "currency_type" text, "amount" integer, "trader_id" integer, "decoration_id" integer);
-CREATE TABLE "tap_event" ("tap_event_id" integer primary key autoincrement, "sequence" integer, "coin_tap_multiplier" integer, "trader_earn_coin_multiplier" integer, "cooldown_portion_1" real, "cooldown_multiplier_1" real, "cooldown_portion_2" real, "cooldown_multiplier_2" real, "cooldown_portion_3" real, "cooldown_multiplier_3" real, "cooldown_time" integer);
-CREATE TABLE "tap_event_new" ("tap_event_new_id" integer primary key autoincrement, "coin_tap_requirement" integer, "max_jump_bound" integer, "min_rand_cool_down_time" integer, "max_rand_cool_down_time" real);
-CREATE TABLE "tap_sequence" ("tap_sequence_id" integer primary key autoincrement, "sequence" integer, "gem_min_tap_count" integer, "gem_max_tap_count" integer, "token_min_tap_count" integer, "token_max_tap_count" integer, "gem_reward_amount" integer, "token_reward_amount" integer);
-CREATE TABLE "task_group" ("task_group_id" integer primary key, "group_id" integer, "task_id" integer, "type" text, "type_id_1" integer, "type_id_2" integer, "task_amount" real);
-CREATE TABLE "task_list" ("task_id" integer primary key, "task_type" text);
-CREATE TABLE "trader" ("trader_id" integer primary key autoincrement, "name" text, "description" text, "trader_type" text, "trader_grade" text, "trader_rank" integer, "platform" text, "body" text, "max_level" integer, "getcha_chance" real, "base_accuracy" real, "base_earn_coin" integer, "earn_coin_period" integer, "earn_learning_period" integer, "frenzy_coin_per_second" integer, "trade_success_reward_chance" real, "trade_success_reward_currency_type" text, "trade_success_reward_currency_amount" integer, "trade_success_learning_multiplier" real, "trade_fail_learning_multiplier" real, "trade_fail_disable_period" integer, "movement_speed" real, "teleport" integer, "recommend_gem" integer, "recommend_dialog" text, "unlock_world_map_id" integer);
-CREATE TABLE "trader_config" ("trader_config_id" integer primary key autoincrement, "active_trader_count" integer, "next_buy_recommend_time" integer, "next_sell_recommend_time" integer, "trader_sleep_cooldown_time" integer, "premium_frenzy_chance" real, "normal_frenzy_chance" real, "investor_tap_event_add" integer, "marginal_trade_cool_down_time" real);
-CREATE TABLE "trader_dialog" ("trader_dialog_id" integer primary key autoincrement, "trader_id" integer, "trader_dialog_type" text, "dialog" text);
-CREATE TABLE "trader_getcha" ("trader_getcha_id" integer primary key autoincrement, "currency_type" text, "trader_rank" integer, "chance" real);
-CREATE TABLE "trader_getcha_config" ("trader_getcha_config_id" integer primary key autoincrement, "coin_getcha_count" integer, "trader_getcha_coin" integer, "world_map_id" integer);
-CREATE TABLE "trader_investment" ("trader_investment_id" integer primary key autoincrement, "investment_name" text, "icon" text, "investment_type" text, "currency_type" text, "max_price" real, "min_price" real, "change_price_unit" real, "lot" integer, "max_total_price" integer, "max_total_price_reduce_portion" real, "investment_recommend_time" integer, "world_map_id" integer, "tid" text);
-CREATE TABLE "trader_investment_config" ("trader_investment_config_id" integer primary key autoincrement, "investment_type" text, "currency_type" text, "trader_rank" integer, "buy_accuracy" real, "sell_accuracy" real, "buy_change_price_unit_multiplier" integer, "sell_change_price_unit_multiplier" integer, "coin_portion_buy_multiplier" real, "coin_portion_sell_multiplier" real, "investment_duration" integer, "min_portion" real, "max_portion" real, "min_marginal_portion" real, "max_marginal_portion" real, "recover_gem" integer, "world_map_id" integer);
-CREATE TABLE "trader_skill" ("trader_skill_id" integer primary key autoincrement, "trader_id" integer, "skill_id" integer, "skill_name" text, "skill_unlock_level" integer, "amount" real);
-CREATE TABLE "trader_upgrade" ("trader_upgrade_id" integer primary key autoincrement, "trader_rank" integer, "level" integer, "earn_coin" integer, "accuracy" real, "upgrade_currency_type" text, "upgrade_currency_cost" integer, "world_map_id" integer);
-CREATE TABLE "translation" ("en" text primary key, "zhtw" text, "zhcn" text);
-CREATE TABLE "translation_new" ("translation_id" integer primary key autoincrement, "key" text, "eng" text, "cn" text, "zh" text, "jp" text);
-CREATE TABLE "world_map" ("world_map_id" integer primary key autoincrement, "sequence" integer, "location" text, "unlock_By_world_may_id_currency" integer, "unlock_currency" text, "unlock_requirement" text, "unlock_amount" integer, "gain_key_target" integer, "difficulty" text, "icon_name" text, "min_gem_investment_cap" integer, "max_gem_investment_cap" integer, "min_trader_investment_cap" integer, "max_trader_investment_cap" integer, "initial_trader_id" integer, "default" integer, "display_name" text, "is_hidden" integer, "info_investor_dialog" text, "info_feature_title" text, "info_feature_description" text);
-INSERT INTO general_config DEFAULT VALUES;
+-- app.gamedata: the game's configuration (read-only). Built into a SQLite file by the build:
+--   sqlite3 app.gamedata < app.gamedata.sql
+-- The game ATTACHes it to user.gamedata as AppGamedata; no table here may also be in user.gamedata.
+-- Table and column names are exactly those of the [Table]/[Column] attributes in src/TTB/Models/DB
+-- (odd spellings kept: unlock_By_world_may_id_currency, unlock_world_mapId, "prerequisite_quest_id ",
+-- TextType/Text, decoration_gem_spend ...). Values are made up for this project and kept small so a
+-- tester reaches every feature within minutes.
+--
+-- Translation keys built by the game (English rows in translation_new below):
+--   fixed in the code: LocationName{map}, InfoInvestorDialogue{map}, InfoFeatureTitle{map},
+--   InfoFeatureDescription{map}, InvestorName{id}, DecorationName{id}, DecorationSellDialog{id},
+--   News{id}, MailBuffDescription{id}, EventName{event}, IndexCompany{id}, IndexCompanyDescription{id},
+--   LenderName{id}, LenderClassName{n}, LenderClassDescription{n}, Lender{BorrowDialogue|PaymentSuccess|
+--   PaymentFail}{id}, NpcText{type}, SkillDescription{id}, DecorationDescription{Coin|Gem|Learning|Token};
+--   for business classes that are not in the tree (their DB name/description columns are not mapped), the
+--   same pattern: TraderName{id}, TraderDescription{id}, TraderRecommendDialog{id}, SkillName{id}
+--   (also TraderSkill.SkillName, by skill_id), StoreProductName{id}, StoreProductDescription{id},
+--   PlayerCustomName{id}, UI_PlayerCustom_{type} (PlayerCustom.TypeKey), PlayerInvestmentName{id},
+--   PlayerInvestmentDescription{id}, QuestTitle{quest_id}, TraderDialog{Buy|SellProfit|SellLoss}{traderId}
+--   (TraderDialogType.GetDialogKey), Task{TaskId name}; keys stored in columns: trader_investment.tid,
+--   bubble_text.bubble_text_key, achievement.achievement_title_id.
+
+CREATE TABLE achievement (achievement_id integer primary key autoincrement, social_achievement_id text, title text, rating integer, achievement_type text, icon text, background_icon text, amount integer, reward_type text, reward_amount integer, new_player_only integer, achievement_title_id text);
+CREATE TABLE bubble_text (bubble_text_id integer primary key autoincrement, bubble_text_key text, bubble_text_type text, bubble_character_type text, trader_id integer, "text" text);
+CREATE TABLE daily_bonus (daily_bonus_id integer primary key autoincrement, group_id integer, day integer, reward_type text, reward_id integer, reward_id_female integer, reward_amount integer);
+CREATE TABLE decoration (decoration_id integer primary key autoincrement, prefab_id integer, sequence integer, name text, description text, sell_dialog text, decoration_type text, can_remove integer, "default" integer, trader_only integer, image text, prefab text, currency_type text, currency_amount integer, min_discount real, max_discount real, earn_currency_type text, earn_currency_amount integer, earn_cooldown_time integer, decoration_trader_chance real, theme_id integer, skill_id integer, skill_amount real, skill_rank integer, world_map_id integer, new_player_only integer);
+CREATE TABLE default_period_count (default_period_count_id integer primary key autoincrement, total_payment_count integer, payment_count integer, chance real);
+CREATE TABLE event_gacha (event_gacha_id integer primary key autoincrement, item_name text, item_rare_type text, item_type text, item_id integer, event_code text, event_id integer, chance real);
+CREATE TABLE general_config (general_config_id integer primary key autoincrement, max_trader_spot integer, getcha_gem_amount integer, coin_getcha_duplicate_learning integer, gem_getcha_duplicate_learning integer, tap_event_duration integer, tap_event_reward_gem_amount integer, tap_event_reward_token_amount integer, tap_event_learning_multiplier real, learning_tap_count_min integer, learning_tap_count_max integer, mail_cooldown_time integer, decoration_trader_period integer, decoration_trader_cooldown_time integer, recommend_trader_period integer, recommend_trader_cooldown_time integer, offline_vault_cap_multiplier real, news_cooldown_time integer, ads_gem_cooldown_time integer, player_disable_period integer, distinct_trader_count integer, bail_normal_require_gem_multiplier real, bail_premium_require_gem_multiplier real, police_success_normal_reward_gem integer, police_success_premium_reward_gem integer, police_success_count integer, mail_coin_min_value integer, facebook_gem_gain integer, event_start_gacha_requirement integer, five_star_gem_gacha_duplicate_token integer, four_star_gem_gacha_duplicate_token integer, event_gacha_unique_min integer, event_gacha_unique_max integer, token_gacha_duplicate_gem integer, offline_vault_cap_percentage real, mail_coin_cap integer, daily_bonus_player_custom_duplicate_token integer, gem_tap_count_min integer, gem_tap_count_max integer, token_tap_count_min integer, token_tap_count_max integer, base_trader_gem_trade_chance real, index_chart_refresh_interval integer, index_trading_success_count integer, index_trading_success_token_reward integer, index_trading_refresh_learning_cost_per_minute integer, lend_success_count integer, lend_success_token_reward integer, min_default_rate real, max_default_rate real, lender_refresh_heart_spend integer, lend_chart_refresh_interval integer, decoration_trader_max_coin_multiplier real, new_event integer, actual_buffer real, max_trade_chance real, quest_refresh_time integer);
+CREATE TABLE historical_default_config (historical_default_config_id integer primary key autoincrement, historical_default_rate real, default_rate real);
+CREATE TABLE index_chart_pattern (index_chart_pattern_id integer primary key autoincrement, pattern_id integer, pattern_type text, index_price integer, price_flat_chance real, change_price_unit integer, max_unit_change integer, price_rise_chance real, pattern_count integer, chart_type text);
+CREATE TABLE index_company (index_company_id integer primary key autoincrement, company_name text, company_description text, min_target_refresh_count integer, max_target_refresh_count integer, unlock_currency_type text, unlock_amount integer, price_multiplier real, max_lot integer, icon text, cooldown_time integer, upgrade_skill_id integer, recover_gem integer, sequence integer);
+CREATE TABLE index_recommendation_config (index_recommendation_config_id integer primary key autoincrement, index_company_id integer, index_trading_price integer, target_price_refresh_count integer, target_index_price integer, high_bonus real, low_bonus real, bonus_currency_type text, appear_chance real, win_bonus real);
+CREATE TABLE initial_config (initial_config_id integer primary key autoincrement, initial_coin integer, initial_gem integer, initial_learning integer, first_getcha_trader_id integer, initial_tap_event_require_amount integer, initial_trader_investment_profit_count integer, world_map_id integer);
+CREATE TABLE interest_default_config (interest_default_config_id integer primary key autoincrement, lender_class_type integer, interest_rate integer, lend_period text, max_default_rate real, min_default_rate real, recover_currency text, recover_amount integer);
+CREATE TABLE investor (investor_id integer primary key autoincrement, investor_name text, unlock_world_mapId integer, tap_event_jump integer, image_name text, currency_type text, min_tap_event_jump integer, max_tap_event_jump integer);
+CREATE TABLE lend_chart_pattern (lend_chart_pattern_id integer primary key autoincrement, pattern_id integer, pattern_type text, index_price integer, price_flat_chance real, change_price_unit integer, max_unit_change integer, price_rise_chance real, pattern_count integer, chart_type text);
+CREATE TABLE lender (lender_id integer primary key autoincrement, lender_name text, lender_class_type integer, lend_period text, display_chance real);
+CREATE TABLE lender_class_type_unlock (lender_class_type integer primary key autoincrement, lender_class_name text, lender_class_description text, requirement_type text, requirement_amount integer);
+CREATE TABLE lender_config (lender_config_id integer primary key autoincrement, currency text, lender_class_type integer, chance real, lend_period text, min_lend_amount integer, investment_cap integer, min_lend_portion real, max_lend_portion real, min_period_count integer, max_period_count integer, interest_return_period integer);
+CREATE TABLE lender_dialogue (lender_dialogue_id integer primary key autoincrement, lender_id integer, TextType text, "Text" text);
+CREATE TABLE lender_refresh (lender_refresh_id integer primary key autoincrement, popularity integer, refresh_time integer);
+CREATE TABLE mail (mail_id integer primary key autoincrement, description text, mail_type text, watch_ads integer, amount real, duration integer, chance real, "unique" integer);
+CREATE TABLE news (news_id integer primary key autoincrement, description text, news_type text, investment_id integer, price_change_factor integer);
+CREATE TABLE news_config (news_config_id integer primary key autoincrement, news_type text, chance real);
+CREATE TABLE npc_text (npc_text_id integer primary key autoincrement, trader_id integer, npc_text_type text, "text" text);
+CREATE TABLE player_custom (player_custom_id integer primary key autoincrement, sequence integer, item_name text, gender text, type text, skill_id integer, skill_amount real, skill_rank integer, unlock_type text, unlock_value text, image_name text);
+CREATE TABLE player_investment (player_investment_id integer primary key autoincrement, investment_name text, investment_description text, icon text, investment_type text, unlock_currency_type text, unlock_currency_amount integer, max_price real, min_price real, accuracy_price real, change_price_unit real, lot integer, max_lot integer, max_coin_portion real, investment_refresh_time integer, world_map_id integer);
+CREATE TABLE player_investment_pattern (player_investment_pattern_id integer primary key autoincrement, investment_id integer, pattern integer, accuracy real, change_price_bound integer, count integer);
+CREATE TABLE police_config (police_config_id integer primary key autoincrement, trader_count integer, police_standby_count integer, police_active_min_count integer, police_active_max_count integer, police_leave_min_count integer, police_leave_max_count integer, bribery_min_coin_portion real, bribery_max_coin_portion real, bribery_min_success_chance real, bribery_max_success_chance real, jail_time integer, fail_bribery_jail_time integer);
+CREATE TABLE quest (quest_id integer primary key, type text, location integer, coin_unlock integer, "prerequisite_quest_id " integer, task_group_id integer, reward_type text, reward_amount integer, reward_amount_2 integer);
+CREATE TABLE skill (skill_id integer primary key autoincrement, name text, description text, require_skill_id integer, require_skill_level integer, require_competition_id integer, skill_type text, icon text, display_location text);
+CREATE TABLE skill_upgrade (skill_upgrade_id integer primary key autoincrement, skill_id integer, level integer, currency_type text, currency_cost integer, amount real, duration integer, cooldown_time integer);
+CREATE TABLE store_product (store_product_id integer primary key autoincrement, name text, product_type text, duration integer, amount integer, bonus text, description text, sku text, purchase_type text, purchase_cost real, icon text, bundle_duration integer, bundle_value text, sequence integer, is_enabled integer, purchase_cooldown integer);
+CREATE TABLE store_product_bundle (store_product_bundle_id integer primary key autoincrement, store_product_id integer, currency_type text, amount integer, trader_id integer, decoration_id integer);
+CREATE TABLE tap_event (tap_event_id integer primary key autoincrement, sequence integer, coin_tap_multiplier integer, trader_earn_coin_multiplier integer, cooldown_portion_1 real, cooldown_multiplier_1 real, cooldown_portion_2 real, cooldown_multiplier_2 real, cooldown_portion_3 real, cooldown_multiplier_3 real, cooldown_time integer);
+CREATE TABLE tap_event_new (tap_event_new_id integer primary key autoincrement, coin_tap_requirement integer, max_jump_bound integer, min_rand_cool_down_time integer, max_rand_cool_down_time real);
+CREATE TABLE tap_sequence (tap_sequence_id integer primary key autoincrement, sequence integer, gem_min_tap_count integer, gem_max_tap_count integer, token_min_tap_count integer, token_max_tap_count integer, gem_reward_amount integer, token_reward_amount integer);
+CREATE TABLE task_group (task_group_id integer primary key, group_id integer, task_id integer, type text, type_id_1 integer, type_id_2 integer, task_amount real);
+CREATE TABLE task_list (task_id integer primary key, task_type text);
+CREATE TABLE trader (trader_id integer primary key autoincrement, name text, description text, trader_type text, trader_grade text, trader_rank integer, platform text, body text, max_level integer, getcha_chance real, base_accuracy real, base_earn_coin integer, earn_coin_period integer, earn_learning_period integer, frenzy_coin_per_second integer, trade_success_reward_chance real, trade_success_reward_currency_type text, trade_success_reward_currency_amount integer, trade_success_learning_multiplier real, trade_fail_learning_multiplier real, trade_fail_disable_period integer, movement_speed real, teleport integer, recommend_gem integer, recommend_dialog text, unlock_world_map_id integer);
+CREATE TABLE trader_config (trader_config_id integer primary key autoincrement, active_trader_count integer, next_buy_recommend_time integer, next_sell_recommend_time integer, trader_sleep_cooldown_time integer, premium_frenzy_chance real, normal_frenzy_chance real, investor_tap_event_add integer, marginal_trade_cool_down_time real);
+CREATE TABLE trader_dialog (trader_dialog_id integer primary key autoincrement, trader_id integer, trader_dialog_type text, dialog text);
+CREATE TABLE trader_getcha (trader_getcha_id integer primary key autoincrement, currency_type text, trader_rank integer, chance real);
+CREATE TABLE trader_getcha_config (trader_getcha_config_id integer primary key autoincrement, coin_getcha_count integer, trader_getcha_coin integer, world_map_id integer);
+CREATE TABLE trader_investment (trader_investment_id integer primary key autoincrement, investment_name text, icon text, investment_type text, currency_type text, max_price real, min_price real, change_price_unit real, lot integer, max_total_price integer, max_total_price_reduce_portion real, investment_recommend_time integer, world_map_id integer, tid text);
+CREATE TABLE trader_investment_config (trader_investment_config_id integer primary key autoincrement, investment_type text, currency_type text, trader_rank integer, buy_accuracy real, sell_accuracy real, buy_change_price_unit_multiplier integer, sell_change_price_unit_multiplier integer, coin_portion_buy_multiplier real, coin_portion_sell_multiplier real, investment_duration integer, min_portion real, max_portion real, min_marginal_portion real, max_marginal_portion real, recover_gem integer, world_map_id integer);
+CREATE TABLE trader_skill (trader_skill_id integer primary key autoincrement, trader_id integer, skill_id integer, skill_name text, skill_unlock_level integer, amount real);
+CREATE TABLE trader_upgrade (trader_upgrade_id integer primary key autoincrement, trader_rank integer, level integer, earn_coin integer, accuracy real, upgrade_currency_type text, upgrade_currency_cost integer, world_map_id integer);
+CREATE TABLE translation (en text primary key, zhtw text, zhcn text);
+CREATE TABLE translation_new (translation_id integer primary key autoincrement, "key" text, eng text, cn text, zh text, jp text);
+CREATE TABLE world_map (world_map_id integer primary key autoincrement, sequence integer, location text, unlock_By_world_may_id_currency integer, unlock_currency text, unlock_requirement text, unlock_amount integer, gain_key_target integer, difficulty text, icon_name text, min_gem_investment_cap integer, max_gem_investment_cap integer, min_trader_investment_cap integer, max_trader_investment_cap integer, initial_trader_id integer, "default" integer, display_name text, is_hidden integer, info_investor_dialog text, info_feature_title text, info_feature_description text);
+
+-- Single row (the code reads the first). Times are seconds. max_trader_spot 10 = desk spots of the scene;
+-- distinct_trader_count 1 keeps GetGetchaTrader from filtering to an empty not-owned list.
+-- offline_vault_cap_percentage is a percent; bail/police/tap rewards are small so a tester sees them at once.
+INSERT INTO general_config (max_trader_spot, getcha_gem_amount, coin_getcha_duplicate_learning, gem_getcha_duplicate_learning, tap_event_duration, tap_event_reward_gem_amount, tap_event_reward_token_amount, tap_event_learning_multiplier, learning_tap_count_min, learning_tap_count_max, mail_cooldown_time, decoration_trader_period, decoration_trader_cooldown_time, recommend_trader_period, recommend_trader_cooldown_time, offline_vault_cap_multiplier, news_cooldown_time, ads_gem_cooldown_time, player_disable_period, distinct_trader_count, bail_normal_require_gem_multiplier, bail_premium_require_gem_multiplier, police_success_normal_reward_gem, police_success_premium_reward_gem, police_success_count, mail_coin_min_value, facebook_gem_gain, event_start_gacha_requirement, five_star_gem_gacha_duplicate_token, four_star_gem_gacha_duplicate_token, event_gacha_unique_min, event_gacha_unique_max, token_gacha_duplicate_gem, offline_vault_cap_percentage, mail_coin_cap, daily_bonus_player_custom_duplicate_token, gem_tap_count_min, gem_tap_count_max, token_tap_count_min, token_tap_count_max, base_trader_gem_trade_chance, index_chart_refresh_interval, index_trading_success_count, index_trading_success_token_reward, index_trading_refresh_learning_cost_per_minute, lend_success_count, lend_success_token_reward, min_default_rate, max_default_rate, lender_refresh_heart_spend, lend_chart_refresh_interval, decoration_trader_max_coin_multiplier, new_event, actual_buffer, max_trade_chance, quest_refresh_time) VALUES
+ (10, 30, 5, 10, 30, 2, 1, 0.5, 10, 20, 60, 60, 120, 60, 120, 1.0, 30, 120, 10, 1, 1.0, 2.0, 2, 5, 3, 100, 5, 1, 3, 1, 1, 2, 5, 50.0, 100000, 1, 30, 50, 60, 90, 0.2, 10, 2, 2, 1, 2, 2, 0.05, 0.5, 1, 10, 1.0, 1, 0.1, 0.9, 120);
+
+-- One row (InitialConfig = First()); trader 101 is the first coin hire and the tutorial trader.
+INSERT INTO initial_config (initial_coin, initial_gem, initial_learning, first_getcha_trader_id, initial_tap_event_require_amount, initial_trader_investment_profit_count, world_map_id) VALUES
+ (500, 50, 20, 101, 10, 3, 1);
+
+-- Maps 1-5 (ids as IXNETEC.Business.WorldMap: US, Japan, Spooky, Egypt, England); map 1 is the default.
+-- Map N>1 unlocks with unlock_amount coins earned on map N-1 (unlock_By_world_may_id_currency) plus the key
+-- (WorldMap.UnlockWorldKeyAmount); gain_key_target = coins on that map that earn the key. display_name and info_*
+-- are not mapped (keys LocationName{id}, InfoInvestorDialogue{id}, InfoFeatureTitle{id}, InfoFeatureDescription{id}).
+INSERT INTO world_map (world_map_id, sequence, location, unlock_By_world_may_id_currency, unlock_currency, unlock_requirement, unlock_amount, gain_key_target, difficulty, icon_name, min_gem_investment_cap, max_gem_investment_cap, min_trader_investment_cap, max_trader_investment_cap, initial_trader_id, "default", is_hidden) VALUES
+ (1, 1, 'US', 0, '', 'Coin', 0, 5000, 'Easy', 'icon_us', 5, 20, 500, 5000, 101, 1, 0),
+ (2, 2, 'Japan', 1, 'Coin', 'Coin', 4000, 10000, 'Easy', 'icon_japan', 5, 20, 500, 10000, 111, 0, 0),
+ (3, 3, 'Spooky', 2, 'Coin', 'Coin', 6000, 15000, 'Medium', 'icon_spooky', 5, 20, 500, 15000, 121, 0, 0),
+ (4, 4, 'Egypt', 3, 'Coin', 'Coin', 8000, 20000, 'Medium', 'icon_egypt', 5, 20, 500, 20000, 131, 0, 0),
+ (5, 5, 'England', 4, 'Coin', 'Coin', 10000, 25000, 'Hard', 'icon_england', 5, 20, 500, 25000, 141, 0, 0);
+
+-- Map 1: 101-107 (101 = first hire, TutorialView reads its base_accuracy); maps 2-5: ids 1M1-1M5 (M = map-1), one per rank 1-5,
+-- so every trader_getcha rank has a trader on every map. Ranks 1-3 Normal, 4-5 Premium. Platform '' (all platforms).
+-- recommend_gem > 0 = visiting-trader offer. 151 is the event-1 gacha trader. name/description/recommend_dialog/teleport are not mapped
+-- (keys TraderName{id}, TraderDescription{id}, TraderRecommendDialog{id}).
+INSERT INTO trader (trader_id, trader_type, trader_grade, trader_rank, platform, body, max_level, getcha_chance, base_accuracy, base_earn_coin, earn_coin_period, earn_learning_period, frenzy_coin_per_second, trade_success_reward_chance, trade_success_reward_currency_type, trade_success_reward_currency_amount, trade_success_learning_multiplier, trade_fail_learning_multiplier, trade_fail_disable_period, movement_speed, recommend_gem, unlock_world_map_id) VALUES
+ (101, 'Analyst', 'Normal', 1, '', 'body_101', 3, 0.0, 0.45, 5, 5, 10, 2, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 1),
+ (102, 'Clerk', 'Normal', 1, '', 'body_102', 3, 0.0, 0.45, 5, 5, 10, 2, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 1),
+ (103, 'Broker', 'Normal', 2, '', 'body_103', 3, 0.0, 0.5, 10, 5, 10, 4, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 1),
+ (104, 'Broker', 'Normal', 3, '', 'body_104', 3, 0.0, 0.55, 15, 5, 10, 6, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 1),
+ (105, 'Fund Manager', 'Premium', 4, '', 'body_105', 3, 0.0, 0.6000000000000001, 20, 5, 10, 8, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 20, 1),
+ (106, 'Fund Manager', 'Premium', 4, '', 'body_106', 3, 0.0, 0.6000000000000001, 20, 5, 10, 8, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 20, 1),
+ (107, 'Tycoon', 'Premium', 5, '', 'body_107', 3, 0.0, 0.65, 25, 5, 10, 10, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 40, 1),
+ (111, 'Clerk', 'Normal', 1, '', 'body_111', 3, 0.0, 0.45, 5, 5, 10, 2, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 2),
+ (112, 'Analyst', 'Normal', 2, '', 'body_112', 3, 0.0, 0.5, 10, 5, 10, 4, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 2),
+ (113, 'Broker', 'Normal', 3, '', 'body_113', 3, 0.0, 0.55, 15, 5, 10, 6, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 2),
+ (114, 'Fund Manager', 'Premium', 4, '', 'body_114', 3, 0.0, 0.6000000000000001, 20, 5, 10, 8, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 20, 2),
+ (115, 'Tycoon', 'Premium', 5, '', 'body_115', 3, 0.0, 0.65, 25, 5, 10, 10, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 2),
+ (121, 'Clerk', 'Normal', 1, '', 'body_121', 3, 0.0, 0.45, 5, 5, 10, 2, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 3),
+ (122, 'Analyst', 'Normal', 2, '', 'body_122', 3, 0.0, 0.5, 10, 5, 10, 4, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 3),
+ (123, 'Broker', 'Normal', 3, '', 'body_123', 3, 0.0, 0.55, 15, 5, 10, 6, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 3),
+ (124, 'Fund Manager', 'Premium', 4, '', 'body_124', 3, 0.0, 0.6000000000000001, 20, 5, 10, 8, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 20, 3),
+ (125, 'Tycoon', 'Premium', 5, '', 'body_125', 3, 0.0, 0.65, 25, 5, 10, 10, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 3),
+ (131, 'Clerk', 'Normal', 1, '', 'body_131', 3, 0.0, 0.45, 5, 5, 10, 2, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 4),
+ (132, 'Analyst', 'Normal', 2, '', 'body_132', 3, 0.0, 0.5, 10, 5, 10, 4, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 4),
+ (133, 'Broker', 'Normal', 3, '', 'body_133', 3, 0.0, 0.55, 15, 5, 10, 6, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 4),
+ (134, 'Fund Manager', 'Premium', 4, '', 'body_134', 3, 0.0, 0.6000000000000001, 20, 5, 10, 8, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 20, 4),
+ (135, 'Tycoon', 'Premium', 5, '', 'body_135', 3, 0.0, 0.65, 25, 5, 10, 10, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 4),
+ (141, 'Clerk', 'Normal', 1, '', 'body_141', 3, 0.0, 0.45, 5, 5, 10, 2, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 5),
+ (142, 'Analyst', 'Normal', 2, '', 'body_142', 3, 0.0, 0.5, 10, 5, 10, 4, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 5),
+ (143, 'Broker', 'Normal', 3, '', 'body_143', 3, 0.0, 0.55, 15, 5, 10, 6, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 5),
+ (144, 'Fund Manager', 'Premium', 4, '', 'body_144', 3, 0.0, 0.6000000000000001, 20, 5, 10, 8, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 20, 5),
+ (145, 'Tycoon', 'Premium', 5, '', 'body_145', 3, 0.0, 0.65, 25, 5, 10, 10, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 5),
+ (151, 'Event Star', 'Premium', 4, '', 'body_151', 3, 0.0, 0.6000000000000001, 20, 5, 10, 8, 0.2, 'Gem', 1, 1.0, 0.5, 10, 1.0, 0, 1);
+
+-- Per (world_map_id, trader_rank, level), levels 1-3 (max_level 3); upgrade_currency_cost = price to reach that level.
+INSERT INTO trader_upgrade (trader_rank, level, earn_coin, accuracy, upgrade_currency_type, upgrade_currency_cost, world_map_id) VALUES
+ (1, 1, 5, 0.0, 'Coin', 0, 1),
+ (1, 2, 7, 0.05, 'Coin', 400, 1),
+ (1, 3, 9, 0.1, 'Coin', 600, 1),
+ (2, 1, 8, 0.0, 'Coin', 0, 1),
+ (2, 2, 10, 0.05, 'Coin', 800, 1),
+ (2, 3, 12, 0.1, 'Coin', 1200, 1),
+ (3, 1, 11, 0.0, 'Coin', 0, 1),
+ (3, 2, 13, 0.05, 'Coin', 1200, 1),
+ (3, 3, 15, 0.1, 'Coin', 1800, 1),
+ (4, 1, 14, 0.0, 'Coin', 0, 1),
+ (4, 2, 16, 0.05, 'Coin', 1600, 1),
+ (4, 3, 18, 0.1, 'Coin', 2400, 1),
+ (5, 1, 17, 0.0, 'Coin', 0, 1),
+ (5, 2, 19, 0.05, 'Coin', 2000, 1),
+ (5, 3, 21, 0.1, 'Coin', 3000, 1),
+ (1, 1, 10, 0.0, 'Coin', 0, 2),
+ (1, 2, 14, 0.05, 'Coin', 800, 2),
+ (1, 3, 18, 0.1, 'Coin', 1200, 2),
+ (2, 1, 16, 0.0, 'Coin', 0, 2),
+ (2, 2, 20, 0.05, 'Coin', 1600, 2),
+ (2, 3, 24, 0.1, 'Coin', 2400, 2),
+ (3, 1, 22, 0.0, 'Coin', 0, 2),
+ (3, 2, 26, 0.05, 'Coin', 2400, 2),
+ (3, 3, 30, 0.1, 'Coin', 3600, 2),
+ (4, 1, 28, 0.0, 'Coin', 0, 2),
+ (4, 2, 32, 0.05, 'Coin', 3200, 2),
+ (4, 3, 36, 0.1, 'Coin', 4800, 2),
+ (5, 1, 34, 0.0, 'Coin', 0, 2),
+ (5, 2, 38, 0.05, 'Coin', 4000, 2),
+ (5, 3, 42, 0.1, 'Coin', 6000, 2),
+ (1, 1, 15, 0.0, 'Coin', 0, 3),
+ (1, 2, 21, 0.05, 'Coin', 1200, 3),
+ (1, 3, 27, 0.1, 'Coin', 1800, 3),
+ (2, 1, 24, 0.0, 'Coin', 0, 3),
+ (2, 2, 30, 0.05, 'Coin', 2400, 3),
+ (2, 3, 36, 0.1, 'Coin', 3600, 3),
+ (3, 1, 33, 0.0, 'Coin', 0, 3),
+ (3, 2, 39, 0.05, 'Coin', 3600, 3),
+ (3, 3, 45, 0.1, 'Coin', 5400, 3),
+ (4, 1, 42, 0.0, 'Coin', 0, 3),
+ (4, 2, 48, 0.05, 'Coin', 4800, 3),
+ (4, 3, 54, 0.1, 'Coin', 7200, 3),
+ (5, 1, 51, 0.0, 'Coin', 0, 3),
+ (5, 2, 57, 0.05, 'Coin', 6000, 3),
+ (5, 3, 63, 0.1, 'Coin', 9000, 3),
+ (1, 1, 20, 0.0, 'Coin', 0, 4),
+ (1, 2, 28, 0.05, 'Coin', 1600, 4),
+ (1, 3, 36, 0.1, 'Coin', 2400, 4),
+ (2, 1, 32, 0.0, 'Coin', 0, 4),
+ (2, 2, 40, 0.05, 'Coin', 3200, 4),
+ (2, 3, 48, 0.1, 'Coin', 4800, 4),
+ (3, 1, 44, 0.0, 'Coin', 0, 4),
+ (3, 2, 52, 0.05, 'Coin', 4800, 4),
+ (3, 3, 60, 0.1, 'Coin', 7200, 4),
+ (4, 1, 56, 0.0, 'Coin', 0, 4),
+ (4, 2, 64, 0.05, 'Coin', 6400, 4),
+ (4, 3, 72, 0.1, 'Coin', 9600, 4),
+ (5, 1, 68, 0.0, 'Coin', 0, 4),
+ (5, 2, 76, 0.05, 'Coin', 8000, 4),
+ (5, 3, 84, 0.1, 'Coin', 12000, 4),
+ (1, 1, 25, 0.0, 'Coin', 0, 5),
+ (1, 2, 35, 0.05, 'Coin', 2000, 5),
+ (1, 3, 45, 0.1, 'Coin', 3000, 5),
+ (2, 1, 40, 0.0, 'Coin', 0, 5),
+ (2, 2, 50, 0.05, 'Coin', 4000, 5),
+ (2, 3, 60, 0.1, 'Coin', 6000, 5),
+ (3, 1, 55, 0.0, 'Coin', 0, 5),
+ (3, 2, 65, 0.05, 'Coin', 6000, 5),
+ (3, 3, 75, 0.1, 'Coin', 9000, 5),
+ (4, 1, 70, 0.0, 'Coin', 0, 5),
+ (4, 2, 80, 0.05, 'Coin', 8000, 5),
+ (4, 3, 90, 0.1, 'Coin', 12000, 5),
+ (5, 1, 85, 0.0, 'Coin', 0, 5),
+ (5, 2, 95, 0.05, 'Coin', 10000, 5),
+ (5, 3, 105, 0.1, 'Coin', 15000, 5);
+
+-- One row per active trader count 0..max_trader_spot.
+INSERT INTO trader_config (active_trader_count, next_buy_recommend_time, next_sell_recommend_time, trader_sleep_cooldown_time, premium_frenzy_chance, normal_frenzy_chance, investor_tap_event_add, marginal_trade_cool_down_time) VALUES
+ (0, 10, 10, 120, 0.1, 0.05, 1, 30.0),
+ (1, 10, 10, 120, 0.1, 0.05, 1, 30.0),
+ (2, 10, 10, 120, 0.1, 0.05, 1, 30.0),
+ (3, 10, 10, 120, 0.1, 0.05, 1, 30.0),
+ (4, 10, 10, 120, 0.1, 0.05, 1, 30.0),
+ (5, 10, 10, 120, 0.1, 0.05, 1, 30.0),
+ (6, 10, 10, 120, 0.1, 0.05, 1, 30.0),
+ (7, 10, 10, 120, 0.1, 0.05, 1, 30.0),
+ (8, 10, 10, 120, 0.1, 0.05, 1, 30.0),
+ (9, 10, 10, 120, 0.1, 0.05, 1, 30.0),
+ (10, 10, 10, 120, 0.1, 0.05, 1, 30.0);
+
+-- Weighted draw per currency (chances add up to 1): coin hires ranks 1-3, gem hires ranks 4-5 (normal and premium).
+INSERT INTO trader_getcha (currency_type, trader_rank, chance) VALUES
+ ('Coin', 1, 0.6),
+ ('Coin', 2, 0.3),
+ ('Coin', 3, 0.1),
+ ('Gem', 4, 0.8),
+ ('Gem', 5, 0.2);
+
+-- Coin-hire price per map by coin hires done so far (0 = free, UI_Trader_Free); the row with the largest count <= the count applies.
+INSERT INTO trader_getcha_config (coin_getcha_count, trader_getcha_coin, world_map_id) VALUES
+ (0, 0, 1),
+ (1, 300, 1),
+ (2, 1000, 1),
+ (3, 3000, 1),
+ (0, 0, 2),
+ (1, 600, 2),
+ (2, 2000, 2),
+ (3, 6000, 2),
+ (0, 0, 3),
+ (1, 900, 3),
+ (2, 3000, 3),
+ (3, 9000, 3),
+ (0, 0, 4),
+ (1, 1200, 4),
+ (2, 4000, 4),
+ (3, 12000, 4),
+ (0, 0, 5),
+ (1, 1500, 5),
+ (2, 5000, 5),
+ (3, 15000, 5);
+
+-- Trader skills: 212 team accuracy, 218 wakes sleeping traders, 228 margin trade (borrow portion), 237 index trade on map 3,
+-- 238 higher target price. skill_name not mapped (key SkillName{skill_id}).
+INSERT INTO trader_skill (trader_id, skill_id, skill_name, skill_unlock_level, amount) VALUES
+ (103, 212, '', 2, 10.0),
+ (105, 218, '', 1, 1.0),
+ (112, 228, '', 1, 0.5),
+ (123, 237, '', 1, 1.0),
+ (107, 238, '', 1, 0.5);
+
+-- dialog holds the translation key (same pattern as TraderDialogType.GetDialogKey: TraderDialog{type}{traderId}).
+INSERT INTO trader_dialog (trader_id, trader_dialog_type, dialog) VALUES
+ (101, 'Buy', 'TraderDialogBuy101'),
+ (101, 'SellProfit', 'TraderDialogSellProfit101'),
+ (101, 'SellLoss', 'TraderDialogSellLoss101'),
+ (105, 'Buy', 'TraderDialogBuy105'),
+ (105, 'SellProfit', 'TraderDialogSellProfit105'),
+ (105, 'SellLoss', 'TraderDialogSellLoss105');
+
+-- Per map a coin stock, a coin bond and a gem artifact; tid = translation key of the name.
+INSERT INTO trader_investment (trader_investment_id, investment_name, icon, investment_type, currency_type, min_price, max_price, change_price_unit, lot, max_total_price, max_total_price_reduce_portion, investment_recommend_time, world_map_id, tid) VALUES
+ (1, '', 'stock_icon', 'Stock', 'Coin', 10.0, 20.0, 1.0, 10, 100000, 0.5, 30, 1, 'TraderInvestment1'),
+ (2, '', 'bond_icon', 'Bond', 'Coin', 50.0, 60.0, 1.0, 5, 100000, 0.5, 30, 1, 'TraderInvestment2'),
+ (3, '', 'artifact_icon', 'Artifact', 'Gem', 1.0, 3.0, 1.0, 1, 100000, 0.5, 30, 1, 'TraderInvestment3'),
+ (4, '', 'stock_icon', 'Stock', 'Coin', 20.0, 40.0, 2.0, 10, 200000, 0.5, 30, 2, 'TraderInvestment4'),
+ (5, '', 'bond_icon', 'Bond', 'Coin', 100.0, 120.0, 2.0, 5, 200000, 0.5, 30, 2, 'TraderInvestment5'),
+ (6, '', 'artifact_icon', 'Artifact', 'Gem', 2.0, 6.0, 2.0, 1, 200000, 0.5, 30, 2, 'TraderInvestment6'),
+ (7, '', 'stock_icon', 'Stock', 'Coin', 30.0, 60.0, 3.0, 10, 300000, 0.5, 30, 3, 'TraderInvestment7'),
+ (8, '', 'bond_icon', 'Bond', 'Coin', 150.0, 180.0, 3.0, 5, 300000, 0.5, 30, 3, 'TraderInvestment8'),
+ (9, '', 'artifact_icon', 'Artifact', 'Gem', 3.0, 9.0, 3.0, 1, 300000, 0.5, 30, 3, 'TraderInvestment9'),
+ (10, '', 'stock_icon', 'Stock', 'Coin', 40.0, 80.0, 4.0, 10, 400000, 0.5, 30, 4, 'TraderInvestment10'),
+ (11, '', 'bond_icon', 'Bond', 'Coin', 200.0, 240.0, 4.0, 5, 400000, 0.5, 30, 4, 'TraderInvestment11'),
+ (12, '', 'artifact_icon', 'Artifact', 'Gem', 4.0, 12.0, 4.0, 1, 400000, 0.5, 30, 4, 'TraderInvestment12'),
+ (13, '', 'stock_icon', 'Stock', 'Coin', 50.0, 100.0, 5.0, 10, 500000, 0.5, 30, 5, 'TraderInvestment13'),
+ (14, '', 'bond_icon', 'Bond', 'Coin', 250.0, 300.0, 5.0, 5, 500000, 0.5, 30, 5, 'TraderInvestment14'),
+ (15, '', 'artifact_icon', 'Artifact', 'Gem', 5.0, 15.0, 5.0, 1, 500000, 0.5, 30, 5, 'TraderInvestment15');
+
+-- One config per (map, investment type, currency, trader rank); accuracy 0 so every trader matches for buy and sell.
+INSERT INTO trader_investment_config (investment_type, currency_type, trader_rank, buy_accuracy, sell_accuracy, buy_change_price_unit_multiplier, sell_change_price_unit_multiplier, coin_portion_buy_multiplier, coin_portion_sell_multiplier, investment_duration, min_portion, max_portion, min_marginal_portion, max_marginal_portion, recover_gem, world_map_id) VALUES
+ ('Stock', 'Coin', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Stock', 'Coin', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Stock', 'Coin', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Stock', 'Coin', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Stock', 'Coin', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Bond', 'Coin', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Bond', 'Coin', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Bond', 'Coin', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Bond', 'Coin', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Bond', 'Coin', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Artifact', 'Gem', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Artifact', 'Gem', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Artifact', 'Gem', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Artifact', 'Gem', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Artifact', 'Gem', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 1),
+ ('Stock', 'Coin', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Stock', 'Coin', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Stock', 'Coin', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Stock', 'Coin', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Stock', 'Coin', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Bond', 'Coin', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Bond', 'Coin', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Bond', 'Coin', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Bond', 'Coin', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Bond', 'Coin', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Artifact', 'Gem', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Artifact', 'Gem', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Artifact', 'Gem', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Artifact', 'Gem', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Artifact', 'Gem', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 2),
+ ('Stock', 'Coin', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Stock', 'Coin', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Stock', 'Coin', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Stock', 'Coin', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Stock', 'Coin', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Bond', 'Coin', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Bond', 'Coin', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Bond', 'Coin', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Bond', 'Coin', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Bond', 'Coin', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Artifact', 'Gem', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Artifact', 'Gem', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Artifact', 'Gem', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Artifact', 'Gem', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Artifact', 'Gem', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 3),
+ ('Stock', 'Coin', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Stock', 'Coin', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Stock', 'Coin', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Stock', 'Coin', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Stock', 'Coin', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Bond', 'Coin', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Bond', 'Coin', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Bond', 'Coin', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Bond', 'Coin', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Bond', 'Coin', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Artifact', 'Gem', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Artifact', 'Gem', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Artifact', 'Gem', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Artifact', 'Gem', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Artifact', 'Gem', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 4),
+ ('Stock', 'Coin', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Stock', 'Coin', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Stock', 'Coin', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Stock', 'Coin', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Stock', 'Coin', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Bond', 'Coin', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Bond', 'Coin', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Bond', 'Coin', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Bond', 'Coin', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Bond', 'Coin', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Artifact', 'Gem', 1, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Artifact', 'Gem', 2, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Artifact', 'Gem', 3, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Artifact', 'Gem', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
+ ('Artifact', 'Gem', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5);
+
+-- Player investments on maps 1, 2 and 4 (stocks, bonds, artifacts); unlock_currency_amount 0 = unlocked at start. name/description not mapped (PlayerInvestmentName{id}, PlayerInvestmentDescription{id}).
+INSERT INTO player_investment (player_investment_id, icon, investment_type, unlock_currency_type, unlock_currency_amount, max_price, min_price, accuracy_price, change_price_unit, lot, max_lot, max_coin_portion, investment_refresh_time, world_map_id) VALUES
+ (1, 'stock_1', 'Stock', 'Coin', 0, 30.0, 10.0, 0.5, 1.0, 1, 20, 0.5, 30, 1),
+ (2, 'bond_2', 'Bond', 'Coin', 500, 60.0, 40.0, 0.5, 2.0, 1, 20, 0.5, 30, 1),
+ (3, 'artifact_3', 'Artifact', 'Coin', 500, 200.0, 100.0, 0.5, 10.0, 1, 20, 0.5, 30, 1),
+ (4, 'stock_4', 'Stock', 'Coin', 1000, 30.0, 10.0, 0.5, 1.0, 1, 20, 0.5, 30, 2),
+ (5, 'artifact_5', 'Artifact', 'Coin', 1000, 200.0, 100.0, 0.5, 10.0, 1, 20, 0.5, 30, 2),
+ (6, 'bond_6', 'Bond', 'Coin', 2000, 60.0, 40.0, 0.5, 2.0, 1, 20, 0.5, 30, 4),
+ (7, 'artifact_7', 'Artifact', 'Coin', 2000, 200.0, 100.0, 0.5, 10.0, 1, 20, 0.5, 30, 4);
+
+-- Two patterns per investment (a rising and a falling one), so a different next pattern always exists.
+INSERT INTO player_investment_pattern (investment_id, pattern, accuracy, change_price_bound, count) VALUES
+ (1, 1, 0.7, 2, 4),
+ (1, 2, 0.3, 2, 4),
+ (2, 1, 0.7, 2, 4),
+ (2, 2, 0.3, 2, 4),
+ (3, 1, 0.7, 2, 4),
+ (3, 2, 0.3, 2, 4),
+ (4, 1, 0.7, 2, 4),
+ (4, 2, 0.3, 2, 4),
+ (5, 1, 0.7, 2, 4),
+ (5, 2, 0.3, 2, 4),
+ (6, 1, 0.7, 2, 4),
+ (6, 2, 0.3, 2, 4),
+ (7, 1, 0.7, 2, 4),
+ (7, 2, 0.3, 2, 4);
+
+-- Three index companies (the menu shows three); names IndexCompany{id}, IndexCompanyDescription{id}.
+INSERT INTO index_company (index_company_id, unlock_currency_type, unlock_amount, price_multiplier, max_lot, icon, cooldown_time, upgrade_skill_id, recover_gem, sequence, min_target_refresh_count, max_target_refresh_count) VALUES
+ (1, 'Coin', 0, 10.0, 5, 'index_1', 60, 115, 5, 1, 3, 5),
+ (2, 'Coin', 2000, 20.0, 5, 'index_2', 60, 115, 5, 2, 3, 5),
+ (3, 'Gem', 10, 30.0, 3, 'index_3', 90, 116, 5, 3, 3, 5);
+
+-- Index prices 100-120 in steps of change_price_unit 5: every reachable price has a row in every pattern (lookup is exact).
+INSERT INTO index_chart_pattern (pattern_id, pattern_type, index_price, price_flat_chance, change_price_unit, max_unit_change, price_rise_chance, pattern_count, chart_type) VALUES
+ (1, 'Bull', 100, 0.2, 5, 1, 0.7, 5, 'Index'),
+ (1, 'Bull', 105, 0.2, 5, 1, 0.7, 5, 'Index'),
+ (1, 'Bull', 110, 0.2, 5, 1, 0.7, 5, 'Index'),
+ (1, 'Bull', 115, 0.2, 5, 1, 0.7, 5, 'Index'),
+ (1, 'Bull', 120, 0.2, 5, 1, 0.7, 5, 'Index'),
+ (2, 'Bear', 100, 0.2, 5, 1, 0.3, 5, 'Index'),
+ (2, 'Bear', 105, 0.2, 5, 1, 0.3, 5, 'Index'),
+ (2, 'Bear', 110, 0.2, 5, 1, 0.3, 5, 'Index'),
+ (2, 'Bear', 115, 0.2, 5, 1, 0.3, 5, 'Index'),
+ (2, 'Bear', 120, 0.2, 5, 1, 0.3, 5, 'Index'),
+ (3, 'Stable', 100, 0.8, 5, 1, 0.5, 5, 'Index'),
+ (3, 'Stable', 105, 0.8, 5, 1, 0.5, 5, 'Index'),
+ (3, 'Stable', 110, 0.8, 5, 1, 0.5, 5, 'Index'),
+ (3, 'Stable', 115, 0.8, 5, 1, 0.5, 5, 'Index'),
+ (3, 'Stable', 120, 0.8, 5, 1, 0.5, 5, 'Index');
+
+-- One recommendation per (company, reachable index price).
+INSERT INTO index_recommendation_config (index_company_id, index_trading_price, target_price_refresh_count, target_index_price, high_bonus, low_bonus, bonus_currency_type, appear_chance, win_bonus) VALUES
+ (1, 100, 3, 110, 0.2, 0.2, 'Coin', 1.0, 0.0),
+ (1, 105, 3, 115, 0.2, 0.2, 'Coin', 1.0, 0.0),
+ (1, 110, 3, 120, 0.2, 0.2, 'Coin', 1.0, 0.0),
+ (1, 115, 3, 105, 0.2, 0.2, 'Coin', 1.0, 0.0),
+ (1, 120, 3, 110, 0.2, 0.2, 'Coin', 1.0, 0.0),
+ (2, 100, 3, 110, 0.2, 0.2, 'Coin', 1.0, 0.0),
+ (2, 105, 3, 115, 0.2, 0.2, 'Coin', 1.0, 0.0),
+ (2, 110, 3, 120, 0.2, 0.2, 'Coin', 1.0, 0.0),
+ (2, 115, 3, 105, 0.2, 0.2, 'Coin', 1.0, 0.0),
+ (2, 120, 3, 110, 0.2, 0.2, 'Coin', 1.0, 0.0),
+ (3, 100, 3, 110, 0.2, 0.2, 'Token', 1.0, 1.0),
+ (3, 105, 3, 115, 0.2, 0.2, 'Token', 1.0, 1.0),
+ (3, 110, 3, 120, 0.2, 0.2, 'Token', 1.0, 1.0),
+ (3, 115, 3, 105, 0.2, 0.2, 'Token', 1.0, 1.0),
+ (3, 120, 3, 110, 0.2, 0.2, 'Token', 1.0, 1.0);
+
+-- Class 1 opens at start (requirement 0); class 2 costs 5000 coins. Names LenderClassName{n}, LenderClassDescription{n}.
+INSERT INTO lender_class_type_unlock (lender_class_type, requirement_type, requirement_amount) VALUES
+ (1, 'Coin', 0),
+ (2, 'Coin', 5000);
+
+-- Four lenders (the loan menu shows three); names LenderName{id}.
+INSERT INTO lender (lender_id, lender_class_type, lend_period, display_chance) VALUES
+ (1, 1, 'Short', 1.0),
+ (2, 1, 'Short', 1.0),
+ (3, 2, 'Long', 1.0),
+ (4, 2, 'Long', 1.0);
+
+-- One config per (lender class, lend_period).
+INSERT INTO lender_config (currency, lender_class_type, chance, lend_period, min_lend_amount, investment_cap, min_lend_portion, max_lend_portion, min_period_count, max_period_count, interest_return_period) VALUES
+ ('Coin', 1, 1.0, 'Short', 500, 20000, 0.1, 0.3, 2, 4, 20),
+ ('Coin', 2, 1.0, 'Long', 2000, 100000, 0.2, 0.4, 3, 5, 30);
+
+-- Interest rate chart 3-7 %, step 1, three patterns (GetNextInterestPattern needs more than one other pattern); first row = start.
+INSERT INTO lend_chart_pattern (pattern_id, pattern_type, index_price, price_flat_chance, change_price_unit, max_unit_change, price_rise_chance, pattern_count, chart_type) VALUES
+ (1, 'Bull', 3, 0.2, 1, 1, 0.7, 4, 'Bank'),
+ (1, 'Bull', 4, 0.2, 1, 1, 0.7, 4, 'Bank'),
+ (1, 'Bull', 5, 0.2, 1, 1, 0.7, 4, 'Bank'),
+ (1, 'Bull', 6, 0.2, 1, 1, 0.7, 4, 'Bank'),
+ (1, 'Bull', 7, 0.2, 1, 1, 0.7, 4, 'Bank'),
+ (2, 'Bear', 3, 0.2, 1, 1, 0.3, 4, 'Bank'),
+ (2, 'Bear', 4, 0.2, 1, 1, 0.3, 4, 'Bank'),
+ (2, 'Bear', 5, 0.2, 1, 1, 0.3, 4, 'Bank'),
+ (2, 'Bear', 6, 0.2, 1, 1, 0.3, 4, 'Bank'),
+ (2, 'Bear', 7, 0.2, 1, 1, 0.3, 4, 'Bank'),
+ (3, 'Stable', 3, 0.8, 1, 1, 0.5, 4, 'Bank'),
+ (3, 'Stable', 4, 0.8, 1, 1, 0.5, 4, 'Bank'),
+ (3, 'Stable', 5, 0.8, 1, 1, 0.5, 4, 'Bank'),
+ (3, 'Stable', 6, 0.8, 1, 1, 0.5, 4, 'Bank'),
+ (3, 'Stable', 7, 0.8, 1, 1, 0.5, 4, 'Bank');
+
+-- Per (class, lend_period, reachable interest rate).
+INSERT INTO interest_default_config (lender_class_type, interest_rate, lend_period, max_default_rate, min_default_rate, recover_currency, recover_amount) VALUES
+ (1, 3, 'Short', 0.15000000000000002, 0.06, 'Gem', 5),
+ (1, 4, 'Short', 0.2, 0.08, 'Gem', 5),
+ (1, 5, 'Short', 0.25, 0.1, 'Gem', 5),
+ (1, 6, 'Short', 0.30000000000000004, 0.12, 'Gem', 5),
+ (1, 7, 'Short', 0.35000000000000003, 0.14, 'Gem', 5),
+ (2, 3, 'Long', 0.15000000000000002, 0.06, 'Gem', 5),
+ (2, 4, 'Long', 0.2, 0.08, 'Gem', 5),
+ (2, 5, 'Long', 0.25, 0.1, 'Gem', 5),
+ (2, 6, 'Long', 0.30000000000000004, 0.12, 'Gem', 5),
+ (2, 7, 'Long', 0.35000000000000003, 0.14, 'Gem', 5);
+
+-- Seconds until the next lender, by popularity.
+INSERT INTO lender_refresh (popularity, refresh_time) VALUES
+ (0, 30),
+ (1, 26),
+ (2, 22),
+ (3, 18),
+ (4, 14),
+ (5, 10);
+
+-- Added default rate by a lender's past fail ratio.
+INSERT INTO historical_default_config (historical_default_rate, default_rate) VALUES
+ (0.25, 0.0),
+ (0.5, 0.05),
+ (1.0, 0.1);
+
+-- For a loan of N payments, the chance that it defaults at payment k.
+INSERT INTO default_period_count (total_payment_count, payment_count, chance) VALUES
+ (2, 1, 0.5),
+ (2, 2, 0.5),
+ (3, 1, 0.3333333333333333),
+ (3, 2, 0.3333333333333333),
+ (3, 3, 0.3333333333333333),
+ (4, 1, 0.25),
+ (4, 2, 0.25),
+ (4, 3, 0.25),
+ (4, 4, 0.25),
+ (5, 1, 0.2),
+ (5, 2, 0.2),
+ (5, 3, 0.2),
+ (5, 4, 0.2),
+ (5, 5, 0.2);
+
+-- No police without traders; from one trader on, the police comes after 1 trade and accuses after 2-3 more (last row = more traders).
+INSERT INTO police_config (trader_count, police_standby_count, police_active_min_count, police_active_max_count, police_leave_min_count, police_leave_max_count, bribery_min_coin_portion, bribery_max_coin_portion, bribery_min_success_chance, bribery_max_success_chance, jail_time, fail_bribery_jail_time) VALUES
+ (0, 0, 2, 3, 2, 3, 0.05, 0.1, 0.5, 0.9, 60, 120),
+ (1, 1, 2, 3, 2, 3, 0.05, 0.1, 0.5, 0.9, 60, 120);
+
+-- Player skills: 101 coin tap, 102-104 licences, 105 Katching Moment, 108-110 timed buffs (skill_type Player_All, shown in the Menu);
+-- 111 and 126 Player_Unique (kept on map 0); 115/116 display Index (created on map 3), 128 display Bank (map 5); 106/107 describe the
+-- mail buffs; Trader = trader skills, PlayerCustom = cosmetic skills (neither is a player skill type). name/description not mapped
+-- (SkillName{id}, SkillDescription{id}). Daily-bonus skills 501-504 and decoration skills 402-407 have no row (code/decoration hold them).
+INSERT INTO skill (skill_id, name, description, require_skill_id, require_skill_level, require_competition_id, skill_type, icon, display_location) VALUES
+ (101, '', '', 0, 0, 0, 'Player_All', 'skill_101', 'Menu'),
+ (102, '', '', 0, 0, 0, 'Player_All', 'skill_102', 'Menu'),
+ (103, '', '', 0, 0, 0, 'Player_All', 'skill_103', 'Menu'),
+ (104, '', '', 0, 0, 0, 'Player_All', 'skill_104', 'Menu'),
+ (105, '', '', 0, 0, 0, 'Player_All', 'skill_105', 'Menu'),
+ (106, '', '', 0, 0, 0, 'Buff', 'skill_106', 'Mail'),
+ (107, '', '', 0, 0, 0, 'Buff', 'skill_107', 'Mail'),
+ (108, '', '', 101, 2, 0, 'Player_All', 'skill_108', 'Menu'),
+ (109, '', '', 101, 2, 0, 'Player_All', 'skill_109', 'Menu'),
+ (110, '', '', 101, 3, 0, 'Player_All', 'skill_110', 'Menu'),
+ (111, '', '', 0, 0, 0, 'Player_Unique', 'skill_111', 'Menu'),
+ (126, '', '', 0, 0, 0, 'Player_Unique', 'skill_126', 'Menu'),
+ (115, '', '', 0, 0, 0, 'Player_Index', 'skill_115', 'Index'),
+ (116, '', '', 0, 0, 0, 'Player_Index', 'skill_116', 'Index'),
+ (128, '', '', 0, 0, 0, 'Player_Bank', 'skill_128', 'Bank'),
+ (212, '', '', 0, 0, 0, 'Trader', 'skill_212', 'Trader'),
+ (218, '', '', 0, 0, 0, 'Trader', 'skill_218', 'Trader'),
+ (228, '', '', 0, 0, 0, 'Trader', 'skill_228', 'Trader'),
+ (237, '', '', 0, 0, 0, 'Trader', 'skill_237', 'Trader'),
+ (238, '', '', 0, 0, 0, 'Trader', 'skill_238', 'Trader'),
+ (301, '', '', 0, 0, 0, 'PlayerCustom', 'skill_301', 'PlayerCustom'),
+ (302, '', '', 0, 0, 0, 'PlayerCustom', 'skill_302', 'PlayerCustom'),
+ (305, '', '', 0, 0, 0, 'PlayerCustom', 'skill_305', 'PlayerCustom'),
+ (308, '', '', 0, 0, 0, 'PlayerCustom', 'skill_308', 'PlayerCustom');
+
+-- Per (skill, level): currency_cost = price of reaching that level; amount per level; duration/cooldown_time (s) for timed skills.
+INSERT INTO skill_upgrade (skill_id, level, currency_type, currency_cost, amount, duration, cooldown_time) VALUES
+ (101, 1, 'Learning', 0, 1.0, 0, 0),
+ (101, 2, 'Learning', 5, 4.0, 0, 0),
+ (101, 3, 'Learning', 10, 9.0, 0, 0),
+ (101, 4, 'Learning', 20, 16.0, 0, 0),
+ (101, 5, 'Learning', 40, 25.0, 0, 0),
+ (102, 1, 'Learning', 5, 10.0, 0, 0),
+ (102, 2, 'Learning', 10, 20.0, 0, 0),
+ (102, 3, 'Learning', 15, 30.0, 0, 0),
+ (103, 1, 'Learning', 5, 10.0, 0, 0),
+ (103, 2, 'Learning', 10, 20.0, 0, 0),
+ (103, 3, 'Learning', 15, 30.0, 0, 0),
+ (104, 1, 'Learning', 5, 10.0, 0, 0),
+ (104, 2, 'Learning', 10, 20.0, 0, 0),
+ (104, 3, 'Learning', 15, 30.0, 0, 0),
+ (115, 1, 'Learning', 5, 10.0, 0, 0),
+ (115, 2, 'Learning', 10, 20.0, 0, 0),
+ (115, 3, 'Learning', 15, 30.0, 0, 0),
+ (116, 1, 'Learning', 5, 10.0, 0, 0),
+ (116, 2, 'Learning', 10, 20.0, 0, 0),
+ (116, 3, 'Learning', 15, 30.0, 0, 0),
+ (128, 1, 'Learning', 5, 10.0, 0, 0),
+ (128, 2, 'Learning', 10, 20.0, 0, 0),
+ (128, 3, 'Learning', 15, 30.0, 0, 0),
+ (105, 1, 'Learning', 10, 5.0, 15, 60),
+ (105, 2, 'Learning', 20, 10.0, 20, 60),
+ (105, 3, 'Learning', 30, 15.0, 25, 60),
+ (108, 1, 'Learning', 10, 5.0, 15, 60),
+ (108, 2, 'Learning', 20, 10.0, 20, 60),
+ (108, 3, 'Learning', 30, 15.0, 25, 60),
+ (109, 1, 'Learning', 10, 5.0, 15, 60),
+ (109, 2, 'Learning', 20, 10.0, 20, 60),
+ (109, 3, 'Learning', 30, 15.0, 25, 60),
+ (110, 1, 'Learning', 10, 5.0, 15, 60),
+ (110, 2, 'Learning', 20, 10.0, 20, 60),
+ (110, 3, 'Learning', 30, 15.0, 25, 60),
+ (111, 1, 'Gem', 5, 10.0, 0, 0),
+ (111, 2, 'Gem', 10, 20.0, 0, 0),
+ (111, 3, 'Gem', 15, 30.0, 0, 0),
+ (126, 1, 'Gem', 5, 10.0, 0, 0),
+ (126, 2, 'Gem', 10, 20.0, 0, 0),
+ (126, 3, 'Gem', 15, 30.0, 0, 0),
+ (106, 1, 'Gem', 0, 50.0, 60, 0),
+ (107, 1, 'Gem', 0, 50.0, 60, 0);
+
+-- One visiting investor per map (TutorialView renders investors 1, 2, 4, 5); names InvestorName{id}.
+INSERT INTO investor (investor_id, investor_name, unlock_world_mapId, tap_event_jump, image_name, currency_type, min_tap_event_jump, max_tap_event_jump) VALUES
+ (1, '', 1, 1, 'investor_01', 'Gem', 0, 1),
+ (2, '', 2, 1, 'investor_02', 'Token', 0, 1),
+ (3, '', 3, 1, 'investor_03', 'Gem', 0, 1),
+ (4, '', 4, 1, 'investor_04', 'Token', 0, 1),
+ (5, '', 5, 1, 'investor_05', 'Gem', 0, 1);
+
+-- Tap challenge steps (id = user_world_map.tap_seq_id, from 1): taps needed, jump bound, 20-40 s cooldown.
+INSERT INTO tap_event_new (tap_event_new_id, coin_tap_requirement, max_jump_bound, min_rand_cool_down_time, max_rand_cool_down_time) VALUES
+ (1, 10, 1, 20, 40.0),
+ (2, 15, 1, 20, 40.0),
+ (3, 20, 1, 20, 40.0),
+ (4, 30, 1, 20, 40.0),
+ (5, 40, 1, 20, 40.0);
+
+-- Gem/token tap rewards by reward sequence.
+INSERT INTO tap_sequence (sequence, gem_min_tap_count, gem_max_tap_count, token_min_tap_count, token_max_tap_count, gem_reward_amount, token_reward_amount) VALUES
+ (1, 30, 50, 60, 90, 1, 1),
+ (2, 40, 60, 80, 100, 2, 1),
+ (3, 50, 70, 100, 120, 3, 2);
+
+-- Legacy (superseded by tap_event_new; no caller): one row.
+INSERT INTO tap_event (sequence, coin_tap_multiplier, trader_earn_coin_multiplier, cooldown_portion_1, cooldown_multiplier_1, cooldown_portion_2, cooldown_multiplier_2, cooldown_portion_3, cooldown_multiplier_3, cooldown_time) VALUES
+ (1, 2, 2, 0.3, 1.0, 0.6, 1.5, 1.0, 2.0, 60);
+
+-- 1-5: starting furniture of map 1 (default). 11-23: one for sale per slot type (world_map_id 0 = every map), with skills
+-- (402/405/406/407), passive earnings and themes 1-4, 6; 24 only sold by the decoration salesman (trader_only); 25 comes from event 1.
+-- name/description/sell_dialog not mapped (DecorationName{id}, DecorationSellDialog{id}).
+INSERT INTO decoration (decoration_id, prefab_id, sequence, decoration_type, can_remove, "default", trader_only, image, prefab, currency_type, currency_amount, min_discount, max_discount, earn_currency_type, earn_currency_amount, earn_cooldown_time, decoration_trader_chance, theme_id, skill_id, skill_amount, skill_rank, world_map_id, new_player_only) VALUES
+ (1, 0, 1, 'Desk', 0, 1, 0, 'deco_1', 'deco_1', 'Coin', 0, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 1, 1),
+ (2, 0, 2, 'Computer', 0, 1, 0, 'deco_2', 'deco_2', 'Coin', 0, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 1, 1),
+ (3, 0, 3, 'Chair', 1, 1, 0, 'deco_3', 'deco_3', 'Coin', 0, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 1, 1),
+ (4, 0, 4, 'Background', 0, 1, 0, 'deco_4', 'deco_4', 'Coin', 0, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 1, 1),
+ (5, 0, 5, 'Mat', 1, 1, 0, 'deco_5', 'deco_5', 'Coin', 0, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 1, 1),
+ (11, 0, 6, 'Desk', 1, 0, 0, 'deco_11', 'deco_11', 'Coin', 1500, 0.1, 0.3, '', 0, 0, 0.0, 1, 402, 5.0, 0, 0, 1),
+ (12, 0, 7, 'Computer', 1, 0, 0, 'deco_12', 'deco_12', 'Coin', 1500, 0.1, 0.3, '', 0, 0, 0.0, 1, 405, 5.0, 0, 0, 1),
+ (13, 0, 8, 'Entertainment', 1, 0, 0, 'deco_13', 'deco_13', 'Coin', 1000, 0.1, 0.3, 'Coin', 100, 60, 0.5, 2, 0, 0.0, 0, 0, 1),
+ (14, 0, 9, 'Decoration Piece', 1, 0, 0, 'deco_14', 'deco_14', 'Gem', 10, 0.1, 0.3, 'Gem', 1, 300, 0.0, 2, 0, 0.0, 0, 0, 1),
+ (15, 0, 10, 'Wall Piece', 1, 0, 0, 'deco_15', 'deco_15', 'Coin', 800, 0.1, 0.3, 'Learning', 5, 120, 0.0, 3, 0, 0.0, 0, 0, 1),
+ (16, 0, 11, 'Office Piece', 1, 0, 0, 'deco_16', 'deco_16', 'Coin', 800, 0.1, 0.3, '', 0, 0, 0.0, 3, 0, 0.0, 0, 0, 1),
+ (17, 0, 12, 'Office Companion', 1, 0, 0, 'deco_17', 'deco_17', 'Gem', 15, 0.1, 0.3, '', 0, 0, 0.0, 4, 406, 10.0, 0, 0, 1),
+ (18, 0, 13, 'Chair', 1, 0, 0, 'deco_18', 'deco_18', 'Coin', 500, 0.1, 0.3, '', 0, 0, 0.0, 4, 0, 0.0, 0, 0, 1),
+ (19, 0, 14, 'Fortune Spot', 1, 0, 0, 'deco_19', 'deco_19', 'Gem', 20, 0.1, 0.3, 'Token', 1, 600, 0.0, 6, 0, 0.0, 0, 0, 1),
+ (20, 0, 15, 'Mat', 1, 0, 0, 'deco_20', 'deco_20', 'Coin', 300, 0.1, 0.3, '', 0, 0, 0.0, 6, 0, 0.0, 0, 0, 1),
+ (21, 0, 16, 'Boss Spot', 1, 0, 0, 'deco_21', 'deco_21', 'Coin', 2000, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 0, 1),
+ (22, 0, 17, 'Boss Fail Spot', 1, 0, 0, 'deco_22', 'deco_22', 'Coin', 1000, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 0, 1),
+ (23, 0, 18, 'Background', 1, 0, 0, 'deco_23', 'deco_23', 'Gem', 25, 0.1, 0.3, '', 0, 0, 0.0, 0, 407, 10.0, 5, 0, 1),
+ (24, 0, 19, 'Decoration Piece', 1, 0, 1, 'deco_24', 'deco_24', 'Coin', 1200, 0.1, 0.3, '', 0, 0, 1.0, 0, 0, 0.0, 0, 0, 1),
+ (25, 0, 20, 'Wall Piece', 1, 0, 0, 'deco_25', 'deco_25', 'Gem', 0, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 0, 1);
+
+-- Ids 1-4 are the default (owned) clothes: DefaultPlayerCustomIdBelow must lie in 5..101. Others unlock by a currency (buy),
+-- 'Max Coin' (unlock_value = coins) or 'Achievement' (unlock_value = '{achievement title}_{rating}'); 111/112 come from event 1.
+-- item_name not mapped (PlayerCustomName{id}; type key UI_PlayerCustom_{type}).
+INSERT INTO player_custom (player_custom_id, sequence, item_name, gender, type, skill_id, skill_amount, skill_rank, unlock_type, unlock_value, image_name) VALUES
+ (1, 1, '', 'Male', 'Head', 0, 0.0, 0, 'Gem', '0', 'custom_1'),
+ (2, 2, '', 'Male', 'Body', 0, 0.0, 0, 'Gem', '0', 'custom_2'),
+ (3, 3, '', 'Female', 'Head', 0, 0.0, 0, 'Gem', '0', 'custom_3'),
+ (4, 4, '', 'Female', 'Body', 0, 0.0, 0, 'Gem', '0', 'custom_4'),
+ (101, 5, '', 'Male', 'Accessory', 301, 5.0, 0, 'Gem', '20', 'custom_101'),
+ (102, 6, '', 'Female', 'Accessory', 301, 5.0, 0, 'Gem', '20', 'custom_102'),
+ (103, 7, '', 'Male', 'Head', 0, 0.0, 0, 'Max Coin', '10000', 'custom_103'),
+ (104, 8, '', 'Female', 'Head', 0, 0.0, 0, 'Max Coin', '10000', 'custom_104'),
+ (105, 9, '', 'Male', 'Body', 305, 10.0, 0, 'Achievement', 'Seller_1', 'custom_105'),
+ (106, 10, '', 'Female', 'Body', 305, 10.0, 0, 'Achievement', 'Seller_1', 'custom_106'),
+ (107, 11, '', 'Male', 'Fire', 302, 10.0, 5, 'Coin', '5000', 'custom_107'),
+ (108, 12, '', 'Female', 'Fire', 308, 10.0, 0, 'Token', '5', 'custom_108'),
+ (111, 13, '', 'Male', 'Accessory', 0, 0.0, 0, 'Token', '0', 'custom_111'),
+ (112, 14, '', 'Female', 'Accessory', 0, 0.0, 0, 'Token', '0', 'custom_112');
+
+-- Two ratings per type (TraderSellStock/Bond/Artifact are required by IsWithinInitialProfitCount); new_player_only 1 so they progress; achievement_title_id = key.
+INSERT INTO achievement (achievement_id, social_achievement_id, title, rating, achievement_type, icon, background_icon, amount, reward_type, reward_amount, new_player_only, achievement_title_id) VALUES
+ (1, 'stock_trade', 'Seller', 1, 'TraderSellStock', 'ach_tradersellstock', 'ach_bg_1', 1, 'Gem', 2, 1, 'AchievementTitle1'),
+ (2, 'stock_trade', 'Seller', 2, 'TraderSellStock', 'ach_tradersellstock', 'ach_bg_2', 5, 'Gem', 5, 1, 'AchievementTitle2'),
+ (3, 'bonds_trade', 'Bond Dealer', 1, 'TraderSellBond', 'ach_tradersellbond', 'ach_bg_1', 1, 'Gem', 2, 1, 'AchievementTitle3'),
+ (4, 'bonds_trade', 'Bond Dealer', 2, 'TraderSellBond', 'ach_tradersellbond', 'ach_bg_2', 5, 'Gem', 5, 1, 'AchievementTitle4'),
+ (5, 'artifact_trade', 'Collector', 1, 'TraderSellArtifact', 'ach_tradersellartifact', 'ach_bg_1', 1, 'Gem', 2, 1, 'AchievementTitle5'),
+ (6, 'artifact_trade', 'Collector', 2, 'TraderSellArtifact', 'ach_tradersellartifact', 'ach_bg_2', 5, 'Gem', 5, 1, 'AchievementTitle6'),
+ (7, 'collect_coins', 'Coin Collector', 1, 'CollectCoin', 'ach_collectcoin', 'ach_bg_1', 1000, 'Gem', 2, 1, 'AchievementTitle7'),
+ (8, 'collect_coins', 'Coin Collector', 2, 'CollectCoin', 'ach_collectcoin', 'ach_bg_2', 10000, 'Gem', 5, 1, 'AchievementTitle8'),
+ (9, 'coin_second_breakthrough', 'Money Machine', 1, 'CoinPerSecond', 'ach_coinpersecond', 'ach_bg_1', 10, 'Gem', 2, 1, 'AchievementTitle9'),
+ (10, 'coin_second_breakthrough', 'Money Machine', 2, 'CoinPerSecond', 'ach_coinpersecond', 'ach_bg_2', 100, 'Gem', 5, 1, 'AchievementTitle10'),
+ (11, 'funiture_collector', 'Decorator', 1, 'CollectDecoration', 'ach_collectdecoration', 'ach_bg_1', 1, 'Gem', 2, 1, 'AchievementTitle11'),
+ (12, 'funiture_collector', 'Decorator', 2, 'CollectDecoration', 'ach_collectdecoration', 'ach_bg_2', 3, 'Gem', 5, 1, 'AchievementTitle12'),
+ (13, 'impress_investors', 'Charmer', 1, 'InvestorSuccessCount', 'ach_investorsuccesscount', 'ach_bg_1', 1, 'Token', 1, 1, 'AchievementTitle13'),
+ (14, 'impress_investors', 'Charmer', 2, 'InvestorSuccessCount', 'ach_investorsuccesscount', 'ach_bg_2', 3, 'Token', 2, 1, 'AchievementTitle14'),
+ (15, 'level_up_traders', 'Coach', 1, 'TraderLevelUpCount', 'ach_traderlevelupcount', 'ach_bg_1', 1, 'Gem', 2, 1, 'AchievementTitle15'),
+ (16, 'level_up_traders', 'Coach', 2, 'TraderLevelUpCount', 'ach_traderlevelupcount', 'ach_bg_2', 5, 'Gem', 5, 1, 'AchievementTitle16'),
+ (17, 'open_gift_mails', 'Postman', 1, 'MailCollectCount', 'ach_mailcollectcount', 'ach_bg_1', 1, 'Gem', 2, 1, 'AchievementTitle17'),
+ (18, 'open_gift_mails', 'Postman', 2, 'MailCollectCount', 'ach_mailcollectcount', 'ach_bg_2', 5, 'Gem', 5, 1, 'AchievementTitle18'),
+ (19, '', 'Tapper', 1, 'TapCount', 'ach_tapcount', 'ach_bg_1', 100, 'Gem', 2, 1, 'AchievementTitle19'),
+ (20, '', 'Tapper', 2, 'TapCount', 'ach_tapcount', 'ach_bg_2', 1000, 'Gem', 5, 1, 'AchievementTitle20'),
+ (21, '', 'Tycoon', 1, 'MaxCoin', 'ach_maxcoin', 'ach_bg_1', 10000, 'Token', 1, 1, 'AchievementTitle21'),
+ (22, '', 'Tycoon', 2, 'MaxCoin', 'ach_maxcoin', 'ach_bg_2', 100000, 'Token', 2, 1, 'AchievementTitle22');
+
+-- CoinDrop amount = % of max coin; mail 3 is the ad-gated gem mail (GemDrop, watch_ads 1); 4/5 are buffs for 60 s. Keys MailBuffDescription{id}.
+INSERT INTO mail (mail_id, description, mail_type, watch_ads, amount, duration, chance, "unique") VALUES
+ (1, '', 'CoinDrop', 0, 5.0, 0, 0.5, 0),
+ (2, '', 'GemDrop', 0, 2.0, 0, 0.3, 0),
+ (3, '', 'GemDrop', 1, 5.0, 0, 0.0, 0),
+ (4, '', 'MajorTrade', 0, 0.5, 60, 0.1, 0),
+ (5, '', 'AutomatedTrading', 0, 2.0, 60, 0.1, 0);
+
+-- One news per news_type (StartGame is required at start); OwnedPlayerInvestment news move a player investment price by price_change_factor units. Keys News{id}.
+INSERT INTO news (news_id, description, news_type, investment_id, price_change_factor) VALUES
+ (1, '', 'StartGame', 0, 0),
+ (2, '', 'NoEffect', 0, 0),
+ (3, '', 'EarnPremiumTrader', 0, 0),
+ (4, '', 'EarnNormalTrader', 0, 0),
+ (5, '', 'UnlockPlayerInvestment', 0, 0),
+ (6, '', 'UnlockPlayerSkill', 0, 0),
+ (7, '', 'SendOnVacation', 0, 0),
+ (8, '', 'InactiveTrader', 0, 0),
+ (9, '', 'TapEventFail', 0, 0),
+ (10, '', 'TapEventSuccess', 0, 0),
+ (11, '', 'BuyDecoration', 0, 0),
+ (12, '', 'NewMaxProfit', 0, 0),
+ (13, '', 'BuyTraderInvestment', 0, 0),
+ (14, '', 'SellTraderInvestment', 0, 0),
+ (15, '', 'IndexTrading', 0, 0),
+ (16, '', 'OwnedPlayerInvestment', 1, 2),
+ (17, '', 'OwnedPlayerInvestment', 1, -2),
+ (18, '', 'OwnedPlayerInvestment', 2, 1),
+ (19, '', 'OwnedPlayerInvestment', 3, -1);
+
+-- Weighted pick of the next random news type (IndexTrading only on map 3).
+INSERT INTO news_config (news_type, chance) VALUES
+ ('NoEffect', 0.3),
+ ('OwnedPlayerInvestment', 0.4),
+ ('InactiveTrader', 0.1),
+ ('IndexTrading', 0.2);
+
+-- One bubble per (type, character) for every trader (trader_id 0 = fallback); bubble_text_key = translation key.
+INSERT INTO bubble_text (bubble_text_key, bubble_text_type, bubble_character_type, trader_id, "text") VALUES
+ ('BubbleTapEventSuccess', 'TapEventSuccess', 'Investor', 0, ''),
+ ('BubbleTapEventFail', 'TapEventFail', 'Investor', 0, ''),
+ ('BubbleTraderInvestmentBuyAccept', 'TraderInvestmentBuyAccept', 'Player', 0, ''),
+ ('BubbleTraderInvestmentBuyReject', 'TraderInvestmentBuyReject', 'Player', 0, ''),
+ ('BubbleTraderInvestmentSellProfit', 'TraderInvestmentSellProfit', 'Player', 0, ''),
+ ('BubbleTraderInvestmentSellRecover', 'TraderInvestmentSellRecover', 'Player', 0, ''),
+ ('BubbleTraderInvestmentSellLoss', 'TraderInvestmentSellLoss', 'Player', 0, ''),
+ ('BubbleFrenzyEnd', 'FrenzyEnd', 'Trader', 0, ''),
+ ('BubbleTraderAccused', 'TraderAccused', 'Trader', 0, ''),
+ ('BubbleTraderPoliceSuccess', 'TraderPoliceSuccess', 'Trader', 0, ''),
+ ('BubbleTraderPoliceFail', 'TraderPoliceFail', 'Trader', 0, ''),
+ ('BubbleDebtCollectorOffer', 'DebtCollectorOffer', 'DebtCollector', 0, ''),
+ ('BubbleDebtCollectorSuccess', 'DebtCollectorSuccess', 'DebtCollector', 0, ''),
+ ('BubbleDebtCollectorFail', 'DebtCollectorFail', 'DebtCollector', 0, '');
+
+-- Legacy (texts come from translation keys NpcText{type}); one placeholder row.
+INSERT INTO npc_text (trader_id, npc_text_type, "text") VALUES
+ (0, 'PoliceIntro', '');
+
+-- Legacy (texts come from keys Lender{TextType}{id}); one placeholder row.
+INSERT INTO lender_dialogue (lender_id, TextType, "Text") VALUES
+ (1, 'BorrowDialogue', '');
+
+-- sku = the product id IAPService asks the store for (purchase_type IAP). Coin amount = % of max coin; CoinHold/Overpowered are buffs
+-- (amount, duration s); 11 is a ConsumableBundle (purchase_cooldown s), 12 the starter Bundle (hidden from the list, bundle_duration s,
+-- bundle_value = USD worth). name/description not mapped (StoreProductName{id}, StoreProductDescription{id}).
+INSERT INTO store_product (store_product_id, product_type, purchase_type, sku, purchase_cost, amount, duration, bundle_duration, bundle_value, bonus, purchase_cooldown, name, description, icon, sequence, is_enabled) VALUES
+ (1, 'Gem', 'IAP', 'ttb.gems.small', 0.99, 100, 0, 0, '', '', 0, '', '', 'store_1', 1, 1),
+ (2, 'Gem', 'IAP', 'ttb.gems.large', 4.99, 600, 0, 0, '', '', 0, '', '', 'store_2', 2, 1),
+ (3, 'Token', 'IAP', 'ttb.tokens.small', 1.99, 10, 0, 0, '', '', 0, '', '', 'store_3', 3, 1),
+ (4, 'Key', 'IAP', 'ttb.key.single', 2.99, 1, 0, 0, '', '', 0, '', '', 'store_4', 4, 1),
+ (5, 'Coin', 'Gem', '', 10, 5, 0, 0, '', '', 0, '', '', 'store_5', 5, 1),
+ (6, 'CoinHold', 'Gem', '', 20, 2, 3600, 0, '', '', 0, '', '', 'store_6', 6, 1),
+ (7, 'Overpowered', 'Gem', '', 30, 2, 1800, 0, '', '', 0, '', '', 'store_7', 7, 1),
+ (8, 'RefreshSkill', 'Gem', '', 5, 0, 0, 0, '', '', 0, '', '', 'store_8', 8, 1),
+ (9, 'Gem', 'FacebookShare', '', 0, 5, 0, 0, '', '', 0, '', '', 'store_9', 9, 1),
+ (10, 'Gem', 'TapjoyOfferwall', '', 0, 0, 0, 0, '', '', 0, '', '', 'store_10', 10, 1),
+ (11, 'ConsumableBundle', 'IAP', 'ttb.bundle.weekly', 2.99, 0, 0, 0, '9.99', '', 600, '', '', 'store_11', 11, 1),
+ (12, 'Bundle', 'IAP', 'ttb.bundle.starter', 1.99, 0, 0, 86400, '14.99', '', 0, '', '', 'store_12', 12, 1);
+
+-- Contents of the bundles: currency amounts, a trader, a decoration.
+INSERT INTO store_product_bundle (store_product_id, currency_type, amount, trader_id, decoration_id) VALUES
+ (11, 'Gem', 50, 0, 0),
+ (11, 'Token', 5, 0, 0),
+ (12, 'Gem', 200, 0, 0),
+ (12, '', 0, 106, 0),
+ (12, '', 0, 0, 23);
+
+-- Group 1 days 1-7 (one of each reward type; PlayCustom = male/female custom ids; Skill 501-504 are the 24 h bonus buffs); then group 2; then back to 1.
+INSERT INTO daily_bonus (group_id, day, reward_type, reward_id, reward_id_female, reward_amount) VALUES
+ (1, 1, 'Gem', 0, 0, 5),
+ (1, 2, 'MaxCoin', 0, 0, 1),
+ (1, 3, 'Learning', 0, 0, 20),
+ (1, 4, 'PlayCustom', 101, 102, 1),
+ (1, 5, 'Skill', 501, 501, 1),
+ (1, 6, 'Token', 0, 0, 2),
+ (1, 7, 'Trader', 105, 105, 1),
+ (2, 1, 'Gem', 0, 0, 10),
+ (2, 2, 'Skill', 502, 502, 1),
+ (2, 3, 'Skill', 503, 503, 1),
+ (2, 4, 'Skill', 504, 504, 1);
+
+-- Quests: 1-2 story (first steps), 3-4 dynamic (a random one after the story), 5 story on map 2 once it holds 1000 coins, 6 limit.
+-- Column "prerequisite_quest_id " has a trailing space (as the [Column] attribute).
+INSERT INTO quest (quest_id, type, location, coin_unlock, "prerequisite_quest_id ", task_group_id, reward_type, reward_amount, reward_amount_2) VALUES
+ (1, 'Story', 0, 0, 0, 1, 'Coin', 1000, 0),
+ (2, 'Story', 0, 0, 1, 2, 'Gem', 10, 0),
+ (3, 'Dynamic', 0, 0, 2, 3, 'Token', 2, 0),
+ (4, 'Dynamic', 0, 0, 2, 4, 'Coin', 2000, 0),
+ (5, 'Story', 2, 1000, 2, 5, 'PlayerCustom', 103, 104),
+ (6, 'Limit', 0, 0, 2, 6, 'Decoration', 18, 0);
+
+-- Tasks of each quest (group_id = quest.task_group_id, task_id = TaskId value, type_id_1 = trader/investor id where the task needs one).
+INSERT INTO task_group (task_group_id, group_id, task_id, type, type_id_1, type_id_2, task_amount) VALUES
+ (1, 1, 11, 'HireNewTrader', 0, 0, 1.0),
+ (2, 1, 2, 'GetInvestor', 1, 0, 1.0),
+ (3, 2, 30, 'InvestTraderInvestment', 0, 0, 1.0),
+ (4, 2, 13, 'UpgradeTrader', 101, 0, 2.0),
+ (5, 3, 11, 'HireNewTrader', 0, 0, 2.0),
+ (6, 4, 21, 'ProfitAllTraderInvestment', 0, 0, 1.0),
+ (7, 5, 11, 'HireNewTrader', 0, 0, 1.0),
+ (8, 6, 19, 'HaveDecoration', 0, 0, 1.0);
+
+-- The task ids used above with their TaskId names.
+INSERT INTO task_list (task_id, task_type) VALUES
+ (2, 'GetInvestor'),
+ (11, 'HireNewTrader'),
+ (13, 'UpgradeTrader'),
+ (19, 'HaveDecoration'),
+ (21, 'ProfitAllTraderInvestment'),
+ (30, 'InvestTraderInvestment');
+
+-- Event store items of events 1 and 4 (event ids from the event server); Bonus = collection reward.
+INSERT INTO event_gacha (item_name, item_rare_type, item_type, item_id, event_code, event_id, chance) VALUES
+ ('', 'Normal', 'Trader', 151, 'presidential', 1, 0.3),
+ ('', 'Normal', 'PlayerCustom', 111, 'presidential', 1, 0.3),
+ ('', 'Normal', 'PlayerCustom', 112, 'presidential', 1, 0.3),
+ ('', 'Rare', 'Decoration', 25, 'presidential', 1, 0.1),
+ ('', 'Bonus', 'Decoration', 25, 'presidential', 1, 1.0),
+ ('', 'Normal', 'PlayerCustom', 111, 'spooky', 4, 0.5),
+ ('', 'Normal', 'PlayerCustom', 112, 'spooky', 4, 0.5),
+ ('', 'Bonus', 'Trader', 151, 'spooky', 4, 1.0);
+
+-- Legacy table (superseded by translation_new): one row.
+INSERT INTO translation (en, zhtw, zhcn) VALUES
+ ('Loading...', '', '');
+
+-- English texts for every key the code reads (cn/zh/jp empty: the game falls back to eng).
+INSERT INTO translation_new ("key", eng) VALUES
+ ('LocationName1', 'US'),
+ ('InfoInvestorDialogue1', 'Welcome to US, [PLAYER_NAME]! Tap fast and I will invest.'),
+ ('InfoFeatureTitle1', 'Trading floor'),
+ ('InfoFeatureDescription1', 'Hire traders and let them trade stocks, bonds and artifacts.'),
+ ('LocationName2', 'Japan'),
+ ('InfoInvestorDialogue2', 'Welcome to Japan, [PLAYER_NAME]! Tap fast and I will invest.'),
+ ('InfoFeatureTitle2', 'Margin trading'),
+ ('InfoFeatureDescription2', 'Japanese traders can borrow to trade on margin.'),
+ ('LocationName3', 'Spooky Town'),
+ ('InfoInvestorDialogue3', 'Welcome to Spooky, [PLAYER_NAME]! Tap fast and I will invest.'),
+ ('InfoFeatureTitle3', 'Index trading'),
+ ('InfoFeatureDescription3', 'Forecast the index: buy high or low lots with index companies.'),
+ ('LocationName4', 'Egypt'),
+ ('InfoInvestorDialogue4', 'Welcome to Egypt, [PLAYER_NAME]! Tap fast and I will invest.'),
+ ('InfoFeatureTitle4', 'Artifacts'),
+ ('InfoFeatureDescription4', 'Collect bonds and artifacts in the desert office.'),
+ ('LocationName5', 'England'),
+ ('InfoInvestorDialogue5', 'Welcome to England, [PLAYER_NAME]! Tap fast and I will invest.'),
+ ('InfoFeatureTitle5', 'Lending'),
+ ('InfoFeatureDescription5', 'Lend coins to lenders and collect interest.'),
+ ('TraderName101', 'Sam Tapper'),
+ ('TraderDescription101', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog101', 'Hire me!'),
+ ('TraderDialogBuy101', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit101', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss101', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName102', 'Ada Ledger'),
+ ('TraderDescription102', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog102', 'Hire me!'),
+ ('TraderDialogBuy102', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit102', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss102', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName103', 'Bob Margin'),
+ ('TraderDescription103', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog103', 'Hire me!'),
+ ('TraderDialogBuy103', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit103', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss103', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName104', 'Cleo Bonds'),
+ ('TraderDescription104', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog104', 'Hire me!'),
+ ('TraderDialogBuy104', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit104', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss104', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName105', 'Dan Dividend'),
+ ('TraderDescription105', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog105', 'Hire me for 20 gems and I will make you rich!'),
+ ('TraderDialogBuy105', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit105', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss105', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName106', 'Eve Equity'),
+ ('TraderDescription106', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog106', 'Hire me for 20 gems and I will make you rich!'),
+ ('TraderDialogBuy106', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit106', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss106', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName107', 'Fay Fortune'),
+ ('TraderDescription107', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog107', 'Hire me for 40 gems and I will make you rich!'),
+ ('TraderDialogBuy107', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit107', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss107', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName111', 'Ken A'),
+ ('TraderDescription111', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog111', 'Hire me!'),
+ ('TraderDialogBuy111', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit111', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss111', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName112', 'Ken B'),
+ ('TraderDescription112', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog112', 'Hire me!'),
+ ('TraderDialogBuy112', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit112', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss112', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName113', 'Ken C'),
+ ('TraderDescription113', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog113', 'Hire me!'),
+ ('TraderDialogBuy113', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit113', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss113', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName114', 'Ken D'),
+ ('TraderDescription114', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog114', 'Hire me for 20 gems and I will make you rich!'),
+ ('TraderDialogBuy114', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit114', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss114', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName115', 'Ken E'),
+ ('TraderDescription115', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog115', 'Hire me!'),
+ ('TraderDialogBuy115', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit115', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss115', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName121', 'Mort A'),
+ ('TraderDescription121', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog121', 'Hire me!'),
+ ('TraderDialogBuy121', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit121', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss121', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName122', 'Mort B'),
+ ('TraderDescription122', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog122', 'Hire me!'),
+ ('TraderDialogBuy122', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit122', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss122', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName123', 'Mort C'),
+ ('TraderDescription123', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog123', 'Hire me!'),
+ ('TraderDialogBuy123', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit123', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss123', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName124', 'Mort D'),
+ ('TraderDescription124', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog124', 'Hire me for 20 gems and I will make you rich!'),
+ ('TraderDialogBuy124', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit124', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss124', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName125', 'Mort E'),
+ ('TraderDescription125', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog125', 'Hire me!'),
+ ('TraderDialogBuy125', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit125', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss125', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName131', 'Nef A'),
+ ('TraderDescription131', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog131', 'Hire me!'),
+ ('TraderDialogBuy131', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit131', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss131', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName132', 'Nef B'),
+ ('TraderDescription132', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog132', 'Hire me!'),
+ ('TraderDialogBuy132', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit132', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss132', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName133', 'Nef C'),
+ ('TraderDescription133', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog133', 'Hire me!'),
+ ('TraderDialogBuy133', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit133', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss133', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName134', 'Nef D'),
+ ('TraderDescription134', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog134', 'Hire me for 20 gems and I will make you rich!'),
+ ('TraderDialogBuy134', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit134', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss134', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName135', 'Nef E'),
+ ('TraderDescription135', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog135', 'Hire me!'),
+ ('TraderDialogBuy135', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit135', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss135', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName141', 'Oliver A'),
+ ('TraderDescription141', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog141', 'Hire me!'),
+ ('TraderDialogBuy141', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit141', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss141', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName142', 'Oliver B'),
+ ('TraderDescription142', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog142', 'Hire me!'),
+ ('TraderDialogBuy142', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit142', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss142', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName143', 'Oliver C'),
+ ('TraderDescription143', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog143', 'Hire me!'),
+ ('TraderDialogBuy143', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit143', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss143', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName144', 'Oliver D'),
+ ('TraderDescription144', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog144', 'Hire me for 20 gems and I will make you rich!'),
+ ('TraderDialogBuy144', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit144', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss144', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName145', 'Oliver E'),
+ ('TraderDescription145', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog145', 'Hire me!'),
+ ('TraderDialogBuy145', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit145', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss145', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderName151', 'Gala Gold'),
+ ('TraderDescription151', 'A rank [RANK] [CLASS] who trades with a steady hand.'),
+ ('TraderRecommendDialog151', 'Hire me!'),
+ ('TraderDialogBuy151', 'I see a chance in [INVESTMENT_NAME]. Buy it?'),
+ ('TraderDialogSellProfit151', 'We made [PERCENTAGE]%! Sell now?'),
+ ('TraderDialogSellLoss151', 'It went down [PERCENTAGE]%. Cut the loss?'),
+ ('TraderInvestment1', 'US Tech Shares'),
+ ('TraderInvestment2', 'US City Bond'),
+ ('TraderInvestment3', 'US Golden Relic'),
+ ('TraderInvestment4', 'Japan Tech Shares'),
+ ('TraderInvestment5', 'Japan City Bond'),
+ ('TraderInvestment6', 'Japan Golden Relic'),
+ ('TraderInvestment7', 'Spooky Tech Shares'),
+ ('TraderInvestment8', 'Spooky City Bond'),
+ ('TraderInvestment9', 'Spooky Golden Relic'),
+ ('TraderInvestment10', 'Egypt Tech Shares'),
+ ('TraderInvestment11', 'Egypt City Bond'),
+ ('TraderInvestment12', 'Egypt Golden Relic'),
+ ('TraderInvestment13', 'England Tech Shares'),
+ ('TraderInvestment14', 'England City Bond'),
+ ('TraderInvestment15', 'England Golden Relic'),
+ ('PlayerInvestmentName1', 'US Motors'),
+ ('PlayerInvestmentDescription1', 'A stock you can buy in lots and sell when the price is up.'),
+ ('PlayerInvestmentName2', 'US Treasury'),
+ ('PlayerInvestmentDescription2', 'A bond you can buy in lots and sell when the price is up.'),
+ ('PlayerInvestmentName3', 'US Vase'),
+ ('PlayerInvestmentDescription3', 'A artifact you can buy in lots and sell when the price is up.'),
+ ('PlayerInvestmentName4', 'Japan Motors'),
+ ('PlayerInvestmentDescription4', 'A stock you can buy in lots and sell when the price is up.'),
+ ('PlayerInvestmentName5', 'Japan Vase'),
+ ('PlayerInvestmentDescription5', 'A artifact you can buy in lots and sell when the price is up.'),
+ ('PlayerInvestmentName6', 'Egypt Treasury'),
+ ('PlayerInvestmentDescription6', 'A bond you can buy in lots and sell when the price is up.'),
+ ('PlayerInvestmentName7', 'Egypt Vase'),
+ ('PlayerInvestmentDescription7', 'A artifact you can buy in lots and sell when the price is up.'),
+ ('IndexCompany1', 'Pumpkin Corp'),
+ ('IndexCompanyDescription1', 'Pumpkin Corp follows the Spooky Town index.'),
+ ('IndexCompany2', 'Hollow Holdings'),
+ ('IndexCompanyDescription2', 'Hollow Holdings follows the Spooky Town index.'),
+ ('IndexCompany3', 'Ghost Group'),
+ ('IndexCompanyDescription3', 'Ghost Group follows the Spooky Town index.'),
+ ('LenderClassName1', 'Small loans'),
+ ('LenderClassDescription1', 'Short loans to small shops.'),
+ ('LenderClassName2', 'Big loans'),
+ ('LenderClassDescription2', 'Long loans to big firms.'),
+ ('LenderName1', 'Mr. Penny'),
+ ('LenderBorrowDialogue1', 'Could you lend me [AMOUNT]? I will pay [PERCENTAGE]% interest.'),
+ ('LenderPaymentSuccess1', 'Here is your money back, with thanks!'),
+ ('LenderPaymentFail1', 'Sorry, I cannot pay you back...'),
+ ('LenderName2', 'Ms. Shilling'),
+ ('LenderBorrowDialogue2', 'Could you lend me [AMOUNT]? I will pay [PERCENTAGE]% interest.'),
+ ('LenderPaymentSuccess2', 'Here is your money back, with thanks!'),
+ ('LenderPaymentFail2', 'Sorry, I cannot pay you back...'),
+ ('LenderName3', 'Lord Pound'),
+ ('LenderBorrowDialogue3', 'Could you lend me [AMOUNT]? I will pay [PERCENTAGE]% interest.'),
+ ('LenderPaymentSuccess3', 'Here is your money back, with thanks!'),
+ ('LenderPaymentFail3', 'Sorry, I cannot pay you back...'),
+ ('LenderName4', 'Lady Crown'),
+ ('LenderBorrowDialogue4', 'Could you lend me [AMOUNT]? I will pay [PERCENTAGE]% interest.'),
+ ('LenderPaymentSuccess4', 'Here is your money back, with thanks!'),
+ ('LenderPaymentFail4', 'Sorry, I cannot pay you back...'),
+ ('NpcTextPoliceIntro', 'Police! One of your traders is under investigation.[BREAK]We know about [TRADER_INVESTMENT].'),
+ ('NpcTextTraderAccuse', 'Your trader [TRADER_NAME] is accused of fraud![BREAK]Pay a bribe or see them jailed.'),
+ ('NpcTextPoliceBriberySuccess', 'Hmm, this looks fine.[BREAK]The police leaves your trader alone.'),
+ ('NpcTextPoliceBriberyFail', 'Bribing an officer?[BREAK]Your trader goes to jail!'),
+ ('SkillName101', 'Coin Tap'),
+ ('SkillDescription101', 'Earn [AMOUNT] coins per tap.'),
+ ('SkillName102', 'Stock Licence'),
+ ('SkillDescription102', 'Hold [AMOUNT]% more stock lots.'),
+ ('SkillName103', 'Artifact Licence'),
+ ('SkillDescription103', 'Hold [AMOUNT]% more artifact lots.'),
+ ('SkillName104', 'Bond Licence'),
+ ('SkillDescription104', 'Hold [AMOUNT]% more bond lots.'),
+ ('SkillName105', 'Katching Moment'),
+ ('SkillDescription105', 'Every tap earns [AMOUNT]x coins for [DURATION].'),
+ ('SkillName106', 'Major Trade'),
+ ('SkillDescription106', 'Traders earn [AMOUNT]% more for [DURATION].'),
+ ('SkillName107', 'Automated Trading'),
+ ('SkillDescription107', 'Taps itself [AMOUNT] times a second for [DURATION].'),
+ ('SkillName108', 'Motivational Speech'),
+ ('SkillDescription108', 'Traders earn [AMOUNT]% more for [DURATION].'),
+ ('SkillName109', 'Learn and Share'),
+ ('SkillDescription109', 'Traders earn more learning for [DURATION].'),
+ ('SkillName110', 'Inspirational Leadership'),
+ ('SkillDescription110', 'Traders are [AMOUNT]% more accurate for [DURATION].'),
+ ('SkillName111', 'Power of Holding'),
+ ('SkillDescription111', 'Coins are held [AMOUNT]% longer.'),
+ ('SkillName126', 'Holding Honor'),
+ ('SkillDescription126', 'Offline vault holds [AMOUNT]% more.'),
+ ('SkillName115', 'Index Lot Licence'),
+ ('SkillDescription115', 'Buy [AMOUNT]% more index lots.'),
+ ('SkillName116', 'Index Bonus'),
+ ('SkillDescription116', 'Index wins pay [AMOUNT]% more.'),
+ ('SkillName128', 'Fast Returns'),
+ ('SkillDescription128', 'Lenders pay back [AMOUNT]% faster.'),
+ ('SkillName212', 'Team Spirit'),
+ ('SkillDescription212', 'Traders of this rank are [AMOUNT]% more accurate.'),
+ ('SkillName218', 'Early Bird'),
+ ('SkillDescription218', 'Wakes sleeping traders.'),
+ ('SkillName228', 'Margin Master'),
+ ('SkillDescription228', 'Borrows [AMOUNT] of the stake to trade on margin.'),
+ ('SkillName237', 'Index Whisperer'),
+ ('SkillDescription237', 'Trades the index in Spooky Town.'),
+ ('SkillName238', 'Big Target'),
+ ('SkillDescription238', 'Aims [AMOUNT] higher on every buy.'),
+ ('SkillName301', 'Lucky Charm'),
+ ('SkillDescription301', 'Traders earn [AMOUNT]% more.'),
+ ('SkillName302', 'Star Finder'),
+ ('SkillDescription302', '5-star hire chance +[AMOUNT]%.'),
+ ('SkillName305', 'Smooth Talker'),
+ ('SkillDescription305', 'Bribes work [AMOUNT]% more often.'),
+ ('SkillName308', 'Golden Touch'),
+ ('SkillDescription308', 'Taps earn [AMOUNT]% more.'),
+ ('SkillDescription402', 'Traders earn [AMOUNT]% more coins.'),
+ ('SkillDescription405', 'Traders are [AMOUNT]% more accurate.'),
+ ('SkillDescription406', 'Investors come [AMOUNT]% sooner.'),
+ ('SkillDescription407', '5-star hire chance +[AMOUNT]%.'),
+ ('SkillDescription501', 'Gem recovery costs [AMOUNT]% less.'),
+ ('SkillDescription502', 'Margin traders borrow [AMOUNT]% more.'),
+ ('SkillDescription503', 'Traders are [AMOUNT]% more accurate.'),
+ ('SkillDescription504', 'Player investments refresh [AMOUNT]% faster.'),
+ ('InvestorName1', 'Warren'),
+ ('InvestorName2', 'Hiro'),
+ ('InvestorName3', 'Vlad'),
+ ('InvestorName4', 'Ramses'),
+ ('InvestorName5', 'Winston'),
+ ('DecorationName1', 'Plain Desk'),
+ ('DecorationSellDialog1', 'A fine plain desk for your office. Only today!'),
+ ('DecorationName2', 'Old Computer'),
+ ('DecorationSellDialog2', 'A fine old computer for your office. Only today!'),
+ ('DecorationName3', 'Office Chair'),
+ ('DecorationSellDialog3', 'A fine office chair for your office. Only today!'),
+ ('DecorationName4', 'White Walls'),
+ ('DecorationSellDialog4', 'A fine white walls for your office. Only today!'),
+ ('DecorationName5', 'Grey Mat'),
+ ('DecorationSellDialog5', 'A fine grey mat for your office. Only today!'),
+ ('DecorationName11', 'Oak Desk'),
+ ('DecorationSellDialog11', 'A fine oak desk for your office. Only today!'),
+ ('DecorationName12', 'Fast Computer'),
+ ('DecorationSellDialog12', 'A fine fast computer for your office. Only today!'),
+ ('DecorationName13', 'Arcade Machine'),
+ ('DecorationSellDialog13', 'A fine arcade machine for your office. Only today!'),
+ ('DecorationName14', 'Gold Statue'),
+ ('DecorationSellDialog14', 'A fine gold statue for your office. Only today!'),
+ ('DecorationName15', 'Stock Ticker'),
+ ('DecorationSellDialog15', 'A fine stock ticker for your office. Only today!'),
+ ('DecorationName16', 'Water Cooler'),
+ ('DecorationSellDialog16', 'A fine water cooler for your office. Only today!'),
+ ('DecorationName17', 'Office Cat'),
+ ('DecorationSellDialog17', 'A fine office cat for your office. Only today!'),
+ ('DecorationName18', 'Leather Chair'),
+ ('DecorationSellDialog18', 'A fine leather chair for your office. Only today!'),
+ ('DecorationName19', 'Lucky Cat'),
+ ('DecorationSellDialog19', 'A fine lucky cat for your office. Only today!'),
+ ('DecorationName20', 'Red Carpet'),
+ ('DecorationSellDialog20', 'A fine red carpet for your office. Only today!'),
+ ('DecorationName21', 'Boss Throne'),
+ ('DecorationSellDialog21', 'A fine boss throne for your office. Only today!'),
+ ('DecorationName22', 'Sad Corner'),
+ ('DecorationSellDialog22', 'A fine sad corner for your office. Only today!'),
+ ('DecorationName23', 'Skyline View'),
+ ('DecorationSellDialog23', 'A fine skyline view for your office. Only today!'),
+ ('DecorationName24', 'Salesman Vase'),
+ ('DecorationSellDialog24', 'A fine salesman vase for your office. Only today!'),
+ ('DecorationName25', 'Event Banner'),
+ ('DecorationSellDialog25', 'A fine event banner for your office. Only today!'),
+ ('PlayerCustomName1', 'Short Hair'),
+ ('PlayerCustomName2', 'Grey Suit'),
+ ('PlayerCustomName3', 'Long Hair'),
+ ('PlayerCustomName4', 'Grey Dress'),
+ ('PlayerCustomName101', 'Gold Watch'),
+ ('PlayerCustomName102', 'Pearl Necklace'),
+ ('PlayerCustomName103', 'Top Hat'),
+ ('PlayerCustomName104', 'Sun Hat'),
+ ('PlayerCustomName105', 'Tuxedo'),
+ ('PlayerCustomName106', 'Evening Gown'),
+ ('PlayerCustomName107', 'Blue Flame'),
+ ('PlayerCustomName108', 'Pink Flame'),
+ ('PlayerCustomName111', 'Event Shades'),
+ ('PlayerCustomName112', 'Event Shades'),
+ ('UI_PlayerCustom_Head', 'Head'),
+ ('UI_PlayerCustom_Body', 'Body'),
+ ('UI_PlayerCustom_Accessory', 'Accessory'),
+ ('UI_PlayerCustom_Fire', 'Fire'),
+ ('AchievementTitle1', 'Seller I'),
+ ('AchievementTitle2', 'Seller II'),
+ ('AchievementTitle3', 'Bond Dealer I'),
+ ('AchievementTitle4', 'Bond Dealer II'),
+ ('AchievementTitle5', 'Collector I'),
+ ('AchievementTitle6', 'Collector II'),
+ ('AchievementTitle7', 'Coin Collector I'),
+ ('AchievementTitle8', 'Coin Collector II'),
+ ('AchievementTitle9', 'Money Machine I'),
+ ('AchievementTitle10', 'Money Machine II'),
+ ('AchievementTitle11', 'Decorator I'),
+ ('AchievementTitle12', 'Decorator II'),
+ ('AchievementTitle13', 'Charmer I'),
+ ('AchievementTitle14', 'Charmer II'),
+ ('AchievementTitle15', 'Coach I'),
+ ('AchievementTitle16', 'Coach II'),
+ ('AchievementTitle17', 'Postman I'),
+ ('AchievementTitle18', 'Postman II'),
+ ('AchievementTitle19', 'Tapper I'),
+ ('AchievementTitle20', 'Tapper II'),
+ ('AchievementTitle21', 'Tycoon I'),
+ ('AchievementTitle22', 'Tycoon II'),
+ ('MailBuffDescription1', 'A bag of coins for you!'),
+ ('MailBuffDescription2', 'A few gems for you!'),
+ ('MailBuffDescription3', 'Watch a video for [AMOUNT] gems!'),
+ ('MailBuffDescription4', 'Traders earn [AMOUNT]% more for [DURATION].'),
+ ('MailBuffDescription5', 'Automatic taps for [DURATION].'),
+ ('News1', '[PLAYER_NAME] opens a trading office!'),
+ ('News2', 'Markets are calm today.'),
+ ('News3', 'Star trader [TRADER_NAME] joins [PLAYER_NAME]!'),
+ ('News4', '[TRADER_NAME] joins [PLAYER_NAME]''s office.'),
+ ('News5', '[PLAYER_NAME] starts trading [INVESTMENT_NAME].'),
+ ('News6', '[PLAYER_NAME] learns a new skill.'),
+ ('News7', '[TRADER_NAME] goes on vacation.'),
+ ('News8', '[TRADER_NAME] waits for a desk.'),
+ ('News9', 'An investor walks away from [PLAYER_NAME].'),
+ ('News10', 'An investor backs [PLAYER_NAME]!'),
+ ('News11', '[PLAYER_NAME] buys [DECORATION_NAME].'),
+ ('News12', '[PLAYER_NAME] reaches a new record!'),
+ ('News13', '[TRADER_NAME] buys [INVESTMENT_AMOUNT] of [INVESTMENT_NAME].'),
+ ('News14', '[TRADER_NAME] sells [INVESTMENT_NAME].'),
+ ('News15', 'Experts see the index at [FUTUREPOINT] soon (now [INDEXPRICE]).'),
+ ('News16', 'Good news for [INVESTMENT_NAME]: prices go up!'),
+ ('News17', 'Bad news for [INVESTMENT_NAME]: prices go down.'),
+ ('News18', 'Good news for [INVESTMENT_NAME]: prices go up!'),
+ ('News19', 'Bad news for [INVESTMENT_NAME]: prices go down.'),
+ ('BubbleTapEventSuccess', 'Great tapping! Here is my money.'),
+ ('BubbleTapEventFail', 'Too slow. Maybe next time.'),
+ ('BubbleTraderInvestmentBuyAccept', 'Go for it!'),
+ ('BubbleTraderInvestmentBuyReject', 'Not this time.'),
+ ('BubbleTraderInvestmentSellProfit', 'Nice profit!'),
+ ('BubbleTraderInvestmentSellRecover', 'Saved it!'),
+ ('BubbleTraderInvestmentSellLoss', 'Ouch, a loss.'),
+ ('BubbleFrenzyEnd', 'Phew, that was a frenzy!'),
+ ('BubbleTraderAccused', 'I did nothing wrong!'),
+ ('BubbleTraderPoliceSuccess', 'Free again!'),
+ ('BubbleTraderPoliceFail', 'Get me out of here!'),
+ ('BubbleDebtCollectorOffer', 'I can collect that debt for you.'),
+ ('BubbleDebtCollectorSuccess', 'Your money is back.'),
+ ('BubbleDebtCollectorFail', 'They ran away.'),
+ ('StoreProductName1', 'Pile of Gems'),
+ ('StoreProductDescription1', '[AMOUNT] gems.'),
+ ('StoreProductName2', 'Chest of Gems'),
+ ('StoreProductDescription2', '[AMOUNT] gems.'),
+ ('StoreProductName3', 'Token Pouch'),
+ ('StoreProductDescription3', '[AMOUNT] tokens.'),
+ ('StoreProductName4', 'World Key'),
+ ('StoreProductDescription4', '[AMOUNT] key to open a new world.'),
+ ('StoreProductName5', 'Make it Rain'),
+ ('StoreProductDescription5', '[AMOUNT] coins at once.'),
+ ('StoreProductName6', 'Power of Holding'),
+ ('StoreProductDescription6', 'Hold coins longer for one hour.'),
+ ('StoreProductName7', 'Overpowered'),
+ ('StoreProductDescription7', 'Everything earns double for 30 min.'),
+ ('StoreProductName8', 'Refresh Skills'),
+ ('StoreProductDescription8', 'Make every skill ready again.'),
+ ('StoreProductName9', 'Share'),
+ ('StoreProductDescription9', 'Share the game for [AMOUNT] gems.'),
+ ('StoreProductName10', 'Free Gems'),
+ ('StoreProductDescription10', 'Complete offers for gems.'),
+ ('StoreProductName11', 'Weekly Pack'),
+ ('StoreProductDescription11', 'Gems and tokens, once a week.[NEW_LINE]Great value!'),
+ ('StoreProductName12', 'Starter Pack'),
+ ('StoreProductDescription12', 'Gems, a star trader and a decoration.'),
+ ('QuestTitle1', 'First hire'),
+ ('QuestTitle2', 'First trade'),
+ ('QuestTitle3', 'Grow the team'),
+ ('QuestTitle4', 'Make a profit'),
+ ('QuestTitle5', 'Tokyo office'),
+ ('QuestTitle6', 'Decorate'),
+ ('TaskGetInvestor', 'Impress investor [ID]'),
+ ('TaskHireNewTrader', 'Hire [AMOUNT] trader(s)'),
+ ('TaskUpgradeTrader', 'Level up trader [ID] to [AMOUNT]'),
+ ('TaskHaveDecoration', 'Own a decoration'),
+ ('TaskProfitAllTraderInvestment', 'Make a trader profit'),
+ ('TaskInvestTraderInvestment', 'Let a trader invest'),
+ ('EventName1', 'Presidential Party'),
+ ('EventName3', 'Summer Games'),
+ ('EventName4', 'Spooky Hollow'),
+ ('EventName5', 'Egypt Expedition'),
+ ('UI_Achievement_AndroidAchievement', 'Android achievement'),
+ ('UI_Btn_LevelUp', 'Level up'),
+ ('UI_Btn_Locked', 'Locked'),
+ ('UI_Btn_NormalClaim', 'Claim'),
+ ('UI_Btn_SmallBuy', 'Buy'),
+ ('UI_Btn_SmallSell', 'Sell'),
+ ('UI_Buff_AutomatedTrading', 'Automated trading: {0} taps/s, {1} s left'),
+ ('UI_Buff_CoinHold', 'Power of holding: {0} left'),
+ ('UI_Buff_GemRecoverReduce', 'Recover costs [AMOUNT]% less ([DURATION])'),
+ ('UI_Buff_GrpPlayerInvestRefreshReduce', 'Investments refresh faster ([AMOUNT]%, [DURATION])'),
+ ('UI_Buff_GrpTraderAccuracyIncrease', 'Traders +[AMOUNT]% accuracy ([DURATION])'),
+ ('UI_Buff_MajorTrade', 'Major trade: +{0}%, {1} s left'),
+ ('UI_Buff_MarginalTradersBorrowAdd', 'Margin traders borrow +[AMOUNT]% ([DURATION])'),
+ ('UI_Buff_Overpowered', 'Overpowered: {0} left'),
+ ('UI_Common_Coin', 'coins'),
+ ('UI_Common_Gem', 'gems'),
+ ('UI_Common_Key', 'keys'),
+ ('UI_Common_LV', 'Lv.'),
+ ('UI_Common_Learning', 'learning'),
+ ('UI_Common_Token', 'tokens'),
+ ('UI_Common_Unlock', 'Unlock'),
+ ('UI_DecorationSalesman_ArriveIn', 'Arrive in'),
+ ('UI_DecorationSalesman_Arrived', 'Arrived'),
+ ('UI_Decoration_Background', 'Background'),
+ ('UI_Decoration_BossFailSpot', 'Boss Fail Spot'),
+ ('UI_Decoration_BossSpot', 'Boss Spot'),
+ ('UI_Decoration_Chair', 'Chair'),
+ ('UI_Decoration_Computer', 'Computer'),
+ ('UI_Decoration_DecorationPiece', 'Decoration'),
+ ('UI_Decoration_Desk', 'Desk'),
+ ('UI_Decoration_Entertainment', 'Entertainment'),
+ ('UI_Decoration_FortuneSpot', 'Fortune Spot'),
+ ('UI_Decoration_FromSalesman', 'From salesman'),
+ ('UI_Decoration_LockedByEvent', 'Locked by event'),
+ ('UI_Decoration_Mat', 'Mat'),
+ ('UI_Decoration_OfficeCompanion', 'Companion'),
+ ('UI_Decoration_OfficePiece', 'Office'),
+ ('UI_Decoration_Remove', 'Remove'),
+ ('UI_Decoration_Switch', 'Switch'),
+ ('UI_Decoration_Use', 'Use'),
+ ('UI_Decoration_WallPiece', 'Wall'),
+ ('UI_EarnCurrency_Acquired', 'You got {0}!'),
+ ('UI_EarnCurrency_Duplicate', 'Duplicate! You got {0} instead.'),
+ ('UI_EarnCurrency_PurchaseSuccess', 'Thank you![NEW_LINE]You got {0}'),
+ ('UI_EarnCurrency_TraderEarn', 'Your traders earned {0}'),
+ ('UI_EarnCurrency_TraderGain', 'Your trader gained{0}[NEW_LINE]while you were away'),
+ ('UI_EarnTrader_Got', 'Got'),
+ ('UI_EaterEgg_KingArthur', 'King Arthur joins your office!'),
+ ('UI_EventElement_StartIn', 'Start in'),
+ ('UI_EventStore_Collected', 'Collected'),
+ ('UI_EventStore_CollectionReward', 'Collection reward'),
+ ('UI_EventStore_ExpireIn', 'Expire in'),
+ ('UI_EventStore_NoEvent', 'No event'),
+ ('UI_EventStore_StartIn', 'Start in'),
+ ('UI_EventStore_Theme', 'Theme'),
+ ('UI_IndexChart_Bonus', 'Bonus [AMOUNT]%'),
+ ('UI_IndexChart_CurrentIndex', 'Current index'),
+ ('UI_IndexChart_HighBonus', 'High bonus'),
+ ('UI_IndexChart_LowBonus', 'Low bonus'),
+ ('UI_IndexChart_Now', 'Now'),
+ ('UI_IndexChart_Profit', 'Profit'),
+ ('UI_IndexChart_TargetHigher', 'Target higher'),
+ ('UI_IndexChart_TargetLower', 'Target lower'),
+ ('UI_IndexChart_Wins', 'Wins'),
+ ('UI_IndexChart_YouLost', 'You lost'),
+ ('UI_Lend_Lent', 'Lent'),
+ ('UI_Loading_Loading', 'Loading...'),
+ ('UI_MailReward_ForSecond', 'for {0} seconds'),
+ ('UI_PlayerInvestment_Expired', 'Expired'),
+ ('UI_PlayerInvestment_LatestNews', 'Latest news'),
+ ('UI_PlayerInvestment_RefreshEvery', 'Refresh every'),
+ ('UI_PlayerInvestment_Shares', 'Shares'),
+ ('UI_Player_WakeUp', 'Wake up'),
+ ('UI_Police_BribePolice', 'Bribe police'),
+ ('UI_Police_Caught', '{0} is caught!'),
+ ('UI_Police_Investment', 'Investment'),
+ ('UI_Police_Proven', '{0} is proven innocent!'),
+ ('UI_Purchase_Fail', 'The purchase failed.[NEW_LINE]Please try again.'),
+ ('UI_Quest_NextQuestIn', 'Next quest in'),
+ ('UI_Quest_NoQuest', 'No quest'),
+ ('UI_Setting_BackupFail', 'Backup fail'),
+ ('UI_Setting_LastUpload', 'Last upload'),
+ ('UI_Setting_Music', 'Music'),
+ ('UI_Setting_Notification', 'Notification'),
+ ('UI_Setting_Reset', 'Reset'),
+ ('UI_Setting_ResetGame', 'Reset game'),
+ ('UI_Setting_SignLeaderboard', 'Sign leaderboard'),
+ ('UI_Setting_Sound', 'Sound'),
+ ('UI_Setting_UploadCloud', 'Upload cloud'),
+ ('UI_Setting_high', 'High'),
+ ('UI_Setting_low', 'Low'),
+ ('UI_Setting_medium', 'Medium'),
+ ('UI_Setting_off', 'Off'),
+ ('UI_Setting_on', 'On'),
+ ('UI_SkillReward_ForHours', 'for {0} hours'),
+ ('UI_Skill_EarnPerTap', 'Earn per tap'),
+ ('UI_Skill_NeedCeoLevel', 'Need ceo level'),
+ ('UI_Skill_ReachMax', 'Reach max'),
+ ('UI_Skill_Skill', 'Skill'),
+ ('UI_StoreBundle_Remaining', '{0} left'),
+ ('UI_StoreBundle_USD', 'USD'),
+ ('UI_StoreBundle_Value', 'Worth {0}'),
+ ('UI_TapEvent_Earn', 'Earn'),
+ ('UI_TapProgress_Tap', 'Tap'),
+ ('UI_Tapjoy_GetCurrencyFail', 'Get currency fail'),
+ ('UI_Tapjoy_LoadWallFail', 'Load wall fail'),
+ ('UI_Tapjoy_SpendCurrencyFail', 'Spend currency fail'),
+ ('UI_Time_min', 'min'),
+ ('UI_TraderInvestment_Lost', 'Lost'),
+ ('UI_TraderInvestment_Profit', 'Profit'),
+ ('UI_Trader_DailyReward', 'Daily reward'),
+ ('UI_Trader_Disable', 'Disable'),
+ ('UI_Trader_EventOnly', 'Event only'),
+ ('UI_Trader_Free', 'Free'),
+ ('UI_Trader_HiredIn', 'Hired in'),
+ ('UI_Trader_NotADesk', 'Not adesk'),
+ ('UI_Trader_NumberOfTrader', 'Number of trader'),
+ ('UI_Trader_WorkingIn', 'Working in'),
+ ('UI_WorldInfo_ReachAsset', 'Reach [AMOUNT] coins'),
+ ('DecorationDescriptionCoin', 'Earns [AMOUNT] coin every [DURATION].'),
+ ('DecorationDescriptionGem', 'Earns [AMOUNT] gem every [DURATION].'),
+ ('DecorationDescriptionLearning', 'Earns [AMOUNT] learning every [DURATION].'),
+ ('DecorationDescriptionToken', 'Earns [AMOUNT] token every [DURATION].'),
+ ('{0} has been released from jail', '{0} has been released from jail');
+
