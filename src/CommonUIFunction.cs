@@ -9,9 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using TTB;
-using Tapjoy;
 
-using Stores;
 
 
 public class CommonUIFunction

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Melsatra.Data;
 using TTB.Models;
-using TTB.Views;
 
 namespace TTB.Managers
 {
