@@ -1,6 +1,6 @@
 // Stand-in for the AdColony SDK (namespace AdColony): configuring makes every zone ready, a
 // requested interstitial is filled at once, and an ad shown is watched to the end (opened, reward
-// granted, closed). Each step is logged.
+// granted, closed); ads never fail or expire. Each step is logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,10 +55,10 @@ namespace AdColony
 	{
 		public static event Action<List<Zone>> OnConfigurationCompleted;
 		public static event Action<InterstitialAd> OnRequestInterstitial;
-		public static event Action<string> OnRequestInterstitialFailedWithZone;
+		public static event Action<string> OnRequestInterstitialFailedWithZone { add { } remove { } }
 		public static event Action<InterstitialAd> OnOpened;
 		public static event Action<InterstitialAd> OnClosed;
-		public static event Action<InterstitialAd> OnExpiring;
+		public static event Action<InterstitialAd> OnExpiring { add { } remove { } }
 		public static event Action<string, bool, string, int> OnRewardGranted;
 
 		public static void Configure(string appId, AppOptions appOptions, params string[] zoneIds)

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace MiniJSON
@@ -58,7 +59,7 @@ namespace MiniJSON
 		public static string Serialize(object obj)
 		{
 			using (var stream = new MemoryStream()) {
-				using (var writer = new Utf8JsonWriter(stream))
+				using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
 					Write(writer, obj);
 				return Encoding.UTF8.GetString(stream.ToArray());
 			}

@@ -1,7 +1,7 @@
 // Stand-in for the Tapjoy Unity plug-in (namespace TapjoyUnity): events are logged; the offerwall
 // placement loads, is shown and dismissed at once; no offer is completed here, so the virtual
-// currency balance stays 0. The internals that src/TapjoyUnity/*.cs use (TapjoyRuntimeCallbacks,
-// Internal.ApiBindingAndroid) are here too.
+// currency balance stays 0; the failure events never fire. The internals that
+// src/TapjoyUnity/*.cs use (TapjoyRuntimeCallbacks, Internal.ApiBindingAndroid) are here too.
 using System;
 using UnityEngine;
 
@@ -12,7 +12,7 @@ namespace TapjoyUnity
 		const string CurrencyName = "Gems";
 
 		public static event Action<string, int> OnGetCurrencyBalanceResponse;
-		public static event Action<string> OnGetCurrencyBalanceResponseFailure;
+		public static event Action<string> OnGetCurrencyBalanceResponseFailure { add { } remove { } }
 		public static event Action<string, int> OnSpendCurrencyResponse;
 		public static event Action<string> OnSpendCurrencyResponseFailure;
 
@@ -45,7 +45,7 @@ namespace TapjoyUnity
 	public class TJPlacement
 	{
 		public static event Action<TJPlacement> OnRequestSuccess;
-		public static event Action<TJPlacement, string> OnRequestFailure;
+		public static event Action<TJPlacement, string> OnRequestFailure { add { } remove { } }
 		public static event Action<TJPlacement> OnContentDismiss;
 
 		readonly string _name;
