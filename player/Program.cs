@@ -18,6 +18,7 @@ namespace Player
 				lines.CompleteAdding();
 			}) { IsBackground = true }.Start();
 
+			Stubs.GameServer.Start();
 			Runner.Boot(Scene.Build);
 			while (!Runner.Quitted) {
 				string line;
