@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Melsatra;
 using Melsatra.Data;
 
@@ -19,9 +21,25 @@ namespace Game.Tests
             return folder;
         }
 
+        /// <summary>
+        /// The DAOs cache the rows they load or create in statics for the life of the process;
+        /// a test's new save starts them empty, as a new launch of the game does.
+        /// </summary>
+        private static void ClearDaoCaches()
+        {
+            foreach (var type in typeof(TTB.Models.PreloadAttribute).Assembly.GetTypes().Where(x => x.Namespace == "TTB.Models"))
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(x => x.Name.StartsWith("_dbObject")))
+                {
+                    field.SetValue(null, field.FieldType.IsValueType || field.FieldType.GetConstructor(Type.EmptyTypes) == null ? null : Activator.CreateInstance(field.FieldType));
+                }
+            }
+        }
+
         public static TTBSQLiteDatabaseService Open()
         {
             NewSaveFolder();
+            ClearDaoCaches();
             var unitOfWork = new UnitOfWork();
             SC.RegisterSingleton<IUnitOfWork>(unitOfWork);
             var database = new TTBSQLiteDatabaseService();

@@ -659,7 +659,7 @@ namespace TTB.Services
 
                 SpendCurrency(userTrader.NextTraderUpgrade.UpgradeCurrencyType, cost);
 
-                UpdateStatsAction("TraderUpgradeCoinSpent", cost);
+                UpdateStatsAction("TraderUpgradeCoinsSpent", cost);
             }
 
             if (loopCount > 0)

@@ -139,7 +139,7 @@ namespace TTB.Services
 
         /// <summary>
         /// Gives a bought bundle's contents and marks it bought. A restore (a purchase the store
-        /// reports again) gives only the traders and decorations, which a player keeps.
+        /// reports again) gives back only the traders and decorations the player lacks.
         /// </summary>
         public void EarnUserStoreProductBundle(int storeProductId, bool restore = false)
         {
@@ -163,11 +163,19 @@ namespace TTB.Services
             {
                 if (item.TraderId > 0)
                 {
-                    GainTraderById(item.TraderId);
+                    var userTrader = GetUserTraderByTraderId(item.TraderId);
+                    if (!restore || userTrader == null || !userTrader.IsOwned)
+                    {
+                        GainTraderById(item.TraderId);
+                    }
                 }
                 else if (item.DecorationId > 0)
                 {
-                    GainDecorationById(item.DecorationId);
+                    var userDecoration = GetUserDecoration(item.DecorationId);
+                    if (!restore || userDecoration == null || !userDecoration.Owned)
+                    {
+                        GainDecorationById(item.DecorationId);
+                    }
                 }
                 else if (!restore)
                 {

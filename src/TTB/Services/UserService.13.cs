@@ -176,8 +176,12 @@ namespace TTB.Services
         /// </summary>
         public void SubmitToLeaderboard()
         {
+            if (SocialService == null || !SocialService.Inited || Melsatra.ApplicationDetails.CurrentSkin == null)
+            {
+                return;
+            }
             var details = Melsatra.ApplicationDetails.CurrentDetails;
-            if (SocialService == null || !SocialService.Inited || details == null || details.AndroidLeaderboardInfo == null)
+            if (details.AndroidLeaderboardInfo == null)
             {
                 return;
             }

@@ -68,7 +68,7 @@ namespace TTB.Services
                             WorldMapId = InitialConfig.WorldMapId > 0 ? InitialConfig.WorldMapId : GetDefaultWorldMap().WorldMapId,
                             LaunchTime = DateTime.Now,
                             SignOutTime = DateTime.Now,
-                            LaunchVersion = Melsatra.ApplicationDetails.CurrentDetails != null ? Melsatra.ApplicationDetails.CurrentDetails.ApplicationVersion : string.Empty,
+                            LaunchVersion = Melsatra.ApplicationDetails.CurrentSkin != null ? Melsatra.ApplicationDetails.CurrentDetails.ApplicationVersion : string.Empty,
                         };
                         UserDataDao.Create(_userData);
                     }

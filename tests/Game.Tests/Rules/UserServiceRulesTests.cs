@@ -1,0 +1,165 @@
+using System;
+using System.Linq;
+using TTB.Business;
+using TTB.Models;
+using TTB.Services;
+using Xunit;
+
+namespace Game.Tests.Rules
+{
+    /// <summary>
+    /// The rules the jobs rest on, each on a new save booted the way ProjectRoot boots it.
+    /// </summary>
+    public class UserServiceRulesTests : IDisposable
+    {
+        private readonly Melsatra.Data.TTBSQLiteDatabaseService _database = GameDatabase.Open();
+        private readonly UserService _userService;
+
+        public UserServiceRulesTests()
+        {
+            bool firstLaunch;
+            _userService = GameUserService.Boot(_database, out firstLaunch);
+        }
+
+        public void Dispose()
+        {
+            _database.Disconnect();
+        }
+
+        private UserTrader HireFirstTrader()
+        {
+            int duplicateLearning = 0, duplicateToken = 0;
+            var price = _userService.GetCurrentTraderGetchaConfig().TraderGetchaCoin;
+            var trader = _userService.HireTrader(CurrencyType.Coin, price, ref duplicateLearning, ref duplicateToken);
+            return _userService.GetUserTraderByTraderId(trader.TraderId);
+        }
+
+        [Fact]
+        public void EarningRaisesThePlayersAndTheMapsCoinAndSpendingMoreThanHeldChangesNothing()
+        {
+            var coin = _userService.GetCurrentCoin();
+            _userService.EarnCoin(500);
+            Assert.Equal(coin + 500, _userService.GetCurrentCoin());
+            Assert.Equal(coin + 500, _userService.UserData.UserCoin);
+            Assert.Equal(coin + 500, _userService.GetUserWorldMap(0).PlayerMaxCoin);
+            _userService.CommitUnitOfWork();
+            Assert.Equal(coin + 500, UserWorldMapDao.GetAll().Single(x => x.WorldMapId == _userService.GetCurrentWorldMapId()).UserCoin);
+
+            var userTrader = HireFirstTrader();
+            var level = userTrader.Level;
+            _userService.SpendCoin(_userService.GetCurrentCoin());
+            Assert.False(_userService.CanSpendCurrency(CurrencyType.Coin, 1));
+            _userService.UpgradeUserTrader(userTrader);
+            Assert.Equal(level, userTrader.Level);
+            Assert.Equal(0, _userService.GetCurrentCoin());
+        }
+
+        [Fact]
+        public void HiringTakesThePriceAndSeatsTheTraderAndADuplicatePaysOut()
+        {
+            _userService.EarnCoin(10000);
+            var coin = _userService.GetCurrentCoin();
+            var price = _userService.GetCurrentTraderGetchaConfig().TraderGetchaCoin;
+
+            var userTrader = HireFirstTrader();
+
+            Assert.True(userTrader.IsOwned);
+            Assert.Equal(coin - price, _userService.GetCurrentCoin());
+            Assert.Equal(userTrader.UserTraderId, UserTraderSpotDao.GetAll().OrderBy(x => x.Spot).First(x => x.WorldMapId == _userService.GetCurrentWorldMapId()).UserTraderId);
+            var gem = _userService.UserData.UserGem;
+            Assert.True(_userService.GainTraderById(userTrader.TraderId));
+            Assert.Equal(gem + _userService.GeneralConfig.TokenGachaDuplicateGem, _userService.UserData.UserGem);
+        }
+
+        [Fact]
+        public void LevelUpTakesTheUpgradePrice()
+        {
+            var userTrader = HireFirstTrader();
+            _userService.EarnCoin(100000);
+            var coin = _userService.GetCurrentCoin();
+            var cost = _userService.GetTraderNextUpgradeCost(userTrader);
+
+            _userService.UpgradeUserTrader(userTrader);
+
+            Assert.Equal(2, userTrader.Level);
+            Assert.Equal(coin - cost, _userService.GetCurrentCoin());
+            Assert.Equal(2, userTrader.CurrentTraderUpgrade.Level);
+        }
+
+        [Fact]
+        public void PlayerInvestmentIsBoughtAndSoldAtItsPrice()
+        {
+            _userService.EarnCoin(1000000);
+            var investment = _userService.UserPlayerInvestmentList.First(x => x.PlayerInvestment.WorldMapId == _userService.GetCurrentWorldMapId());
+            if (!investment.Unlocked)
+            {
+                _userService.UnlockPlayerInvestment(investment);
+            }
+            var coin = _userService.GetCurrentCoin();
+
+            _userService.BuyPlayerInvestment(investment);
+            Assert.Equal(1, investment.LotCount);
+            Assert.Equal(coin - (long)(investment.CurrentPrice * investment.PlayerInvestment.Lot), _userService.GetCurrentCoin());
+
+            _userService.SellPlayerInvestment(investment);
+            Assert.Equal(0, investment.LotCount);
+            Assert.Equal(coin, _userService.GetCurrentCoin());
+        }
+
+        [Fact]
+        public void TraderInvestmentIsBoughtThenSold()
+        {
+            var userTrader = HireFirstTrader();
+            _userService.EarnCoin(1000000);
+            var traderInvestment = _userService.GetTraderInvestmentList(0).First(x => x.CurrencyType == CurrencyType.Coin);
+            var userTraderInvestment = _userService.RecommendBuyTraderInvestment(traderInvestment, userTrader);
+            var coin = _userService.GetCurrentCoin();
+
+            _userService.BuyTraderInvestment(userTraderInvestment);
+            Assert.Equal("Holding", userTraderInvestment.ActionType);
+            Assert.Equal(coin - userTraderInvestment.TotalBuyPrice, _userService.GetCurrentCoin());
+
+            userTraderInvestment.RemainTime = 0;
+            _userService.RecommendSellTraderInvestment(userTraderInvestment);
+            var sellPrice = userTraderInvestment.TotalSellPrice;
+            coin = _userService.GetCurrentCoin();
+            _userService.SellTraderInvestment(userTraderInvestment);
+            Assert.Equal(coin + sellPrice, _userService.GetCurrentCoin());
+        }
+
+        [Fact]
+        public void DailyBonusIsClaimedOnceADay()
+        {
+            var timestamp = new DateTimeOffset(2026, 12, 14, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
+            _userService.InitDailyBonusTimestamp(timestamp);
+            var bonus = _userService.GetNextClaimableDailyBonus();
+            Assert.NotNull(bonus);
+
+            var result = _userService.ClaimDailyBonus(bonus);
+
+            Assert.True(result.Success);
+            Assert.Null(_userService.GetNextClaimableDailyBonus());
+            _userService.InitDailyBonusTimestamp(timestamp + 24 * 3600);
+            Assert.NotNull(_userService.GetNextClaimableDailyBonus());
+        }
+
+        [Fact]
+        public void ProgressOverTimePaysTradersAndCountsDownTimers()
+        {
+            var userTrader = HireFirstTrader();
+            userTrader.ActionType = UserTrader.IDLE;
+            userTrader.ActionRemainTime = 100;
+            userTrader.EarnCoinRemainTime = 1;
+            var newsRemainTime = _userService.UserData.NewsRemainTime = 50;
+            var coin = _userService.GetCurrentCoin();
+
+            Melsatra.GameTime.Time += 1.5f;
+            _userService.UpdateGameProgress();
+
+            Assert.Equal(coin + (long)_userService.GetTraderEarnCoin(userTrader), _userService.GetCurrentCoin());
+            Assert.Equal(userTrader.Trader.EarnCoinPeriod, userTrader.EarnCoinRemainTime);
+            Assert.Equal(99, userTrader.ActionRemainTime);
+            Assert.Equal(newsRemainTime - 1, _userService.UserData.NewsRemainTime);
+        }
+    }
+}
