@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameTimer = TTB.Business.GameTimer;
 using System.Collections.Generic;
 using DG.Tweening;
 using Melsatra;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TTB.Business;
 using TTB.Views;
-using TTBPlugin;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using Melsatra;
 using System.Collections.Generic;
-using Pathfinding;
 using System.Collections;
-using TTB.Controllers;
 using TTB.Managers;
 
 namespace TTB.Views

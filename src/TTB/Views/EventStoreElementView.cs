@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Melsatra;
-using SmartLocalization;
 using TTB.Business;
 
 namespace TTB.Views

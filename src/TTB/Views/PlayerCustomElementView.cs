@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine;
-using TTB.Stores;
 using TTB.Business;
 
 namespace TTB.Views

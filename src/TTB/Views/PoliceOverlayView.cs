@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using DG.Tweening;
 using Melsatra;
 using TTB.Business;
-using TTB.Models.WorldMaps.Objects;
 using UnityEngine;
 using UnityEngine.UI;
 

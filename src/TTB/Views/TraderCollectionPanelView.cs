@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
 using TTB.Business;
-using TTB.Databases;
-using TTB.Stores;
 using UnityEngine;
 using UnityEngine.UI;
 

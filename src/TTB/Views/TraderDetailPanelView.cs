@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using TTB.Business;
-using TTB.Stores;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,3 @@
+public class LendRecordElementView : TTB.Views.BaseElementView
+{
+}

@@ -1,0 +1,3 @@
+public class LoanElementView : TTB.Views.BaseElementView
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace TTB.Managers
+{
+    public class EffectManager : MonoBehaviour
+    {
+    }
+}

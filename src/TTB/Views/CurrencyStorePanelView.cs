@@ -1,0 +1,6 @@
+namespace TTB.Views
+{
+    public class CurrencyStorePanelView : BasePanelView
+    {
+    }
+}
