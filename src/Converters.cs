@@ -12,7 +12,7 @@ public static class Converters
     /// next unit ends the text. For example, 90061 s with 2 units gives "1d 1h", and 86460 s with 3
     /// units gives "1d". Under a minute gives "&lt;1m", or seconds if showSecond is set.
     /// </summary>
-    public static string UnitTimerText(int value, bool showSecond = false, int unitCount = 1)
+    public static string UnitTimerText(this int value, bool showSecond = false, int unitCount = 1)
     {
         var time = TimeSpan.FromSeconds(System.Convert.ToDouble(value));
         string timerText = string.Empty;
@@ -102,7 +102,7 @@ public static class Converters
     /// not rounded: 1999 gives "1.99K", and 1234567 gives "1.23M". "n2" uses the current culture's
     /// separators. Negative values print unchanged.
     /// </summary>
-    public static string ShortenNumberText(long value)
+    public static string ShortenNumberText(this long value)
     {
         string resultText = null;
 
@@ -166,7 +166,7 @@ public static class Converters
     /// Sets the longer side to its maximum and scales the other side to keep the aspect ratio. A
     /// 200x100 sprite in 50x80 gives 50x40. A null sprite gets the full box.
     /// </summary>
-    public static Vector2 GetSpriteResize(Sprite sprite, float maxWidth, float maxHeight)
+    public static Vector2 GetSpriteResize(this Sprite sprite, float maxWidth, float maxHeight)
     {
         if(sprite == null)
             return new Vector2(maxWidth, maxHeight);

@@ -206,7 +206,7 @@ public class LoanPanelView : TTB.Views.BasePanelView
 
     public void OnRemainRefreshTimeChanged()
     {
-        RefreshTimeText.text = Converters.UnitTimerText(UserLendChart.RemainRefreshTime, decimalPlace : 2);
+        RefreshTimeText.text = Converters.UnitTimerText(UserLendChart.RemainRefreshTime, unitCount : 2);
         for (int i = 0; i < LendRecordElementList.Count; i++)
         {
             LendRecordElementList[i].Refresh();

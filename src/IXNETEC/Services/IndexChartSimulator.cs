@@ -341,7 +341,7 @@ namespace TTB.Services
         /// Semicolon-separated table, one row per config id; written to the working directory when
         /// writeToFile is set.
         /// </summary>
-        public void PrintResult(bool writeToFile)
+        public void PrintResult(bool writeToFile = false)
         {
             var headerText = "CheckId;Total;Highs;Lows" + System.Environment.NewLine;
             foreach (var item in SimulationResultDict.Keys)

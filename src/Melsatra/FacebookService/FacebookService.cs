@@ -177,7 +177,7 @@ namespace Melsatra.FacebookService
 
         public void Share(string title, string description,
             string caption, string link,
-            string imagePath, Action<bool> cb)
+            string imagePath, Action<bool> cb = null)
         {
             _shareCB = cb;
             Uri linkUri = null;

@@ -74,5 +74,15 @@ namespace TTB.Business
                     return ImageName;
             }
         }
+
+        public string ItemName
+        {
+            get { return string.Format("PlayerCustomName{0}", PlayerCustomId); }
+        }
+
+        public string TypeKey
+        {
+            get { return string.Format("UI_PlayerCustom_{0}", Type); }
+        }
     }
 }

@@ -14,5 +14,14 @@ namespace TTB.Business
         /// Every slot, for code that goes through the whole outfit.
         /// </summary>
         public static readonly string[] PlayerCustomTypeArr = { Head, Body, Accessory, Fire };
+
+        /// <summary>
+        /// The values of player_custom.gender.
+        /// </summary>
+        public static class PlayerCustomGenderType
+        {
+            public const string Male = "Male";
+            public const string Female = "Female";
+        }
     }
 }

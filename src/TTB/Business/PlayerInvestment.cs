@@ -19,5 +19,15 @@ namespace TTB.Business
         public float MaxCoinPortion { get; set; }
         public int InvestmentRefreshTime { get; set; }
         public int WorldMapId { get; set; }
+
+        public string InvestmentName
+        {
+            get { return string.Format("PlayerInvestmentName{0}", PlayerInvestmentId); }
+        }
+
+        public string InvestmentDescription
+        {
+            get { return string.Format("PlayerInvestmentDescription{0}", PlayerInvestmentId); }
+        }
     }
 }

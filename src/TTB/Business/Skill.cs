@@ -12,5 +12,15 @@ namespace TTB.Business
         public string SkillType { get; set; }
         public string Icon { get; set; }
         public string DisplayLocation { get; set; }
+
+        public string Name
+        {
+            get { return string.Format("SkillName{0}", SkillId); }
+        }
+
+        public string Description
+        {
+            get { return string.Format("SkillDescription{0}", SkillId); }
+        }
     }
 }

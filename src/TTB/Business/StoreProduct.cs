@@ -19,5 +19,15 @@ namespace TTB.Business
         public int Sequence { get; set; }
         public bool IsEnabled { get; set; }
         public int PurchaseCooldown { get; set; }
+
+        public string Name
+        {
+            get { return string.Format("StoreProductName{0}", StoreProductId); }
+        }
+
+        public string Description
+        {
+            get { return string.Format("StoreProductDescription{0}", StoreProductId); }
+        }
     }
 }

@@ -27,5 +27,20 @@ namespace TTB.Business
         public float MovementSpeed { get; set; }
         public int RecommendGem { get; set; }
         public int UnlockWorldMapId { get; set; }
+
+        public string Name
+        {
+            get { return string.Format("TraderName{0}", TraderId); }
+        }
+
+        public string Description
+        {
+            get { return string.Format("TraderDescription{0}", TraderId); }
+        }
+
+        public string RecommendDialog
+        {
+            get { return string.Format("TraderRecommendDialog{0}", TraderId); }
+        }
     }
 }

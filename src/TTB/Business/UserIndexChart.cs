@@ -1,3 +1,4 @@
+using System.Linq;
 using System.ComponentModel;
 
 namespace TTB.Business
@@ -34,6 +35,8 @@ namespace TTB.Business
         private int _currentPattern;
         private int _remainPatternCount;
         private float _lastUpdateTime;
+        private bool _triggerRefreshOffer;
+        private bool _triggerRefreshOfferRemainTime;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -240,6 +243,29 @@ namespace TTB.Business
         public long[] NextChartIndexPoints
         {
             get { return new[] { NextChartIndex1, NextChartIndex2, NextChartIndex3, NextChartIndex4, NextChartIndex5, NextChartIndex6, NextChartIndex7, NextChartIndex8, NextChartIndex9, NextChartIndex10 }; }
+        }
+
+        /// <summary>
+        /// The ten points the chart shows, the current one last.
+        /// </summary>
+        public long[] ChartIndexPoints
+        {
+            get { return Enumerable.Range(0, 10).Select(GetIndexPointValue).ToArray(); }
+        }
+
+        /// <summary>
+        /// Signals: the companies' offers were renewed, their cool-downs moved.
+        /// </summary>
+        public bool TriggerRefreshOffer
+        {
+            get { return _triggerRefreshOffer; }
+            set { _triggerRefreshOffer = value; OnPropertyChanged("TriggerRefreshOffer"); }
+        }
+
+        public bool TriggerRefreshOfferRemainTime
+        {
+            get { return _triggerRefreshOfferRemainTime; }
+            set { _triggerRefreshOfferRemainTime = value; OnPropertyChanged("TriggerRefreshOfferRemainTime"); }
         }
 
         private void OnPropertyChanged(string propertyName)

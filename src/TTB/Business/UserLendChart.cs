@@ -1,3 +1,4 @@
+using System.Linq;
 using System.ComponentModel;
 
 namespace TTB.Business
@@ -243,6 +244,14 @@ namespace TTB.Business
                 case 19: NextChartIndex10 = value; break;
                 default: throw new System.ArgumentOutOfRangeException("index");
             }
+        }
+
+        /// <summary>
+        /// The ten points the chart shows, the current one last.
+        /// </summary>
+        public int[] ChartIndexPoints
+        {
+            get { return Enumerable.Range(0, 10).Select(GetIndexPointValue).ToArray(); }
         }
 
         private void OnPropertyChanged(string propertyName)

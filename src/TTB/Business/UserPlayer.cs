@@ -20,6 +20,12 @@ namespace TTB.Business
         private string _triggerBubbleText;
         private bool _triggerEquip;
         private bool _walkUpFlag;
+        private int _activeSkillId;
+        private bool _triggerBuff;
+        private int _triggerMassiveCoin;
+        private int _triggerEarnLearning;
+        private int _triggerTapGemProgressGain;
+        private int _triggerTapTokenProgressGain;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -132,6 +138,45 @@ namespace TTB.Business
         public bool IsMale()
         {
             return PlayerCharacterId < 200;
+        }
+
+        /// <summary>
+        /// Signals for the player's figure; every set raises PropertyChanged.
+        /// </summary>
+        public int ActiveSkillId
+        {
+            get { return _activeSkillId; }
+            set { _activeSkillId = value; OnPropertyChanged("ActiveSkillId"); }
+        }
+
+        public bool TriggerBuff
+        {
+            get { return _triggerBuff; }
+            set { _triggerBuff = value; OnPropertyChanged("TriggerBuff"); }
+        }
+
+        public int TriggerMassiveCoin
+        {
+            get { return _triggerMassiveCoin; }
+            set { _triggerMassiveCoin = value; OnPropertyChanged("TriggerMassiveCoin"); }
+        }
+
+        public int TriggerEarnLearning
+        {
+            get { return _triggerEarnLearning; }
+            set { _triggerEarnLearning = value; OnPropertyChanged("TriggerEarnLearning"); }
+        }
+
+        public int TriggerTapGemProgressGain
+        {
+            get { return _triggerTapGemProgressGain; }
+            set { _triggerTapGemProgressGain = value; OnPropertyChanged("TriggerTapGemProgressGain"); }
+        }
+
+        public int TriggerTapTokenProgressGain
+        {
+            get { return _triggerTapTokenProgressGain; }
+            set { _triggerTapTokenProgressGain = value; OnPropertyChanged("TriggerTapTokenProgressGain"); }
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -102,5 +102,10 @@ namespace TTB.Business
                 UserQuestDao.Save(this);
             }
         }
+
+        public string QuestTitleKey
+        {
+            get { return string.Format("QuestTitle{0}", QuestId); }
+        }
     }
 }

@@ -123,6 +123,14 @@ namespace TTB.Business
             set { if (_nextSkillUpgrade != value) { _nextSkillUpgrade = value; OnPropertyChanged("NextSkillUpgrade"); } }
         }
 
+        /// <summary>
+        /// A skill the player uses from the HUD: bought, with a duration when used.
+        /// </summary>
+        public bool IsActivePlayerSkill()
+        {
+            return Level > 0 && CurrentSkillUpgrade != null && CurrentSkillUpgrade.Duration > 0;
+        }
+
         private void OnPropertyChanged(string propertyName)
         {
             var handler = PropertyChanged;

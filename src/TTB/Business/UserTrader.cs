@@ -282,6 +282,26 @@ namespace TTB.Business
             }
         }
 
+        /// <summary>
+        /// The trader's level on a world map (1 to 10).
+        /// </summary>
+        public int GetLevelByWorld(int worldMapId)
+        {
+            return UserTraderLevel != null && worldMapId > 0 ? LevelsOnMaps()[worldMapId - 1] : Level;
+        }
+
+        /// <summary>
+        /// A trader can leave its desk only while idle, not while trading or in jail.
+        /// </summary>
+        public bool CanDismiss
+        {
+            get
+            {
+                return ActionType == IDLE || ActionType == IDLE_STOP || ActionType == IDLE_FRENZY
+                    || ActionType == IDLE_SLEEP || ActionType == IDLE_AWAKE;
+            }
+        }
+
         private void OnPropertyChanged(string propertyName)
         {
             var handler = PropertyChanged;

@@ -83,5 +83,13 @@ namespace TTB.Business
             int lot = TraderInvestment != null ? TraderInvestment.Lot : 0;
             return (long)(price * LotCount * lot);
         }
+
+        /// <summary>
+        /// The price of all lots at TargetPrice.
+        /// </summary>
+        public long TotalTargetPrice
+        {
+            get { return TotalPrice(TargetPrice); }
+        }
     }
 }

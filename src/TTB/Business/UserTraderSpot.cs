@@ -14,6 +14,7 @@ namespace TTB.Business
         private bool _show;
         private int _worldMapId;
         private UserTrader _userTrader;
+        private bool _triggerBuff;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -54,6 +55,15 @@ namespace TTB.Business
         {
             get { return _userTrader; }
             set { if (_userTrader != value) { _userTrader = value; OnPropertyChanged("UserTrader"); } }
+        }
+
+        /// <summary>
+        /// Toggled when the buffs on the desk change; every set raises PropertyChanged.
+        /// </summary>
+        public bool TriggerBuff
+        {
+            get { return _triggerBuff; }
+            set { _triggerBuff = value; OnPropertyChanged("TriggerBuff"); }
         }
 
         private void OnPropertyChanged(string propertyName)

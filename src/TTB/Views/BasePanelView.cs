@@ -12,12 +12,12 @@ namespace TTB.Views
         public TranslateTextObject[] TranslateTextList;
 
         /// <summary>
-        /// With a transition the panel pops in from a little smaller.
+        /// With the transition enabled the panel pops in from a little smaller.
         /// </summary>
-        public virtual void Show(bool transition = true)
+        public virtual void Show(bool enabled = true)
         {
             gameObject.SetActive(true);
-            if (transition)
+            if (enabled)
             {
                 transform.localScale = Vector3.one * 0.9f;
                 transform.DOScale(1f, 0.15f);

@@ -73,7 +73,7 @@ namespace TTB.Views
             NoWifiPanel.gameObject.SetActive(false);
             MainPanel.gameObject.SetActive(false);
 
-            ViewManager.AnimatedLoadingScreen.Show(enabled: true);
+            ViewManager.AnimatedLoadingScreen.Show(isShow: true);
             EventStoreTapAnimationPanel.gameObject.SetActive(false);
 
 
@@ -94,7 +94,7 @@ namespace TTB.Views
             yield return new WaitForEndOfFrame();
             _eventService.GetActiveEventInfo(delegate (List<ServerEventInfo> eventInfoList)
             {
-                ViewManager.AnimatedLoadingScreen.Show(enabled: false);
+                ViewManager.AnimatedLoadingScreen.Show(isShow: false);
                 // A null list means the request failed and leads to the offline panel. An empty
                 // list means the server reached no running event and leads to an alert and
                 // closing.

@@ -248,7 +248,7 @@ namespace TTB.Views
 		/// Passing null clears every highlight. The tap progress bar shows only when nothing is
 		/// highlighted, and never on the JapanBull skin.
 		/// </summary>
-		public void ToggleHighlight(GameObject highlight)
+		public void ToggleHighlight(GameObject highlight = null)
 		{
 			PlayerButtonHighlight.SetActive(highlight == PlayerButtonHighlight);
 			TraderButtonHighlight.SetActive(highlight == TraderButtonHighlight);
@@ -258,7 +258,7 @@ namespace TTB.Views
 			EventStoreButtonHighlight.SetActive(highlight == EventStoreButtonHighlight);
 
 			ViewManager.HUDView.UpdateBuffTextPosition(highlight != null);
-			if (Melsatra.ApplicationDetails.CurrentSkin == Skin.JapanBull)
+			if (Melsatra.ApplicationDetails.CurrentSkin == Melsatra.ApplicationDetails.Skin.JapanBull)
 			{
 				PlayerTapProgressBar.gameObject.SetActive(false);
 			}

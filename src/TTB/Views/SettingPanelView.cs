@@ -641,7 +641,7 @@ namespace TTB.Views
             foreach (var type in types)
             {
                 // Only clothing items for the player's current gender are unlocked.
-                int[] pcs = UserService.GetPlayerCustomIdListByType(type,
+                var pcs = UserService.GetPlayerCustomIdListByType(type,
                     (UserService.UserPlayer.IsMale()) ? PlayerCustomType.PlayerCustomGenderType.Male : PlayerCustomType.PlayerCustomGenderType.Female);
                 foreach (int pc in pcs)
                 {
@@ -700,7 +700,7 @@ namespace TTB.Views
             string[] types = PlayerCustomType.PlayerCustomTypeArr;
             foreach (var type in types)
             {
-                int[] pcs = UserService.GetPlayerCustomIdListByType(type,
+                var pcs = UserService.GetPlayerCustomIdListByType(type,
                    (UserService.UserPlayer.IsMale()) ? PlayerCustomType.PlayerCustomGenderType.Male : PlayerCustomType.PlayerCustomGenderType.Female);
                 foreach (int pc in pcs)
                 {

@@ -1,4 +1,5 @@
 using System.Collections;
+using Melsatra;
 using System.Linq;
 using TTB.Business;
 using UnityEngine;

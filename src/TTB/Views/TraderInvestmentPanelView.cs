@@ -307,7 +307,7 @@ namespace TTB.Views
 
 				if (UserService.CheckStartTutorial("PlayerInvestmentMenuDialog") || UserService.CheckStartTutorial("JapanMargineTradeFinishDialog"))
 				{
-					var hasPanel = ViewManager.CloseAllPanel();
+					ViewManager.CloseAllPanel();
 					if (UserService.IsTutorialStarted("PlayerInvestmentMenuDialog"))
 					{
 						TapjoyManager.TrackTutorialEventOnce("tutorial_step_041_nowletssee");
