@@ -143,6 +143,79 @@ namespace TTB.Services
             return GetPlayerMaxCoin(worldMapId);
         }
 
+        /// <summary>
+        /// A map opens for the world keys plus its price in the currency of the map it names; a
+        /// map whose requirement is "Locked" never opens.
+        /// </summary>
+        public bool CanUnlockWorldMap(int worldMapId)
+        {
+            var worldMap = GetWorldMap(worldMapId);
+            if (worldMap == null || IsUnlockedWorldMap(worldMapId) || worldMap.UnlockRequirement == WorldMapUnlockType.Locked)
+            {
+                return false;
+            }
+            return UserData.UserKey >= WorldMap.UnlockWorldKeyAmount && CanSpendUnlockCurrency(worldMap);
+        }
+
+        private bool CanSpendUnlockCurrency(WorldMap worldMap)
+        {
+            if (worldMap.UnlockCurrency == CurrencyType.Coin)
+            {
+                return CanSpendCoin(worldMap.UnlockAmount, worldMap.UnlockByWorldMapIdCurrency);
+            }
+            return string.IsNullOrEmpty(worldMap.UnlockCurrency) || CanSpendCurrency(worldMap.UnlockCurrency, worldMap.UnlockAmount);
+        }
+
+        /// <summary>
+        /// Pays for the map and owns it; its player skills and desks are made at once.
+        /// </summary>
+        public void UnlockWorldMap(int worldMapId)
+        {
+            if (!CanUnlockWorldMap(worldMapId))
+            {
+                return;
+            }
+            var worldMap = GetWorldMap(worldMapId);
+            EarnKey(-WorldMap.UnlockWorldKeyAmount);
+            if (worldMap.UnlockCurrency == CurrencyType.Coin)
+            {
+                SpendCoin(worldMap.UnlockAmount, worldMap.UnlockByWorldMapIdCurrency);
+            }
+            else if (!string.IsNullOrEmpty(worldMap.UnlockCurrency))
+            {
+                SpendCurrency(worldMap.UnlockCurrency, worldMap.UnlockAmount);
+            }
+            var userWorldMap = GetUserWorldMap(worldMapId);
+            userWorldMap.IsOwned = true;
+            UserWorldMapDao.Save(userWorldMap);
+            InitUpdatePlayerSkill();
+            TaskFullfill(TaskId.UnlockWorld, worldMapId);
+        }
+
+        /// <summary>
+        /// Moves the player to an owned map: the map's coin, skills, desks and visitors become
+        /// the current ones.
+        /// </summary>
+        public void SwitchWorldMap(int worldMapId)
+        {
+            if (!IsUnlockedWorldMap(worldMapId) || worldMapId == GetCurrentWorldMapId())
+            {
+                return;
+            }
+            UserData.WorldMapId = worldMapId;
+            UserDataDao.Save(UserData);
+            SyncUserDataCurrency();
+            CoinTap = GetUserSkill(101);
+            StockTradingLicense = GetUserSkill(102);
+            ArtifactTradingLicense = GetUserSkill(103);
+            BondTradingLicense = GetUserSkill(104);
+            InitUserTraderSpot();
+            GetActiveUserTraderList(0, true);
+            UpdateTraderSkillAmount();
+            UpdateCurrentEarnCoin();
+            UpdateUserInvestorOnChangeWorld();
+        }
+
         public bool IsKeyEarned(int worldMapId)
         {
             return GetUserWorldMap(worldMapId).IsKeyEarned;
