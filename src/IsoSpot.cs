@@ -6,4 +6,8 @@ using UnityEngine;
 public class IsoSpot : MonoBehaviour
 {
 	public Vector3 Position;
+	/// <summary>
+	/// The size of the box that an object standing or sitting here takes up.
+	/// </summary>
+	public Vector3 Size;
 }

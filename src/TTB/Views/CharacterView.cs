@@ -11,6 +11,30 @@ namespace TTB.Views
 	{
 		protected const float SPEED_MULTIPLIER = 0.25f;
 
+		// Animation names of the characters' animators. A "Back" animation shows the character
+		// from behind; "Sit" ones are played at a desk, "Stand" ones on foot.
+		public const string TAG_SIT = "Sit";
+		public const string TAG_SIT_BACK = "SitBack";
+		public const string TAG_SIT_WORK = "SitWork";
+		public const string TAG_SIT_WORK_BACK = "SitWorkBack";
+		public const string TAG_SIT_SPEED_UP = "SitSpeedUp";
+		public const string TAG_SIT_SPEED_UP_BACK = "SitSpeedUpBack";
+		public const string TAG_SIT_YAWN = "SitYawn";
+		public const string TAG_SIT_YAWN_BACK = "SitYawnBack";
+		public const string TAG_SIT_SLEEP = "SitSleep";
+		public const string TAG_SIT_SLEEP_BACK = "SitSleepBack";
+		public const string TAG_SIT_FAIL = "SitFail";
+		public const string TAG_SIT_FAIL_BACK = "SitFailBack";
+		public const string TAG_SIT_AFRAID = "SitAfraid";
+		public const string TAG_SIT_AFRAID_BACK = "SitAfraidBack";
+		public const string TAG_STAND_WALK = "StandWalk";
+		public const string TAG_STAND_WALK_BACK = "StandWalkBack";
+		public const string TAG_STAND_WALK_FAIL = "StandWalkFail";
+		public const string TAG_STAND_WALK_BACK_FAIL = "StandWalkBackFail";
+		public const string TAG_STAND_STILL_AFRAID = "StandStillAfraid";
+		public const string AnimationStandIdleStr = "StandIdle";
+		public const string AnimationStandIdleBackStr = "StandIdleBack";
+
 		public CharacterAnimator CharacterAnimator;
 		public IsoObject IsoObject;
 		public Dictionary<CharacterPathType, List<CharacterPathObject>> CharacterPath = new Dictionary<CharacterPathType, List<CharacterPathObject>>();
