@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Melsatra;
-using TTB.Managers;
 using UnityEngine;
 
 namespace TTB.Views
@@ -18,8 +16,6 @@ namespace TTB.Views
 
 		private static readonly Vector3 FaceLeft = Vector3.zero;
 		private static readonly Vector3 FaceRight = new Vector3(0, 180, 0);
-
-		private IsoSortingManager _IsoSortingManager;
 
 		[Header("Characters")]
 		public PlayerView PlayerView;
@@ -71,18 +67,6 @@ namespace TTB.Views
 		public CharacterAnimator RenderTrader;
 		public CharacterAnimator RenderInvestor;
 		public CharacterAnimator RenderPolice;
-
-		public IsoSortingManager IsoSortingManager
-		{
-			get
-			{
-				if(_IsoSortingManager == null)
-				{
-					_IsoSortingManager = SC.Resolve<IsoSortingManager>();
-				}
-				return _IsoSortingManager;
-			}
-		}
 
 		/// <summary>
 		/// The paths go in first: the views' Init plays their current action at once, which reads
@@ -162,8 +146,8 @@ namespace TTB.Views
 				DecorationTraderView.Init(userDecorationTrader);
 			}
 
-			IsoSortingManager.UpdateIsoObjectList();
-			IsoSortingManager.TopoSort();
+			ViewManager.IsoSortingManager.UpdateIsoObjectList();
+			ViewManager.IsoSortingManager.TopoSort();
 		}
 
 		#region Paths
