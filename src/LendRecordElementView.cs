@@ -14,11 +14,11 @@ public class LendRecordElementView : TTB.Views.BaseElementView
     /// <summary>
     /// The button index handed to the click callback.
     /// </summary>
-    public const int UnlockButtonIndex = 0;
-    public const int AcceptButtonIndex = 1;
-    public const int RejectButtonIndex = 2;
-    public const int CollectButtonIndex = 3;
-    public const int ResultButtonIndex = 4;
+    private const int UnlockButtonIndex = 0;
+    private const int AcceptButtonIndex = 1;
+    private const int RejectButtonIndex = 2;
+    private const int CollectButtonIndex = 3;
+    private const int ResultButtonIndex = 4;
 
     public Text ClassNameText;
 

@@ -3,16 +3,14 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One lender class in the loan menu: its lender and lend of the moment, at a glance. The menu
-/// refreshes the rows on each tick of the lend chart; a tap opens the lend panel, where the
-/// lends are handled.
+/// One lender class in the loan menu: the name of its lender and its lend of the moment, at a
+/// glance. The menu refreshes the rows on each tick of the lend chart; a tap opens the lend
+/// panel, where the lends are handled.
 /// </summary>
 public class LoanElementView : TTB.Views.BaseElementView
 {
     public Text ClassNameText;
     public Text LenderNameText;
-    public Image LenderHead;
-    public Image LenderBody;
     public GameObject LockedContainer;
     public Text LockedText;
     public GameObject LendContainer;
@@ -26,15 +24,12 @@ public class LoanElementView : TTB.Views.BaseElementView
     /// </summary>
     public GameObject AttentionMark;
 
-    public UserLendRecord UserLendRecord { get; set; }
-
-    private int _lenderId;
+    private UserLendRecord UserLendRecord { get; set; }
 
     public void Init(UserLendRecord userLendRecord)
     {
         UpdateScrollRect();
         UserLendRecord = userLendRecord;
-        _lenderId = -1;
         UpdateTranslateText();
     }
 
@@ -43,7 +38,6 @@ public class LoanElementView : TTB.Views.BaseElementView
         base.UpdateTranslateText();
         ClassNameText.text = UserService.GetTranslatedNewMessage(UserLendRecord.LenderClassTypeUnlock.LenderClassName);
         LockedText.text = UserService.GetTranslatedNewMessage("UI_Btn_Locked");
-        _lenderId = -1;
         Refresh();
     }
 
@@ -58,8 +52,6 @@ public class LoanElementView : TTB.Views.BaseElementView
 
         LockedContainer.SetActive(UserLendRecord.IsLocked);
         LendContainer.SetActive(hasLender);
-        LenderHead.gameObject.SetActive(hasLender);
-        LenderBody.gameObject.SetActive(hasLender);
         AttentionMark.SetActive(state == UserLendRecord.LendRecordState.WaitForAccept || state == UserLendRecord.LendRecordState.Result || (lending && UserLendRecord.CollectAmount > 0));
 
         if (hasLender)
@@ -88,27 +80,10 @@ public class LoanElementView : TTB.Views.BaseElementView
         }
     }
 
-    /// <summary>
-    /// The lender's sprites are set again only when another lender comes.
-    /// </summary>
     private void UpdateLender()
     {
-        if (_lenderId == UserLendRecord.LenderId)
-        {
-            return;
-        }
-        _lenderId = UserLendRecord.LenderId;
         var userLender = UserService.GetUserLender(UserLendRecord.LenderId);
-        if (userLender == null || userLender.Lender == null)
-        {
-            LenderNameText.text = string.Empty;
-            return;
-        }
-        LenderNameText.text = UserService.GetTranslatedNewMessage(userLender.Lender.LenderName);
-        LenderHead.sprite = ViewManager.GetLenderHeadSprite(userLender.Lender);
-        LenderBody.sprite = ViewManager.GetLenderBodySprite(userLender.Lender);
-        CommonUIFunction.AdjustTraderHeadImage(LenderHead, 0);
-        CommonUIFunction.AdjustTraderBodyImage(LenderBody, 0);
+        LenderNameText.text = userLender != null && userLender.Lender != null ? UserService.GetTranslatedNewMessage(userLender.Lender.LenderName) : string.Empty;
     }
 
     public void OnElementClick()

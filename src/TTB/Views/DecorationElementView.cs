@@ -19,7 +19,7 @@ namespace TTB.Views
         public Text EarnRemainTimeText;
         public Image EarnCurrencyIcon;
 
-        public UserDecorationType UserDecorationType { get; set; }
+        private UserDecorationType UserDecorationType { get; set; }
 
         public void Init(UserDecorationType userDecorationType)
         {

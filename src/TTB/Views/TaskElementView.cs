@@ -18,7 +18,7 @@ namespace TTB.Views
         public GameObject FinishedMark;
         public GameObject BtnGo;
 
-        public UserTask UserTask { get; set; }
+        private UserTask UserTask { get; set; }
 
         private Action<UserTask> _goShortCut;
 
