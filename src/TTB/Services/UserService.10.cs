@@ -123,7 +123,9 @@ namespace TTB.Services
                 userSkill.ActionType = "Active";
                 userSkill.ActionRemainTime = (int)(userSkill.CurrentSkillUpgrade.Duration * (1 - PlayerSkillTimeReduceAmount));
                 UserSkillDao.Save(userSkill);
+                UserPlayer.ActiveSkillId = userSkill.SkillId;
             }
+            TriggerBuffChanged();
             TaskFullfill(TaskId.UsePlayerSkill, userSkill.SkillId, 1);
             UpdateTraderSkillAmount();
         }
@@ -180,6 +182,19 @@ namespace TTB.Services
             if (changed)
             {
                 UpdateTraderSkillAmount();
+                TriggerBuffChanged();
+            }
+        }
+
+        /// <summary>
+        /// Tells the player's and the desks' figures that the running buffs changed.
+        /// </summary>
+        private void TriggerBuffChanged()
+        {
+            UserPlayer.TriggerBuff = !UserPlayer.TriggerBuff;
+            foreach (var userTraderSpot in GetUserTraderSpotList())
+            {
+                userTraderSpot.TriggerBuff = !userTraderSpot.TriggerBuff;
             }
         }
 

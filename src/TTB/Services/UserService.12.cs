@@ -268,6 +268,7 @@ namespace TTB.Services
                     if (userIndexCompany.RemainRefreshCount == 0 && userIndexCompany.ResultIndexPrice == 0)
                     {
                         userIndexCompany.ResultIndexPrice = userIndexChart.ChartIndexCurrent;
+                        userIndexCompany.State = "CanClaim";
                     }
                     UserIndexCompanyDao.Save(userIndexCompany);
                 }
@@ -279,6 +280,7 @@ namespace TTB.Services
                     }
                 }
             }
+            userIndexChart.TriggerRefreshOffer = !userIndexChart.TriggerRefreshOffer;
         }
 
         /// <summary>
@@ -295,6 +297,7 @@ namespace TTB.Services
                     GenerateNextIndexRecommendation(userIndexCompany, userIndexChart.ChartIndexCurrent);
                 }
             }
+            userIndexChart.TriggerRefreshOfferRemainTime = !userIndexChart.TriggerRefreshOfferRemainTime;
         }
 
         /// <summary>

@@ -450,6 +450,7 @@ namespace TTB.Services
                 _massiveEarnCoin += amount;
                 _massiveEarnCoinStep = Math.Max(1, _massiveEarnCoin / MASSIVE_EARN_COIN_TICKS);
             }
+            UserPlayer.TriggerMassiveCoin = (int)Math.Min(amount, int.MaxValue);
         }
 
         public void UpdateMassiveEarnCoin()

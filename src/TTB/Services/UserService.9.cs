@@ -84,7 +84,8 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// Finishes a started tutorial; the features it held back are switched on.
+        /// Finishes a started tutorial; the features it held back are switched on and the
+        /// tutorials that wait for it start.
         /// </summary>
         public void CheckFinishTutorial(string tutorialName)
         {
@@ -99,6 +100,10 @@ namespace TTB.Services
                 UserTutorialDao.Save(userTutorial);
             }
             UpdateEnableFlags();
+            foreach (var next in UserTutorialDictionary.Values.Where(x => x.RequireTutorialName == tutorialName).ToList())
+            {
+                CheckStartTutorial(next.TutorialName);
+            }
         }
 
         /// <summary>
