@@ -14,7 +14,7 @@ namespace TTB.Services
         /// <summary>
         /// Makes the row of every tutorial the save lacks. A tutorial requires the one before it
         /// in Tutorial's order, except the first of each storyline (first office, Japan, Spooky,
-        /// England), which requires nothing.
+        /// England) and the intro, which the name entry starts; they require nothing.
         /// </summary>
         public void InitUserTutorial()
         {
@@ -24,7 +24,7 @@ namespace TTB.Services
                 foreach (var field in typeof(Tutorial).GetFields(BindingFlags.Public | BindingFlags.Static))
                 {
                     var name = (string)field.GetValue(null);
-                    var storylineStart = name == Tutorial.AskForNameDialog || name == Tutorial.JapanStartDialog
+                    var storylineStart = name == Tutorial.AskForNameDialog || name == Tutorial.IntroDialog || name == Tutorial.JapanStartDialog
                         || name == Tutorial.SpookyStartDialog || name == Tutorial.EnglandStartDialog;
                     if (!UserTutorialDictionary.ContainsKey(name))
                     {
