@@ -147,6 +147,8 @@ namespace Player
 				if (panel is BasePanelView || panel is BaseBottomPanelView) {
 					panel.transform.SetParent(viewManager.CanvasUI.transform);
 					panel.gameObject.SetActive(false);
+					if (panel is BaseBottomPanelView)
+						ScrollList(panel.transform);
 				}
 			foreach (var view in viewManager.GetComponentsInChildren<MonoBehaviour>(true))
 				foreach (var prefab in Prefabs)
@@ -171,6 +173,14 @@ namespace Player
 			foreach (var field in typeof(CharacterListView).GetFields(BindingFlags.Public | BindingFlags.Instance))
 				if (field.FieldType == typeof(IsoSpot))
 					field.SetValue(world, Spot(field.Name, world.transform));
+		}
+
+		/// <summary>A bottom panel's scrolling list, which the panel scrolls to the top on opening.</summary>
+		private static void ScrollList(Transform panel)
+		{
+			var scrollView = Child(panel, "ScrollView");
+			scrollView.gameObject.AddComponent<ToggleScrollRect>();
+			Child(scrollView, "Content").gameObject.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
 		}
 
 		/// <summary>Each character walks and animates on its own, and is sorted with the world.</summary>

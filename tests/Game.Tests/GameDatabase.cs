@@ -25,7 +25,7 @@ namespace Game.Tests
         /// The DAOs cache the rows they load or create in statics for the life of the process;
         /// a test's new save starts them empty, as a new launch of the game does.
         /// </summary>
-        private static void ClearDaoCaches()
+        public static void ClearDaoCaches()
         {
             foreach (var type in typeof(TTB.Models.PreloadAttribute).Assembly.GetTypes().Where(x => x.Namespace == "TTB.Models"))
             {
