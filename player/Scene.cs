@@ -121,7 +121,7 @@ namespace Player
 		}
 
 		/// <summary>A build's settings: its version, and placeholder ids of the outside services.</summary>
-		private static TTBApplicationDetails Details()
+		public static TTBApplicationDetails Details()
 		{
 			var plugins = new PluginInfo {
 				AdColonyInfo = new AdColonyInfo { AppId = "app-local", ZoneID = "zone-local" },

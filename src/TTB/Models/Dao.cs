@@ -224,8 +224,8 @@ namespace TTB.Models
         {
             DB.UserTraderLevel map = Map(UserTraderLevel);
             map.Create();
-            // Add throws if this TraderId was already created in this session.
-            _dbObjectDictionary.Add(map.TraderId, map);
+            // A row cached by an earlier session (a scene reload keeps the cache) is replaced.
+            _dbObjectDictionary[map.TraderId] = map;
             // TraderId comes from the caller and is not assigned by the database here, so this
             // copies back the same key.
             UserTraderLevel.TraderId = map.TraderId;
@@ -541,8 +541,8 @@ namespace TTB.Models
         {
             DB.UserWorldMap map = Map(userWorldMap);
             map.Create();
-            // Add throws if this WorldMapId was already created in this session.
-            _dbObjectDictionary.Add(map.WorldMapId, map);
+            // A row cached by an earlier session (a scene reload keeps the cache) is replaced.
+            _dbObjectDictionary[map.WorldMapId] = map;
             userWorldMap.WorldMapId = map.WorldMapId;
         }
 

@@ -66,8 +66,8 @@ namespace TTB.Models
         {
             var newObject = Map(userInvestor);
             newObject.Create();
-            // Add throws on an InvestorId already cached by an earlier Create.
-            _dbObjectDictionary.Add(newObject.InvestorId, newObject);
+            // A row cached by an earlier session (a scene reload keeps the cache) is replaced.
+            _dbObjectDictionary[newObject.InvestorId] = newObject;
 
             // Returns the id to the caller in case Create assigned one.
             userInvestor.InvestorId = newObject.InvestorId;

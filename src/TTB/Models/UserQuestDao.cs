@@ -58,8 +58,8 @@ namespace TTB.Models
         {
             var record = Map(userQuest);
             Melsatra.Data.IDataAccessObjectExtensionMethods.Create(record);
-            // Add throws if this QuestId is already cached.
-            _dbObjectDictionary.Add(record.QuestId, record);
+            // A row cached by an earlier session (a scene reload keeps the cache) is replaced.
+            _dbObjectDictionary[record.QuestId] = record;
             userQuest.QuestId = record.QuestId;
         }
 

@@ -72,13 +72,13 @@ namespace TTB.Models {
 			return list.Select(x => Map(x));
 		}
 		/// <summary>
-		/// The row is inserted, then cached under the key it holds afterwards. Add throws if that
-		/// key is already cached.
+		/// The row is inserted, then cached under the key it holds afterwards.
 		/// </summary>
 		public static void Create(this TBB.UserTask userTask) {
 			var dataObject = Map(userTask);
 			dataObject.Create();
-			_dbObjectDictionary.Add(dataObject.UserTaskId, dataObject);
+			// A row cached by an earlier session (a scene reload keeps the cache) is replaced.
+			_dbObjectDictionary[dataObject.UserTaskId] = dataObject;
 			userTask.UserTaskId = dataObject.UserTaskId;
 		}
 		public static void Save(this TBB.UserTask userTask) {

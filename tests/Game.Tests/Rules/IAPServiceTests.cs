@@ -19,7 +19,7 @@ namespace Game.Tests.Rules
         {
             if (!Melsatra.ApplicationDetails.Has(ApplicationSkin.E0_TapTapTrillionaire))
             {
-                Melsatra.ApplicationDetails.Add(ApplicationSkin.E0_TapTapTrillionaire, new TTBApplicationDetails { ApplicationVersion = "1.0.0" });
+                Melsatra.ApplicationDetails.Add(ApplicationSkin.E0_TapTapTrillionaire, Player.Scene.Details());
             }
             Melsatra.ApplicationDetails.CurrentSkin = ApplicationSkin.E0_TapTapTrillionaire;
             bool firstLaunch;
