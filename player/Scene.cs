@@ -77,7 +77,7 @@ namespace Player
 			var root = new GameObject("ProjectRoot");
 			root.SetActive(false);
 			var projectRoot = root.AddComponent<ProjectRoot>();
-			projectRoot.ApplicationSkin = ApplicationSkin.E0_TapTapTrillionaire;
+			// ApplicationSkin stays at its default, the first skin.
 			var skins = Enum.GetValues(typeof(ApplicationSkin));
 			projectRoot.ApplicationDetailsSettings = new TTBApplicationDetails[skins.Length];
 			foreach (ApplicationSkin skin in skins)

@@ -17,11 +17,12 @@ namespace Game.Tests.Rules
         [Fact]
         public void UnpaidPurchaseChangesNothingAndAnApprovedBundleIsGrantedOnce()
         {
-            if (!Melsatra.ApplicationDetails.Has(ApplicationSkin.E0_TapTapTrillionaire))
+            var skin = default(ApplicationSkin);
+            if (!Melsatra.ApplicationDetails.Has(skin))
             {
-                Melsatra.ApplicationDetails.Add(ApplicationSkin.E0_TapTapTrillionaire, Player.Scene.Details());
+                Melsatra.ApplicationDetails.Add(skin, Player.Scene.Details());
             }
-            Melsatra.ApplicationDetails.CurrentSkin = ApplicationSkin.E0_TapTapTrillionaire;
+            Melsatra.ApplicationDetails.CurrentSkin = skin;
             bool firstLaunch;
             var userService = GameUserService.Boot(_database, out firstLaunch);
             var iapService = new IAPService();
