@@ -155,6 +155,8 @@ namespace Player
 					if (prefab.View.IsInstanceOfType(view))
 						prefab.View.GetField(prefab.Field).SetValue(view, Template(prefab.Field, prefab.Component));
 
+			// The canvas's raycaster, which panels switch off while an overlay plays.
+			viewManager.CanvasUI.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
 			// The loading screen's animation, which LoadOthers stops.
 			Child(viewManager.LoadingScreen.transform, "LoadingAnimation").gameObject.AddComponent<ImageAnimator>();
 
