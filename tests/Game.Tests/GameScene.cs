@@ -7,16 +7,11 @@ using TTB.Services;
 namespace Game.Tests
 {
     /// <summary>
-    /// Starts the game as the player does: the server stand-in, the scene, and frames in real
-    /// time until the views have loaded.
+    /// Starts the game as the player does: the server stand-in (other tests stop theirs), the
+    /// scene, and frames in real time until the views have loaded.
     /// </summary>
     public static class GameScene
     {
-        static GameScene()
-        {
-            Stubs.GameServer.Start();
-        }
-
         /// <summary>
         /// Boots on the save folder given, or on a new one; returns the booted ViewManager.
         /// </summary>
@@ -27,6 +22,7 @@ namespace Game.Tests
             else
                 Environment.SetEnvironmentVariable("GAME_SAVE_PATH", saveFolder);
             GameDatabase.ClearDaoCaches();
+            Stubs.GameServer.Start();
             SC.RegisterSingleton<UserService>(null);
             Runner.Boot(Scene.Build);
             for (int i = 0; i < 20 && !Loaded; i++)
