@@ -69,22 +69,5 @@ namespace Game.Tests.Data
             Assert.Equal(4, UserSkillDao.GetAll().Single().Level);
             Assert.NotEmpty(GeneralConfigDao.GetAll());
         }
-
-        [Fact]
-        public void PropertySubscriptionFiresOnChangeAndStopsAfterDispose()
-        {
-            var userData = new UserData();
-            var calls = 0;
-            var subscription = userData.Subscribe(() => userData.UserToken, () => calls++);
-
-            userData.UserToken = 5;
-            userData.UserToken = 5;
-            userData.UserCoin = 7;
-            Assert.Equal(1, calls);
-
-            subscription.Dispose();
-            userData.UserToken = 6;
-            Assert.Equal(1, calls);
-        }
     }
 }

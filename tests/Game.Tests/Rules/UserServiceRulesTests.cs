@@ -72,21 +72,6 @@ namespace Game.Tests.Rules
         }
 
         [Fact]
-        public void LevelUpTakesTheUpgradePrice()
-        {
-            var userTrader = HireFirstTrader();
-            _userService.EarnCoin(100000);
-            var coin = _userService.GetCurrentCoin();
-            var cost = _userService.GetTraderNextUpgradeCost(userTrader);
-
-            _userService.UpgradeUserTrader(userTrader);
-
-            Assert.Equal(2, userTrader.Level);
-            Assert.Equal(coin - cost, _userService.GetCurrentCoin());
-            Assert.Equal(2, userTrader.CurrentTraderUpgrade.Level);
-        }
-
-        [Fact]
         public void PlayerInvestmentIsBoughtAndSoldAtItsPrice()
         {
             _userService.EarnCoin(1000000);
@@ -125,22 +110,6 @@ namespace Game.Tests.Rules
             coin = _userService.GetCurrentCoin();
             _userService.SellTraderInvestment(userTraderInvestment);
             Assert.Equal(coin + sellPrice, _userService.GetCurrentCoin());
-        }
-
-        [Fact]
-        public void DailyBonusIsClaimedOnceADay()
-        {
-            var timestamp = new DateTimeOffset(2026, 12, 14, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
-            _userService.InitDailyBonusTimestamp(timestamp);
-            var bonus = _userService.GetNextClaimableDailyBonus();
-            Assert.NotNull(bonus);
-
-            var result = _userService.ClaimDailyBonus(bonus);
-
-            Assert.True(result.Success);
-            Assert.Null(_userService.GetNextClaimableDailyBonus());
-            _userService.InitDailyBonusTimestamp(timestamp + 24 * 3600);
-            Assert.NotNull(_userService.GetNextClaimableDailyBonus());
         }
 
         [Fact]

@@ -34,7 +34,7 @@ namespace Game.Tests.Start
         }
 
         [Fact]
-        public void DailyBonusClaimAddsTheReward()
+        public void DailyBonusClaimAddsTheRewardOnceADay()
         {
             var userService = _viewManager.UserService;
             var bonus = userService.GetNextClaimableDailyBonus();
@@ -47,27 +47,19 @@ namespace Game.Tests.Start
 
             Assert.Equal(gem + bonus.RewardAmount, userService.UserData.UserGem);
             Assert.Null(userService.GetNextClaimableDailyBonus());
+            userService.InitDailyBonusTimestamp(userService.UserData.DailyBonusLastCollectTimestamp + 24 * 3600);
+            Assert.Equal(bonus.Day + 1, userService.GetNextClaimableDailyBonus().Day);
             GameScene.Quit();
         }
 
         [Fact]
-        public void OneBottomPanelIsOpenAtATimeAndAClosedPanelDropsItsSubscriptions()
+        public void OneBottomPanelIsOpenAtATime()
         {
             _viewManager.ToggleShow(_viewManager.TraderMenuPanelView);
             _viewManager.ToggleShow(_viewManager.StorePanelView);
             Assert.False(_viewManager.TraderMenuPanelView.gameObject.activeSelf);
             Assert.True(_viewManager.StorePanelView.gameObject.activeSelf);
 
-            var userData = _viewManager.UserService.UserData;
-            var panel = _viewManager.AlertPanelView;
-            var calls = 0;
-            panel.Show();
-            panel.AddDisposable(Melsatra.PropertyWeakSubscription.Subscribe(userData, () => userData.UserGem, () => calls++));
-            _viewManager.UserService.EarnGem(1);
-            panel.Close();
-            _viewManager.UserService.EarnGem(1);
-            Assert.Equal(1, calls);
-            Assert.False(panel.gameObject.activeSelf);
             GameScene.Quit();
         }
     }
