@@ -36,6 +36,25 @@ namespace Game.Tests
             }
         }
 
+        private class Cell
+        {
+            public string Value { get; set; }
+        }
+
+        /// <summary>
+        /// Runs SQL on the save file of the current save folder beside the game's own
+        /// connection, as a tester with sqlite3 does; returns the first column of the rows.
+        /// </summary>
+        public static string[] OnSave(string sql, params object[] args)
+        {
+            using (var connection = new SQLite4Unity3d.SQLiteConnection(Path.Combine(UnityEngine.Application.persistentDataPath, "user.gamedata")))
+            {
+                if (!sql.StartsWith("SELECT"))
+                    connection.Execute(sql, args);
+                return sql.StartsWith("SELECT") ? connection.Query<Cell>(sql, args).Select(x => x.Value).ToArray() : null;
+            }
+        }
+
         public static TTBSQLiteDatabaseService Open()
         {
             NewSaveFolder();

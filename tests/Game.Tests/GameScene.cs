@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using Melsatra;
 using Player;
 using TTB.Managers;
 using TTB.Services;
+using TTB.Views;
 
 namespace Game.Tests
 {
@@ -30,6 +32,31 @@ namespace Game.Tests
             return SC.Resolve<ViewManager>();
         }
 
+        private static string _playedSave;
+
+        /// <summary>
+        /// Boots on a copy of a save past the first-run setup: the name entered, every tutorial
+        /// finished, as a player who has played a while. The save is made once a run.
+        /// </summary>
+        public static ViewManager BootPlayed()
+        {
+            if (_playedSave == null)
+            {
+                var viewManager = Boot();
+                viewManager.TutorialListView.GetComponentInChildren<TutorialView>().OnContinueButtonClick();
+                viewManager.InitGamePanelView.OnNameInputEndEdit("Alice");
+                viewManager.InitGamePanelView.OnConfirmButtonClick();
+                Quit();
+                GameDatabase.OnSave("UPDATE user_tutorial SET action_type = 'Finished'");
+                _playedSave = UnityEngine.Application.persistentDataPath;
+            }
+            var folder = GameDatabase.NewSaveFolder();
+            Directory.CreateDirectory(folder);
+            foreach (var file in Directory.GetFiles(_playedSave))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            return Boot(folder);
+        }
+
         private static bool Loaded
         {
             get
@@ -37,6 +64,17 @@ namespace Game.Tests
                 UserService userService;
                 return SC.TryResolve(out userService) && userService != null && userService.UserData.LoadUIFinish;
             }
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds, for at most the seconds given; returns the
+        /// condition.
+        /// </summary>
+        public static bool RunUntil(Func<bool> condition, float seconds = 5f)
+        {
+            for (var i = 0; i < seconds * 10 && !condition(); i++)
+                Runner.RunFor(0.1f);
+            return condition();
         }
 
         public static void Quit()

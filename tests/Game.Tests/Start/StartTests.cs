@@ -37,20 +37,42 @@ namespace Game.Tests.Start
         }
 
         [Fact]
-        public void TappingTheBossEarnsCoinsThatTheHudShows()
+        public void TappingTheBossEarnsCoinsThatTheHudShowsAndFillsTheGemAndTokenBars()
         {
             var viewManager = GameScene.Boot();
+            var userService = viewManager.UserService;
             var hud = viewManager.HUDView;
-            var coin = viewManager.UserService.GetCurrentCoin();
+            var bar = viewManager.MenuButtonView.PlayerTapProgressBar;
+            var userData = userService.UserData;
+            var coin = userService.GetCurrentCoin();
+            var (gem, token) = (userData.UserGem, userData.UserToken);
+            var (gemTaps, tokenTaps) = (userData.RewardGemTapCount, userData.RewardTokenTapCount);
+            Assert.StartsWith("0/" + gemTaps + " ", bar.GemRewardProcessText.text);
 
             hud.OnTapButtonPointerDown();
             hud.OnTapButtonPointerUp();
-            hud.OnTapButtonPointerDown();
-            hud.OnTapButtonPointerUp();
-            Runner.RunFor(1f);
+            Runner.RunFor(0.2f);
+            Assert.StartsWith("1/" + gemTaps + " ", bar.GemRewardProcessText.text);
+            Assert.StartsWith("1/" + tokenTaps + " ", bar.TokenRewardProcessText.text);
+            for (var i = 1; i < gemTaps; i++)
+            {
+                hud.OnTapButtonPointerDown();
+                hud.OnTapButtonPointerUp();
+            }
+            Assert.True(GameScene.RunUntil(() => userData.UserGem > gem));
+            Assert.Equal(gem + 1, userData.UserGem);
+            Assert.StartsWith("0/" + userData.RewardGemTapCount + " ", bar.GemRewardProcessText.text);
+            for (var i = gemTaps; i < tokenTaps; i++)
+            {
+                hud.OnTapButtonPointerDown();
+                hud.OnTapButtonPointerUp();
+            }
+            Assert.True(GameScene.RunUntil(() => userData.UserToken > token));
+            Assert.Equal(token + 1, userData.UserToken);
+            Assert.StartsWith("0/" + userData.RewardTokenTapCount + " ", bar.TokenRewardProcessText.text);
 
-            var earned = viewManager.UserService.GetCurrentCoin() - coin;
-            Assert.Equal(2 * (long)viewManager.UserService.CoinTap.CurrentSkillUpgrade.Amount, earned);
+            var earned = userService.GetCurrentCoin() - coin;
+            Assert.Equal(tokenTaps * (long)userService.CoinTap.CurrentSkillUpgrade.Amount, earned);
             Assert.Equal((coin + earned).ShortenNumberText(), hud.CoinText.text);
             GameScene.Quit();
         }
