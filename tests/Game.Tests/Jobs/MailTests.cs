@@ -1,0 +1,61 @@
+using System.IO;
+using Stubs;
+using Xunit;
+
+namespace Game.Tests.Jobs
+{
+    /// <summary>
+    /// The mailman's mail (here the ad-gated gem mail, so also the rewarded ad) and the server's.
+    /// </summary>
+    public class MailTests
+    {
+        [Fact]
+        public void TheMailmansGemMailAsksForAnAdThenPaysItsGems()
+        {
+            var viewManager = GameScene.BootPlayed();
+            var userService = viewManager.UserService;
+            var panel = viewManager.MailRewardPanelView;
+            userService.UserData.AdsGemRemainTime = 0;
+            var userMail = userService.GetUserMail();
+            userMail.ActionRemainTime = 1;
+            Assert.True(GameScene.RunUntil(() => viewManager.HUDView.MailButton.gameObject.activeSelf));
+            var (gem, videoViews) = (userService.UserData.UserGem, userService.UserStats.VideoViews);
+
+            viewManager.HUDView.OnMailButtonClick();
+            Assert.True(panel.AdsContainer.activeSelf);
+            panel.OnWatchButtonClick();
+            Assert.True(panel.NormalContainer.activeSelf);
+            var amount = (long)userMail.Mail.Amount;
+            panel.OnConfirmButtonClick();
+
+            Assert.True(GameScene.RunUntil(() => userService.UserData.UserGem > gem));
+            Assert.Equal(gem + amount, userService.UserData.UserGem);
+            Assert.Equal(videoViews + 1, userService.UserStats.VideoViews);
+            Assert.Equal(1f, UnityEngine.Time.timeScale);
+            Assert.Equal("Cooldown", userMail.ActionType);
+            Assert.False(viewManager.HUDView.MailButton.gameObject.activeSelf);
+            GameScene.Quit();
+        }
+
+        [Fact]
+        public void ServerMailIsListedAndCollectingItPaysAndRemovesIt()
+        {
+            var viewManager = GameScene.BootPlayed();
+            var userService = viewManager.UserService;
+            var panel = viewManager.ServerMailPanelView;
+            File.WriteAllText(GameServer.DataPath, "{\"mail\":{\"" + UnityEngine.SystemInfo.deviceUniqueIdentifier + "\":[{\"mail_id\":7,\"title\":\"Gift\",\"message\":\"Hello\","
+                + "\"mail_type\":\"gift\",\"display_icon\":\"icon\",\"sender_info\":\"Studio\",\"reward_detail\":[{\"type\":\"gem\",\"value\":10,\"icon\":\"gem\"}]}]}}");
+            var gem = userService.UserData.UserGem;
+
+            viewManager.HUDView.OnServerMailButtonClick();
+            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 1));
+            Assert.StartsWith("1 / ", panel.TextReceiveMail.text);
+            panel.SmevList[0].OnBtnCollectClick();
+
+            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 0));
+            Assert.Equal(gem + 10, userService.UserData.UserGem);
+            Assert.DoesNotContain("Gift", File.ReadAllText(GameServer.DataPath));
+            GameScene.Quit();
+        }
+    }
+}
