@@ -36,9 +36,10 @@ namespace Game.Tests
 
         /// <summary>
         /// Boots on a copy of a save past the first-run setup: the name entered, every tutorial
-        /// finished, as a player who has played a while. The save is made once a run.
+        /// finished, as a player who has played a while. The save is made once a run; the SQL
+        /// given edits the copy before the boot.
         /// </summary>
-        public static ViewManager BootPlayed()
+        public static ViewManager BootPlayed(params string[] edits)
         {
             if (_playedSave == null)
             {
@@ -54,6 +55,8 @@ namespace Game.Tests
             Directory.CreateDirectory(folder);
             foreach (var file in Directory.GetFiles(_playedSave))
                 File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            foreach (var sql in edits)
+                GameDatabase.OnSave(sql);
             return Boot(folder);
         }
 

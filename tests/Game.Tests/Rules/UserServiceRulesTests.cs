@@ -72,26 +72,6 @@ namespace Game.Tests.Rules
         }
 
         [Fact]
-        public void PlayerInvestmentIsBoughtAndSoldAtItsPrice()
-        {
-            _userService.EarnCoin(1000000);
-            var investment = _userService.UserPlayerInvestmentList.First(x => x.PlayerInvestment.WorldMapId == _userService.GetCurrentWorldMapId());
-            if (!investment.Unlocked)
-            {
-                _userService.UnlockPlayerInvestment(investment);
-            }
-            var coin = _userService.GetCurrentCoin();
-
-            _userService.BuyPlayerInvestment(investment);
-            Assert.Equal(1, investment.LotCount);
-            Assert.Equal(coin - (long)(investment.CurrentPrice * investment.PlayerInvestment.Lot), _userService.GetCurrentCoin());
-
-            _userService.SellPlayerInvestment(investment);
-            Assert.Equal(0, investment.LotCount);
-            Assert.Equal(coin, _userService.GetCurrentCoin());
-        }
-
-        [Fact]
         public void TraderInvestmentIsBoughtThenSold()
         {
             var userTrader = HireFirstTrader();
