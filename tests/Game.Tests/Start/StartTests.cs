@@ -1,5 +1,6 @@
 using System.IO;
 using Player;
+using TTB.Managers;
 using TTB.Services;
 using TTB.Views;
 using Xunit;
@@ -23,6 +24,11 @@ namespace Game.Tests.Start
             viewManager.InitGamePanelView.OnNameInputEndEdit("Alice");
             viewManager.InitGamePanelView.OnConfirmButtonClick();
             Assert.True(userService.UserData.Inited);
+            Continue(viewManager, "IntroDialog");
+            Assert.Null(viewManager.HUDView.UserWorldMap);
+            Continue(viewManager, "CoinTapDialog");
+            Assert.NotNull(viewManager.HUDView.UserWorldMap);
+            Assert.True(userService.IsTutorialStarted("CoinTapHint"));
             userService.EarnCoin(1234);
             var coin = userService.GetCurrentCoin();
             GameScene.Quit();
@@ -33,6 +39,39 @@ namespace Game.Tests.Start
             Assert.Equal("Alice", viewManager.UserService.UserData.PlayerName);
             Assert.Equal(coin, viewManager.UserService.GetCurrentCoin());
             Assert.False(viewManager.UserService.IsTutorialStarted("AskForNameDialog"));
+            GameScene.Quit();
+        }
+
+        /// <summary>Presses the started tutorial's continue button until it takes.</summary>
+        private static void Continue(ViewManager viewManager, string tutorial)
+        {
+            Assert.True(viewManager.UserService.IsTutorialStarted(tutorial));
+            Assert.True(GameScene.RunUntil(() =>
+            {
+                var view = viewManager.TutorialListView.GetComponentInChildren<TutorialView>();
+                if (view != null)
+                    view.OnContinueButtonClick();
+                return viewManager.UserService.IsTutorialFinished(tutorial);
+            }));
+        }
+
+        [Fact]
+        public void AnUpdatedGameShowsWhatsNewAndClosingItOffersTheDailyBonus()
+        {
+            GameScene.BootPlayed();
+            var save = UnityEngine.Application.persistentDataPath;
+            GameScene.Quit();
+            var version = UnityEngine.PlayerPrefs.GetString("ttb_app_version");
+            UnityEngine.PlayerPrefs.SetString("ttb_app_version", "0." + version);
+
+            var viewManager = GameScene.Boot(save);
+
+            Assert.True(viewManager.WhatsNewPanelView.gameObject.activeSelf);
+            Assert.False(viewManager.DailyBonusPanelView.gameObject.activeSelf);
+            viewManager.WhatsNewPanelView.OnCloseButtonClick();
+            Assert.False(viewManager.WhatsNewPanelView.gameObject.activeSelf);
+            Assert.True(viewManager.DailyBonusPanelView.gameObject.activeSelf);
+            Assert.Equal(version, UnityEngine.PlayerPrefs.GetString("ttb_app_version"));
             GameScene.Quit();
         }
 
