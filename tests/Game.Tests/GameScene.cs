@@ -27,8 +27,7 @@ namespace Game.Tests
             Stubs.GameServer.Start();
             SC.RegisterSingleton<UserService>(null);
             Runner.Boot(Scene.Build);
-            for (int i = 0; i < 20 && !Loaded; i++)
-                Runner.RunFor(0.5f);
+            RunUntil(() => Loaded, 10f);
             return SC.Resolve<ViewManager>();
         }
 

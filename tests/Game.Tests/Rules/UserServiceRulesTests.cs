@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using TTB.Business;
 using TTB.Models;
@@ -8,32 +7,10 @@ using Xunit;
 namespace Game.Tests.Rules
 {
     /// <summary>
-    /// The rules the jobs rest on, each on a new save booted the way ProjectRoot boots it.
+    /// Coin, hiring, trader investments and the game's progress over time.
     /// </summary>
-    public class UserServiceRulesTests : IDisposable
+    public class UserServiceRulesTests : RulesTest
     {
-        private readonly Melsatra.Data.TTBSQLiteDatabaseService _database = GameDatabase.Open();
-        private readonly UserService _userService;
-
-        public UserServiceRulesTests()
-        {
-            bool firstLaunch;
-            _userService = GameUserService.Boot(_database, out firstLaunch);
-        }
-
-        public void Dispose()
-        {
-            _database.Disconnect();
-        }
-
-        private UserTrader HireFirstTrader()
-        {
-            int duplicateLearning = 0, duplicateToken = 0;
-            var price = _userService.GetCurrentTraderGetchaConfig().TraderGetchaCoin;
-            var trader = _userService.HireTrader(CurrencyType.Coin, price, ref duplicateLearning, ref duplicateToken);
-            return _userService.GetUserTraderByTraderId(trader.TraderId);
-        }
-
         [Fact]
         public void EarningRaisesThePlayersAndTheMapsCoinAndSpendingMoreThanHeldChangesNothing()
         {
