@@ -112,7 +112,7 @@ namespace Game.Tests.Start
 
             var earned = userService.GetCurrentCoin() - coin;
             Assert.Equal(tokenTaps * (long)userService.CoinTap.CurrentSkillUpgrade.Amount, earned);
-            Assert.Equal((coin + earned).ShortenNumberText(), hud.CoinText.text);
+            Assert.True(GameScene.RunUntil(() => hud.CoinText.text == (coin + earned).ShortenNumberText()));
             GameScene.Quit();
         }
     }
