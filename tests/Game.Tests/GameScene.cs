@@ -43,7 +43,7 @@ namespace Game.Tests
             if (_playedSave == null)
             {
                 var viewManager = Boot();
-                viewManager.TutorialListView.GetComponentInChildren<TutorialView>().OnContinueButtonClick();
+                ContinueTutorial(viewManager, "AskForNameDialog");
                 viewManager.InitGamePanelView.OnNameInputEndEdit("Alice");
                 viewManager.InitGamePanelView.OnConfirmButtonClick();
                 Quit();
@@ -57,6 +57,21 @@ namespace Game.Tests
             foreach (var sql in edits)
                 GameDatabase.OnSave(sql);
             return Boot(folder);
+        }
+
+        /// <summary>
+        /// Presses the tutorial dialog's continue button until the started tutorial finishes (the
+        /// button takes once the dialog has shown); true when it did.
+        /// </summary>
+        public static bool ContinueTutorial(ViewManager viewManager, string tutorial)
+        {
+            return viewManager.UserService.IsTutorialStarted(tutorial) && RunUntil(() =>
+            {
+                var view = viewManager.TutorialListView.GetComponentInChildren<TutorialView>();
+                if (view != null)
+                    view.OnContinueButtonClick();
+                return viewManager.UserService.IsTutorialFinished(tutorial);
+            });
         }
 
         private static bool Loaded

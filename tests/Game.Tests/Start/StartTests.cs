@@ -1,8 +1,6 @@
 using System.IO;
 using Player;
-using TTB.Managers;
 using TTB.Services;
-using TTB.Views;
 using Xunit;
 
 namespace Game.Tests.Start
@@ -18,15 +16,14 @@ namespace Game.Tests.Start
             Assert.True(File.Exists(Path.Combine(save, "user.gamedata")));
             Assert.True(userService.IsTutorialStarted("AskForNameDialog"));
 
-            viewManager.TutorialListView.GetComponentInChildren<TutorialView>().OnContinueButtonClick();
-            Runner.RunFor(0.2f);
+            Assert.True(GameScene.ContinueTutorial(viewManager, "AskForNameDialog"));
             Assert.True(viewManager.InitGamePanelView.gameObject.activeSelf);
             viewManager.InitGamePanelView.OnNameInputEndEdit("Alice");
             viewManager.InitGamePanelView.OnConfirmButtonClick();
             Assert.True(userService.UserData.Inited);
-            Continue(viewManager, "IntroDialog");
+            Assert.True(GameScene.ContinueTutorial(viewManager, "IntroDialog"));
             Assert.Null(viewManager.HUDView.UserWorldMap);
-            Continue(viewManager, "CoinTapDialog");
+            Assert.True(GameScene.ContinueTutorial(viewManager, "CoinTapDialog"));
             Assert.NotNull(viewManager.HUDView.UserWorldMap);
             Assert.True(userService.IsTutorialStarted("CoinTapHint"));
             userService.EarnCoin(1234);
@@ -40,19 +37,6 @@ namespace Game.Tests.Start
             Assert.Equal(coin, viewManager.UserService.GetCurrentCoin());
             Assert.False(viewManager.UserService.IsTutorialStarted("AskForNameDialog"));
             GameScene.Quit();
-        }
-
-        /// <summary>Presses the started tutorial's continue button until it takes.</summary>
-        private static void Continue(ViewManager viewManager, string tutorial)
-        {
-            Assert.True(viewManager.UserService.IsTutorialStarted(tutorial));
-            Assert.True(GameScene.RunUntil(() =>
-            {
-                var view = viewManager.TutorialListView.GetComponentInChildren<TutorialView>();
-                if (view != null)
-                    view.OnContinueButtonClick();
-                return viewManager.UserService.IsTutorialFinished(tutorial);
-            }));
         }
 
         [Fact]
