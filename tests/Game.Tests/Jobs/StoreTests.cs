@@ -12,7 +12,7 @@ namespace Game.Tests.Jobs
     public class StoreTests
     {
         [Fact]
-        public void AnUnpaidPurchaseIsDeclinedAnApprovedOneGivesGemsAndGemsBuyAStoreBuff()
+        public void AnUnpaidPurchaseIsDeclinedAnApprovedOneGivesGemsAndGemsBuyAStoreBuffOrOpenTheGemStore()
         {
             var viewManager = GameScene.BootPlayed();
             var userService = viewManager.UserService;
@@ -31,6 +31,11 @@ namespace Game.Tests.Jobs
             Assert.True(viewManager.EarnCurrencyPanelView.gameObject.activeSelf);
 
             var coinHold = rows.Single(x => x.StoreProduct.ProductType == "CoinHold");
+            userService.SpendGem(userService.UserData.UserGem);
+            coinHold.OnBuyButtonClick();
+            Assert.True(viewManager.CurrencyStorePanelView.gameObject.activeSelf);
+            Assert.False(userService.IsUserBuffExist("CoinHold"));
+            userService.EarnGem((long)coinHold.StoreProduct.PurchaseCost);
             gem = userService.UserData.UserGem;
             coinHold.OnBuyButtonClick();
             Assert.Equal(gem - (long)coinHold.StoreProduct.PurchaseCost, userService.UserData.UserGem);

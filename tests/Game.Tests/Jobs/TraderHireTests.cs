@@ -6,14 +6,22 @@ namespace Game.Tests.Jobs
     public class TraderHireTests
     {
         [Fact]
-        public void CoinAndGemHiresTakeTheirPriceAndOpenTheDoorAndTooFewGemsOpenTheGemStore()
+        public void CoinAndGemHiresTakeTheirPriceAndOpenTheDoorButTooFewCoinsDoNothingAndTooFewGemsOpenTheGemStore()
         {
             var viewManager = GameScene.BootPlayed();
             var userService = viewManager.UserService;
             var collection = viewManager.TraderCollectionPanelView;
-            userService.EarnCoin(1000000);
+            // Past the free first coin hire.
+            userService.UserStats.TraderCoinGetchaCount = 1;
+            Assert.NotEqual(0, userService.GetCurrentTraderGetchaConfig().TraderGetchaCoin);
             viewManager.MenuButtonView.OnTraderButtonClick();
             viewManager.TraderMenuPanelView.OnHireTraderButtonClick();
+            userService.SpendCoin(userService.GetCurrentCoin());
+            collection.OnGetchaCoinButtonClick();
+            Assert.True(collection.gameObject.activeSelf);
+            Assert.False(viewManager.EarnTraderOverlayView.gameObject.activeSelf);
+
+            userService.EarnCoin(1000000);
             var coin = userService.GetCurrentCoin();
             var cost = userService.GetCurrentTraderGetchaConfig().TraderGetchaCoin;
 

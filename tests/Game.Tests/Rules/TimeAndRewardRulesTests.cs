@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests.Rules
 {
     /// <summary>
-    /// The offline vault, the tap bars, the daily bonus cycle and the mail rewards.
+    /// The offline vault, the tap bars, the daily bonus cycle, mail and news.
     /// </summary>
     public class TimeAndRewardRulesTests : RulesTest
     {
@@ -119,6 +119,58 @@ namespace Game.Tests.Rules
             Assert.True(_userService.GetUserTraderByTraderId(105).IsOwned);
             _userService.GainRewardFomrMail(trader, out owned, out duplicateGem);
             Assert.Equal((true, _userService.GeneralConfig.TokenGachaDuplicateGem), (owned, duplicateGem));
+        }
+
+        [Fact]
+        public void TheMailmanBringsTheAdGemMailFirstNoAdMailWithAdsOffAndABuffMailGivesABuff()
+        {
+            var userMail = _userService.GetUserMail();
+            _userService.UpdateAdsEnabled(true);
+            _userService.UserData.AdsGemRemainTime = 0;
+            _userService.UpdateMailAction("Present");
+            Assert.True(userMail.Mail.WatchAds);
+            Assert.Equal(_userService.GeneralConfig.AdsGemCooldownTime, _userService.UserData.AdsGemRemainTime);
+
+            _userService.UpdateAdsEnabled(false);
+            for (var i = 0; i < 20; i++)
+            {
+                _userService.RejectUserMail();
+                Assert.Equal(("Cooldown", _userService.GeneralConfig.MailCooldownTime, 0), (userMail.ActionType, userMail.ActionRemainTime, userMail.MailId));
+                _userService.UpdateMailAction("Present");
+                Assert.Equal("Present", userMail.ActionType);
+                Assert.False(userMail.Mail.WatchAds);
+            }
+
+            var buffMail = _userService.MailList.First(x => x.Duration > 0);
+            (userMail.Mail, userMail.MailId) = (buffMail, buffMail.MailId);
+            _userService.ActiveUserMail();
+            Assert.True(_userService.IsUserBuffExist(buffMail.MailType));
+            Assert.Equal("Cooldown", userMail.ActionType);
+        }
+
+        [Fact]
+        public void NewsIsQueuedOnceInARowShownInTurnAndAForcedNewsShowsAtOnce()
+        {
+            var userData = _userService.UserData;
+            _userService.ClearCurrentNewsRecord();
+            _userService.NewsRecordQueue.Clear();
+            _userService.PushNews("NoEffect");
+            _userService.PushNews("NoEffect");
+            _userService.PushNews("EarnNormalTrader");
+            Assert.Equal(2, _userService.NewsRecordQueue.Count);
+
+            _userService.AssignCurrentNewsRecord();
+            _userService.AssignCurrentNewsRecord();
+            Assert.Equal("NoEffect", userData.CurrentNewsRecord.News.NewsType);
+            Assert.Equal(_userService.GeneralConfig.NewsCooldownTime, userData.NewsRemainTime);
+            userData.NewsRemainTime = 0;
+            _userService.PushNews("StartGame", true);
+            Assert.Equal("StartGame", userData.CurrentNewsRecord.News.NewsType);
+            Assert.Equal(_userService.GeneralConfig.NewsCooldownTime, userData.NewsRemainTime);
+
+            _userService.ClearCurrentNewsRecord();
+            _userService.AssignCurrentNewsRecord();
+            Assert.Equal("EarnNormalTrader", userData.CurrentNewsRecord.News.NewsType);
         }
     }
 }
