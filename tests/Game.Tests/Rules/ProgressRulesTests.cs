@@ -43,6 +43,27 @@ namespace Game.Tests.Rules
         }
 
         [Fact]
+        public void APlayerInvestmentsPriceStaysInItsRangeAndItsNewsMovesItByItsFactorOnce()
+        {
+            var investment = _userService.UserPlayerInvestmentList.First(x => x.Unlocked && x.PlayerInvestment.WorldMapId == _userService.GetCurrentWorldMapId());
+            var config = investment.PlayerInvestment;
+            for (var i = 0; i < 200; i++)
+            {
+                var before = investment.CurrentPrice;
+                _userService.RefreshPlayerInvestmentPrice(investment);
+                Assert.InRange(investment.CurrentPrice, config.MinPrice, config.MaxPrice);
+                Assert.Equal(before, investment.ChartPrice4);
+            }
+
+            var news = _userService.NewsList.First(x => x.PriceChangeFactor > 0 && x.InvestmentId == investment.InvestmentId);
+            investment.CurrentPrice = config.MaxPrice - config.ChangePriceUnit;
+            investment.News = news;
+            _userService.RefreshPlayerInvestmentPrice(investment);
+            Assert.Equal(config.MaxPrice, investment.CurrentPrice);
+            Assert.Null(investment.News);
+        }
+
+        [Fact]
         public void AnIndexOfferTakesLotsOfOneSideUpToItsMaxAndALostResultPaysNothing()
         {
             _userService.EarnCoin(100000000);

@@ -12,6 +12,20 @@ namespace Game.Tests.Rules
     public class TimeAndRewardRulesTests : RulesTest
     {
         [Fact]
+        public void GameTimeGoesOnFromTheSavedTimeAndTheTimeAwayButNeverBack()
+        {
+            var now = DateTime.Now;
+            Melsatra.GameTime.TimeScale = 1;
+            Melsatra.GameTime.Time = 7;
+            Melsatra.GameTime.Calculate(100, now.AddSeconds(-60), now);
+            Assert.Equal(160, Melsatra.GameTime.CurrentGameTime, 1);
+            Melsatra.GameTime.Time = 12;
+            Assert.Equal(165, Melsatra.GameTime.CurrentGameTime, 1);
+            Melsatra.GameTime.Calculate(100, now.AddSeconds(60), now);
+            Assert.Equal(100, Melsatra.GameTime.CurrentGameTime, 1);
+        }
+
+        [Fact]
         public void TheOfflineVaultFillsOnlyAfterFiveMinutesAwayAndStopsAtItsCap()
         {
             HireFirstTrader();
