@@ -42,7 +42,8 @@ namespace TTB.Business
         public float LastUpdateTime { get; set; }
 
         /// <summary>
-        /// The price of all lots at BuyPrice (LotCount lots of TraderInvestment.Lot units).
+        /// The price of all lots at BuyPrice (LotCount lots of TraderInvestment.Lot units); on the
+        /// later maps, whose offers hold the whole stake in the price, BuyPrice itself.
         /// </summary>
         public long TotalBuyPrice
         {
@@ -80,6 +81,10 @@ namespace TTB.Business
 
         private long TotalPrice(float price)
         {
+            if (WorldMapId != 1)
+            {
+                return (long)price;
+            }
             int lot = TraderInvestment != null ? TraderInvestment.Lot : 0;
             return (long)(price * LotCount * lot);
         }
