@@ -242,13 +242,17 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// A trader has its skill once its level reaches the skill's unlock level.
+        /// A trader has its skill once its level reaches the skill's unlock level. At load the
+        /// trader's per-map levels and map are not linked yet, so the level is read from its
+        /// stored levels, on its map or else the current one.
         /// </summary>
         public void UpdateTraderSkill(UserTrader userTrader)
         {
             TraderSkill traderSkill;
             TraderSkillDictionary.TryGetValue(userTrader.TraderId, out traderSkill);
-            userTrader.TraderSkill = traderSkill != null && userTrader.Level >= traderSkill.SkillUnlockLevel ? traderSkill : null;
+            userTrader.UserTraderLevel = userTrader.UserTraderLevel ?? GetUserTraderLevel(userTrader.TraderId);
+            var level = userTrader.GetLevelByWorld(userTrader.CurrentWorldMapId > 0 ? userTrader.CurrentWorldMapId : GetCurrentWorldMapId());
+            userTrader.TraderSkill = traderSkill != null && level >= traderSkill.SkillUnlockLevel ? traderSkill : null;
         }
     }
 }
