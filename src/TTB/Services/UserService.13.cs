@@ -49,11 +49,12 @@ namespace TTB.Services
         /// <summary>
         /// A second of every trader at a desk, on any map: its action runs on, and a trader at
         /// work (idle or in a frenzy, not asleep or in jail) is paid its coin and learning each
-        /// period; a frenzy pays the frenzy coin every second on top.
+        /// period; a frenzy pays the frenzy coin every second on top. An owned trader in jail,
+        /// taken off his desk, counts down his time too.
         /// </summary>
         private void UpdateUserTraderProgress()
         {
-            foreach (var userTrader in AllActiveUserTraderList.ToList())
+            foreach (var userTrader in AllActiveUserTraderList.Union(OwnedUserTraderList.Where(x => x.ActionType == UserTrader.JAIL)).ToList())
             {
                 if (userTrader.Trader == null)
                 {
