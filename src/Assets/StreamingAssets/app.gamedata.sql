@@ -620,7 +620,8 @@ INSERT INTO tap_event (sequence, coin_tap_multiplier, trader_earn_coin_multiplie
  (1, 2, 2, 0.3, 1.0, 0.6, 1.5, 1.0, 2.0, 60);
 
 -- 1-5: starting furniture of map 1 (default). 11-23: one for sale per slot type (world_map_id 0 = every map), with skills
--- (402/405/406/407), passive earnings and themes 1-4, 6; 24 only sold by the decoration salesman (trader_only); 25 comes from event 1.
+-- (402/405/406/407), passive earnings (gem/token on Fortune Spot items only: DecorationListView pays those pops for that slot alone) and
+-- themes 1-4, 6; 24 and 26-29 only sold by the decoration salesman of maps 1-5 (trader_only, world_map_id = his map); 25 is a draw of event 1, 30 its bonus.
 -- name/description/sell_dialog not mapped (DecorationName{id}, DecorationSellDialog{id}).
 INSERT INTO decoration (decoration_id, prefab_id, sequence, decoration_type, can_remove, "default", trader_only, image, prefab, currency_type, currency_amount, min_discount, max_discount, earn_currency_type, earn_currency_amount, earn_cooldown_time, decoration_trader_chance, theme_id, skill_id, skill_amount, skill_rank, world_map_id, new_player_only) VALUES
  (1, 0, 1, 'Desk', 0, 1, 0, 'deco_1', 'deco_1', 'Coin', 0, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 1, 1),
@@ -631,7 +632,7 @@ INSERT INTO decoration (decoration_id, prefab_id, sequence, decoration_type, can
  (11, 0, 6, 'Desk', 1, 0, 0, 'deco_11', 'deco_11', 'Coin', 1500, 0.1, 0.3, '', 0, 0, 0.0, 1, 402, 5.0, 0, 0, 1),
  (12, 0, 7, 'Computer', 1, 0, 0, 'deco_12', 'deco_12', 'Coin', 1500, 0.1, 0.3, '', 0, 0, 0.0, 1, 405, 5.0, 0, 0, 1),
  (13, 0, 8, 'Entertainment', 1, 0, 0, 'deco_13', 'deco_13', 'Coin', 1000, 0.1, 0.3, 'Coin', 100, 60, 0.5, 2, 0, 0.0, 0, 0, 1),
- (14, 0, 9, 'Decoration Piece', 1, 0, 0, 'deco_14', 'deco_14', 'Gem', 10, 0.1, 0.3, 'Gem', 1, 300, 0.0, 2, 0, 0.0, 0, 0, 1),
+ (14, 0, 9, 'Fortune Spot', 1, 0, 0, 'deco_14', 'deco_14', 'Gem', 10, 0.1, 0.3, 'Gem', 1, 300, 0.0, 2, 0, 0.0, 0, 0, 1),
  (15, 0, 10, 'Wall Piece', 1, 0, 0, 'deco_15', 'deco_15', 'Coin', 800, 0.1, 0.3, 'Learning', 5, 120, 0.0, 3, 0, 0.0, 0, 0, 1),
  (16, 0, 11, 'Office Piece', 1, 0, 0, 'deco_16', 'deco_16', 'Coin', 800, 0.1, 0.3, '', 0, 0, 0.0, 3, 0, 0.0, 0, 0, 1),
  (17, 0, 12, 'Office Companion', 1, 0, 0, 'deco_17', 'deco_17', 'Gem', 15, 0.1, 0.3, '', 0, 0, 0.0, 4, 406, 10.0, 0, 0, 1),
@@ -641,11 +642,17 @@ INSERT INTO decoration (decoration_id, prefab_id, sequence, decoration_type, can
  (21, 0, 16, 'Boss Spot', 1, 0, 0, 'deco_21', 'deco_21', 'Coin', 2000, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 0, 1),
  (22, 0, 17, 'Boss Fail Spot', 1, 0, 0, 'deco_22', 'deco_22', 'Coin', 1000, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 0, 1),
  (23, 0, 18, 'Background', 1, 0, 0, 'deco_23', 'deco_23', 'Gem', 25, 0.1, 0.3, '', 0, 0, 0.0, 0, 407, 10.0, 5, 0, 1),
- (24, 0, 19, 'Decoration Piece', 1, 0, 1, 'deco_24', 'deco_24', 'Coin', 1200, 0.1, 0.3, '', 0, 0, 1.0, 0, 0, 0.0, 0, 0, 1),
- (25, 0, 20, 'Wall Piece', 1, 0, 0, 'deco_25', 'deco_25', 'Gem', 0, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 0, 1);
+ (24, 0, 19, 'Decoration Piece', 1, 0, 1, 'deco_24', 'deco_24', 'Coin', 1200, 0.1, 0.3, '', 0, 0, 1.0, 0, 0, 0.0, 0, 1, 1),
+ (25, 0, 20, 'Wall Piece', 1, 0, 0, 'deco_25', 'deco_25', 'Gem', 0, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 0, 1),
+ (26, 0, 21, 'Decoration Piece', 1, 0, 1, 'deco_26', 'deco_26', 'Coin', 1200, 0.1, 0.3, '', 0, 0, 1.0, 0, 0, 0.0, 0, 2, 1),
+ (27, 0, 22, 'Decoration Piece', 1, 0, 1, 'deco_27', 'deco_27', 'Coin', 1200, 0.1, 0.3, '', 0, 0, 1.0, 0, 0, 0.0, 0, 3, 1),
+ (28, 0, 23, 'Decoration Piece', 1, 0, 1, 'deco_28', 'deco_28', 'Coin', 1200, 0.1, 0.3, '', 0, 0, 1.0, 0, 0, 0.0, 0, 4, 1),
+ (29, 0, 24, 'Decoration Piece', 1, 0, 1, 'deco_29', 'deco_29', 'Coin', 1200, 0.1, 0.3, '', 0, 0, 1.0, 0, 0, 0.0, 0, 5, 1),
+ (30, 0, 25, 'Decoration Piece', 1, 0, 0, 'deco_30', 'deco_30', 'Gem', 0, 0.1, 0.3, '', 0, 0, 0.0, 0, 0, 0.0, 0, 0, 1);
 
 -- Ids 1-4 are the default (owned) clothes: DefaultPlayerCustomIdBelow must lie in 5..101. Others unlock by a currency (buy),
--- 'Max Coin' (unlock_value = coins) or 'Achievement' (unlock_value = '{achievement title}_{rating}'); 111/112 come from event 1.
+-- 'Max Coin' (unlock_value = coins) or 'Achievement' (unlock_value = '{achievement title}_{rating}'); 111/112 come from events 1 and 4
+-- (Unisex, so one player can draw every item and collect the bonus).
 -- item_name not mapped (PlayerCustomName{id}; type key UI_PlayerCustom_{type}).
 INSERT INTO player_custom (player_custom_id, sequence, item_name, gender, type, skill_id, skill_amount, skill_rank, unlock_type, unlock_value, image_name) VALUES
  (1, 1, '', 'Male', 'Head', 0, 0.0, 0, 'Gem', '0', 'custom_1'),
@@ -660,8 +667,8 @@ INSERT INTO player_custom (player_custom_id, sequence, item_name, gender, type, 
  (106, 10, '', 'Female', 'Body', 305, 10.0, 0, 'Achievement', 'Seller_1', 'custom_106'),
  (107, 11, '', 'Male', 'Fire', 302, 10.0, 5, 'Coin', '5000', 'custom_107'),
  (108, 12, '', 'Female', 'Fire', 308, 10.0, 0, 'Token', '5', 'custom_108'),
- (111, 13, '', 'Male', 'Accessory', 0, 0.0, 0, 'Token', '0', 'custom_111'),
- (112, 14, '', 'Female', 'Accessory', 0, 0.0, 0, 'Token', '0', 'custom_112');
+ (111, 13, '', 'Unisex', 'Accessory', 0, 0.0, 0, 'Token', '0', 'custom_111'),
+ (112, 14, '', 'Unisex', 'Accessory', 0, 0.0, 0, 'Token', '0', 'custom_112');
 
 -- Two ratings per type (TraderSellStock/Bond/Artifact are required by IsWithinInitialProfitCount); new_player_only 1 so they progress; achievement_title_id = key.
 INSERT INTO achievement (achievement_id, social_achievement_id, title, rating, achievement_type, icon, background_icon, amount, reward_type, reward_amount, new_player_only, achievement_title_id) VALUES
@@ -825,7 +832,7 @@ INSERT INTO event_gacha (item_name, item_rare_type, item_type, item_id, event_co
  ('', 'Normal', 'PlayerCustom', 111, 'presidential', 1, 0.3),
  ('', 'Normal', 'PlayerCustom', 112, 'presidential', 1, 0.3),
  ('', 'Rare', 'Decoration', 25, 'presidential', 1, 0.1),
- ('', 'Bonus', 'Decoration', 25, 'presidential', 1, 1.0),
+ ('', 'Bonus', 'Decoration', 30, 'presidential', 1, 1.0),
  ('', 'Normal', 'PlayerCustom', 111, 'spooky', 4, 0.5),
  ('', 'Normal', 'PlayerCustom', 112, 'spooky', 4, 0.5),
  ('', 'Bonus', 'Trader', 151, 'spooky', 4, 1.0);
@@ -1184,6 +1191,16 @@ INSERT INTO translation_new ("key", eng) VALUES
  ('DecorationSellDialog24', 'A fine salesman vase for your office. Only today!'),
  ('DecorationName25', 'Event Banner'),
  ('DecorationSellDialog25', 'A fine event banner for your office. Only today!'),
+ ('DecorationName26', 'Lucky Maneki'),
+ ('DecorationSellDialog26', 'A fine lucky maneki for your office. Only today!'),
+ ('DecorationName27', 'Ghost Lamp'),
+ ('DecorationSellDialog27', 'A fine ghost lamp for your office. Only today!'),
+ ('DecorationName28', 'Sphinx Bust'),
+ ('DecorationSellDialog28', 'A fine sphinx bust for your office. Only today!'),
+ ('DecorationName29', 'Tea Set'),
+ ('DecorationSellDialog29', 'A fine tea set for your office. Only today!'),
+ ('DecorationName30', 'Party Trophy'),
+ ('DecorationSellDialog30', 'A fine party trophy for your office. Only today!'),
  ('PlayerCustomName1', 'Short Hair'),
  ('PlayerCustomName2', 'Grey Suit'),
  ('PlayerCustomName3', 'Long Hair'),
