@@ -1243,7 +1243,7 @@ INSERT INTO translation_new ("key", eng) VALUES
  ('AchievementTitle22', 'Tycoon II'),
  ('MailBuffDescription1', 'A bag of coins for you!'),
  ('MailBuffDescription2', 'A few gems for you!'),
- ('MailBuffDescription3', 'Watch a video for [AMOUNT] gems!'),
+ ('MailBuffDescription3', 'Watch a video for more gems!'),
  ('MailBuffDescription4', 'Traders earn more for a while.'),
  ('MailBuffDescription5', 'Automatic taps earn [AMOUNT] coins a second.'),
  ('News1', '[PLAYER_NAME] opens a trading office!'),
