@@ -74,8 +74,8 @@ namespace TTB.Business
         /// </summary>
         public void Reset(int cooldownTime)
         {
-            TraderId = 0;
             Trader = null;
+            TraderId = 0;
             ActionType = "Cooldown";
             ActionRemainTime = cooldownTime;
         }
