@@ -166,7 +166,8 @@ namespace TTB.Services
 
         /// <summary>
         /// The last step of loading: the clocks of the per-second updates start now, and the
-        /// counters of a first launch get their starting values.
+        /// counters of a first launch get their starting values, and an investor saved mid-visit
+        /// is the current one again.
         /// </summary>
         public void InitUserData()
         {
@@ -177,6 +178,7 @@ namespace TTB.Services
                 UserData.TraderSleepRemainTime = GetCurrentTraderConfig(false).TraderSleepCooldownTime;
             }
             UpdateEnableFlags();
+            UpdateCurrentUserInvestor();
             UserDataDao.Save(UserData);
         }
 
