@@ -107,17 +107,19 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// The timed features (trader recommendations, news, mail, visiting investors, the
-        /// salesmen) run once the player has been through the first-run setup.
+        /// The timed features run once the tutorial that brings them in is done: visiting
+        /// investors after the Katching Moment button (TapEventDialog introduces them), trader
+        /// recommendations after the trader collection (BuyRecommendButton points at the first),
+        /// news, mail and the salesmen after the first office's FinishDialog.
         /// </summary>
         public void UpdateEnableFlags()
         {
-            var inited = UserData.Inited;
-            _enableTraderRecommend = inited;
-            _enableNews = inited;
-            _enableMail = inited;
-            _enableTapEvent = inited;
-            _enableNpc = inited;
+            var finished = IsTutorialFinished(Tutorial.FinishDialog);
+            _enableTraderRecommend = IsTutorialFinished(Tutorial.CloseTraderCollectionPanel);
+            _enableNews = finished;
+            _enableMail = finished;
+            _enableTapEvent = IsTutorialFinished(Tutorial.KatchingMomentButton);
+            _enableNpc = finished;
         }
 
         /// <summary>
