@@ -125,8 +125,8 @@ public class LendRecordElementView : TTB.Views.BaseElementView
     }
 
     /// <summary>
-    /// An offer pays the interest rate the chart stands at now, so its figures follow the
-    /// chart; an accepted lend keeps the rate it was accepted at.
+    /// An offer pays the interest rate the chart stands at now, so its figures and the lender's
+    /// borrow dialogue follow the chart; an accepted lend keeps the rate it was accepted at.
     /// </summary>
     public void ChartUpdated()
     {
@@ -140,11 +140,12 @@ public class LendRecordElementView : TTB.Views.BaseElementView
         InterestRateText.text = rate + "%";
         // Interest of one payment, as UserLendRecord.Interest counts it.
         InterestText.text = Converters.ShortenNumberText((long)(UserLendRecord.LendAmount * rate / 100f));
+        LenderDialogText.text = UserService.GetLenderDialogText(UserLendRecord.LenderId, "BorrowDialogue")
+            .Replace("[AMOUNT]", Converters.ShortenNumberText(UserLendRecord.LendAmount)).Replace("[PERCENTAGE]", rate.ToString());
     }
 
     /// <summary>
-    /// The lender's sprites, name and borrow dialogue are set again only when another lender
-    /// comes.
+    /// The lender's sprites and name are set again only when another lender comes.
     /// </summary>
     private void UpdateLender()
     {
@@ -161,7 +162,6 @@ public class LendRecordElementView : TTB.Views.BaseElementView
             return;
         }
         LenderNameText.text = UserService.GetTranslatedNewMessage(userLender.Lender.LenderName);
-        LenderDialogText.text = UserService.GetLenderDialogText(UserLendRecord.LenderId, "BorrowDialogue");
         LenderHead.sprite = ViewManager.GetLenderHeadSprite(userLender.Lender);
         LenderBody.sprite = ViewManager.GetLenderBodySprite(userLender.Lender);
         CommonUIFunction.AdjustTraderHeadImage(LenderHead, 0);
@@ -178,19 +178,18 @@ public class LendRecordElementView : TTB.Views.BaseElementView
     }
 
     /// <summary>
-    /// The lend is made at the chart's rate of now, with the default chance of the lender at
-    /// that rate; both are fixed before the service takes the lend.
+    /// The lender's request opens in ConfirmLendPanelView, where the player lends at the chart's
+    /// rate of now or not.
     /// </summary>
     public void OnAcceptButtonClick()
     {
-        if (UserLendRecord.State != UserLendRecord.LendRecordState.WaitForAccept || !UserService.CanSpendCurrency(UserLendRecord.LendCurrency, UserLendRecord.LendAmount))
+        if (UserLendRecord.State != UserLendRecord.LendRecordState.WaitForAccept)
         {
             return;
         }
-        SoundManager.PlayButtonBuy();
-        UserLendRecord.TargetInterest = UserService.GetCurrentInterestRate();
-        UserLendRecord.DefaultRate = UserService.GetDefaultRate(UserLendRecord.LenderId);
-        UserService.AcceptLendRecord(UserLendRecord);
+        SoundManager.PlayButtonGeneral();
+        ViewManager.ConfirmLendPanelView.Show(true);
+        ViewManager.ConfirmLendPanelView.Init(UserLendRecord);
         AfterClick(AcceptButtonIndex);
     }
 
@@ -217,8 +216,8 @@ public class LendRecordElementView : TTB.Views.BaseElementView
     }
 
     /// <summary>
-    /// Settles the finished lend: repaid with the interest not yet collected, or defaulted with
-    /// only that interest back.
+    /// The end of the lend opens in LendResultPanelView: repaid, or defaulted and handed to the
+    /// debt collector.
     /// </summary>
     public void OnResultButtonClick()
     {
@@ -226,16 +225,9 @@ public class LendRecordElementView : TTB.Views.BaseElementView
         {
             return;
         }
-        if (UserService.DefineLendResult(UserLendRecord))
-        {
-            SoundManager.Play("sfx_trader_sell_profit");
-            UserService.LendSuccessResult(UserLendRecord);
-        }
-        else
-        {
-            SoundManager.Play("sfx_trader_sell_lost");
-            UserService.LendFailResult(UserLendRecord);
-        }
+        SoundManager.PlayButtonGeneral();
+        ViewManager.LendResultPanelView.Show(true);
+        ViewManager.LendResultPanelView.Init(UserLendRecord);
         AfterClick(ResultButtonIndex);
     }
 
