@@ -69,7 +69,8 @@ namespace TTB.Services
 
         /// <summary>
         /// Buys up to levels levels, each at its upgrade's price, stopping at the top level or
-        /// when the player can't pay. Skills that wait for this one are unlocked.
+        /// when the player can't pay. Skills that wait for this one are unlocked; a skill bought
+        /// for the first time gets its HUD button.
         /// </summary>
         public void UpgradeUserSkill(UserSkill userSkill, int levels)
         {
@@ -91,6 +92,11 @@ namespace TTB.Services
                 if (userSkill.Level == bought)
                 {
                     TaskFullfill(TaskId.UnlockPlayerSkill, userSkill.SkillId, 1);
+                    TTB.Managers.ViewManager viewManager;
+                    if (Melsatra.SC.TryResolve(out viewManager))
+                    {
+                        viewManager.HUDView.UpdateSkillIcon(true);
+                    }
                 }
                 TaskFullfill(TaskId.UpgradePlayerSkill, userSkill.SkillId, userSkill.Level);
                 foreach (var us in UserSkillDictionary.Values.Where(x => x.Skill != null && x.Skill.RequireSkillId == userSkill.SkillId))
