@@ -197,12 +197,18 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// The number of items an event's gacha can give (its bonus item left out).
+        /// The number of items an event's gacha can give this player (its bonus item and the
+        /// cosmetics of the other gender left out).
         /// </summary>
         public int GetEventGachaCountByEventId(int eventId)
         {
             var eventData = GetEventData(eventId);
-            return eventData == null ? 0 : eventData.EventGachaList.Count(x => x.ItemRareType != EventGachaItemRareType.Bonus);
+            if (eventData == null)
+            {
+                return 0;
+            }
+            MakeEventGachaList(eventData);
+            return eventData.CanGachaList.Count;
         }
 
         public int GetOwnedEventGachaCount(int eventId)
