@@ -12,10 +12,15 @@ namespace TTB.Views
         public TranslateTextObject[] TranslateTextList;
 
         /// <summary>
-        /// With the transition enabled the panel pops in from a little smaller.
+        /// With the transition enabled the panel pops in from a little smaller. An open panel
+        /// stands on ViewManager's stack, which the Back key closes from the top.
         /// </summary>
         public virtual void Show(bool enabled = true)
         {
+            if (!gameObject.activeSelf)
+            {
+                ViewManager.AddShowPanelToStack(this);
+            }
             gameObject.SetActive(true);
             if (enabled)
             {
@@ -27,6 +32,7 @@ namespace TTB.Views
         public virtual void Close(bool transition = true)
         {
             Dispose(true);
+            ViewManager.RemoveShowPanelInStack(this);
             gameObject.SetActive(false);
             StopAllCoroutines();
         }
