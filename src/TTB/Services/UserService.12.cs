@@ -301,13 +301,15 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// A tap on the boss pops the coin tap's coins, which the player's figure pays out.
+        /// A tap on the boss pops the coin tap's coins, which the player's figure pays out; while
+        /// Katching Moment is active, KatchingMomentBuff multiplies them.
         /// </summary>
         private void TapCoin()
         {
             _tapCountThisSecond++;
-            UserPlayer.PopEarnCoin = (int)(CoinTap.CurrentSkillUpgrade.Amount * CoinTapBuff);
+            UserPlayer.PopEarnCoin = (int)(CoinTap.CurrentSkillUpgrade.Amount * CoinTapBuff * KatchingMomentBuff);
             TaskFullfill(TaskId.GetBossTap);
+            UpdateAchievementAmount(AchievementType.TapCount, 1);
         }
 
         /// <summary>

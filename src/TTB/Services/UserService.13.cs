@@ -27,6 +27,7 @@ namespace TTB.Services
                     UpdateUserTraderProgress();
                     UpdatePlayerProgress();
                     UpdatePlayerSkillRemainTime();
+                    UpdateAchievementAmount(AchievementType.CoinPerSecond, (long)GetTotalTraderEarnCoinPerSecond());
                 }
                 UpdateUserData();
                 UserPlayer.TapCountPerSecond = _tapCountThisSecond;
@@ -49,7 +50,8 @@ namespace TTB.Services
         /// <summary>
         /// A second of every trader at a desk, on any map: its action runs on, and a trader at
         /// work (idle or in a frenzy, not asleep or in jail) is paid its coin and learning each
-        /// period; a frenzy pays the frenzy coin every second on top.
+        /// period; a frenzy pays the frenzy coin every second on top. Once the accused trader is
+        /// back at its desk, the waiting police comes for it.
         /// </summary>
         private void UpdateUserTraderProgress()
         {
@@ -64,6 +66,11 @@ namespace TTB.Services
                     userTrader.ActionRemainTime--;
                 }
                 UpdateUserTraderAction(userTrader);
+                var userPolice = GetUserPolice();
+                if (userTrader.ActionType == "PoliceActive" && userPolice.TraderId == userTrader.TraderId && userPolice.ActionType == "Standby")
+                {
+                    UpdatePoliceAction("ComeTransition");
+                }
                 var atWork = userTrader.ActionType == UserTrader.IDLE || userTrader.ActionType == UserTrader.IDLE_STOP
                     || userTrader.ActionType == UserTrader.IDLE_FRENZY;
                 if (!atWork)

@@ -167,7 +167,7 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// Pays for the map and owns it; its player skills and desks are made at once.
+        /// Pays for the map and owns it; its player skills and decoration slots are made at once.
         /// </summary>
         public void UnlockWorldMap(int worldMapId)
         {
@@ -189,6 +189,7 @@ namespace TTB.Services
             userWorldMap.IsOwned = true;
             UserWorldMapDao.Save(userWorldMap);
             InitUpdatePlayerSkill();
+            InitUserDecorationType();
             TaskFullfill(TaskId.UnlockWorld, worldMapId);
         }
 
@@ -329,7 +330,7 @@ namespace TTB.Services
 
         /// <summary>
         /// Coin earned on the current map. Earnings (taps, traders, buffs) also count toward a
-        /// visiting investor's challenge; sales, refunds and rewards don't.
+        /// visiting investor's challenge and the coins collected; sales, refunds and rewards don't.
         /// </summary>
         public void EarnCoin(long amount, bool isEarning = false)
         {
@@ -337,6 +338,7 @@ namespace TTB.Services
             if (isEarning)
             {
                 UpdateUserInvestorAmount(amount);
+                UpdateAchievementAmount(AchievementType.CollectCoin, amount);
             }
         }
 
@@ -509,6 +511,7 @@ namespace TTB.Services
             userWorldMap.OfflineCoin = 0;
             UserWorldMapDao.Save(userWorldMap);
             EarnCoin(offlineCoin);
+            UpdateAchievementAmount(AchievementType.CollectCoin, offlineCoin);
         }
 
         public string GetCoinIconName(int worldMapId = 0)
