@@ -27,7 +27,11 @@ namespace TTB.Services
         /// </summary>
         public const string EasterEggKingArthur = "king arthur";
 
-        public const int KingArthurRewardTraderId = 151;
+        /// <summary>
+        /// The easter-egg trader; the same id is the Katching Moment skill, whose buff
+        /// GetMajotTradeBuffAmount reads.
+        /// </summary>
+        public const int KingArthurRewardTraderId = 105;
 
         /// <summary>
         /// The PlayerPrefs key that marks the first default of a lend as seen.
