@@ -104,10 +104,10 @@ namespace TTB.Views
             // A new session must confirm a game reset with two clicks again.
             _resetCount = 0;
 
-            // PlayerPrefs.GetFloat returns 0 for a missing key, so on a first run music, sound and
-            // notifications all start off.
-            _musicVolume = PlayerPrefs.GetFloat("music_volume");
-            _soundVolume = PlayerPrefs.GetFloat("sound_volume");
+            // On a first run music and sound start at SoundManager's default, full volume 1;
+            // notifications start off, as GetFloat returns 0 for the missing key.
+            _musicVolume = PlayerPrefs.GetFloat("music_volume", 1f);
+            _soundVolume = PlayerPrefs.GetFloat("sound_volume", 1f);
             // The notification flag is stored as a float and only an exact 1 counts as enabled.
             // OnNotificationButtonClick writes 1 or 0.
             _notificationEnabled = PlayerPrefs.GetFloat("notification_enabled") == 1;
