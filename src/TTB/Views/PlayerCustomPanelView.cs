@@ -126,7 +126,7 @@ namespace TTB.Views
 
         /// <summary>
         /// A claimable item is claimed, a bought one is paid in its unlock currency (too few gems
-        /// opens the gem store); either is worn at once.
+        /// opens the gem store); either is worn at once. Event items come only from the event.
         /// </summary>
         public void OnBuyButtonClick()
         {
@@ -140,17 +140,18 @@ namespace TTB.Views
             {
                 return;
             }
+            var forSale = !pc.IsClaimCustom() && !UserService.IsEventItem("PlayerCustom", upc.PlayerCustomId);
             if (upc.CanClaim())
             {
                 SoundManager.PlayButtonBuy();
                 UserService.ClaimPlayerCustom(upc.PlayerCustomId);
             }
-            else if (!pc.IsClaimCustom() && UserService.CanSpendCurrency(pc.UnlockType, pc.GetIntUnlockValue()))
+            else if (forSale && UserService.CanSpendCurrency(pc.UnlockType, pc.GetIntUnlockValue()))
             {
                 SoundManager.PlayButtonBuy();
                 UserService.BuyPlayerCustom(upc.PlayerCustomId);
             }
-            else if (!pc.IsClaimCustom() && pc.UnlockType == CurrencyType.Gem)
+            else if (forSale && pc.UnlockType == CurrencyType.Gem)
             {
                 ViewManager.CurrencyStorePanelView.Show(true);
                 ViewManager.CurrencyStorePanelView.Init(CurrencyType.Gem, pc.GetIntUnlockValue());
@@ -202,9 +203,10 @@ namespace TTB.Views
             {
                 return;
             }
-            if (pc.IsClaimCustom())
+            var eventItem = UserService.IsEventItem("PlayerCustom", upc.PlayerCustomId);
+            if (pc.IsClaimCustom() || eventItem)
             {
-                BuyText.text = UserService.GetTranslatedNewMessage(upc.CanClaim() ? "UI_Btn_NormalClaim" : "UI_Btn_Locked");
+                BuyText.text = UserService.GetTranslatedNewMessage(upc.CanClaim() ? "UI_Btn_NormalClaim" : eventItem ? "UI_Decoration_LockedByEvent" : "UI_Btn_Locked");
                 BuyCostText.text = string.Empty;
                 BuyCurrencyIcon.gameObject.SetActive(false);
                 BuyBackground.sprite = ViewManager.UIAtlas.GetSprite(upc.CanClaim() ? "button_menu_blue" : "button_menu_grey");
