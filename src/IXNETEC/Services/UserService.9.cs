@@ -361,7 +361,7 @@ namespace TTB.Services
 					if (userSkill.HoldingCoolDownRemainTime < 0)
 					{
 						userSkill.HoldingCoolDownRemainTime = userSkill.HoldingCoolDownTime;
-						UserPlayer.PopEarnCoin = (int)_currentCoinHold;
+						UserPlayer.PopEarnCoin = _currentCoinHold;
 						UserPlayer.TapCountPerSecond = (int)userSkill.CurrentSkillUpgrade.Amount;
 						UpdateLearningTapCount();
 						UpdateGemTapCount();
@@ -376,7 +376,7 @@ namespace TTB.Services
 					{
 						lock (_buffLock)
 						{
-							UserPlayer.PopEarnCoin = (int)_currentCoinHold;
+							UserPlayer.PopEarnCoin = _currentCoinHold;
 							UserPlayer.TapCountPerSecond = (int)userBuff.Amount;
 							UpdateLearningTapCount();
 							UpdateGemTapCount();

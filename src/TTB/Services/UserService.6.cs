@@ -175,7 +175,7 @@ namespace TTB.Services
         /// <summary>
         /// What the holding skill pays each time its cool-down runs out.
         /// </summary>
-        private long _currentCoinHold;
+        private int _currentCoinHold;
 
         private long _dailyBonustimestamp;
         private long _indexChartMax, _indexChartMin;

@@ -474,7 +474,7 @@ namespace TTB.Services
         /// </summary>
         public void UpdateCurrentEarnCoin()
         {
-            _currentCoinHold = (long)GetTotalTraderEarnCoinPerSecond();
+            _currentCoinHold = (int)GetTotalTraderEarnCoinPerSecond();
         }
 
         /// <summary>
