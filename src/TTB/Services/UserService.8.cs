@@ -167,7 +167,8 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// Pays for the map and owns it; its player skills and decoration slots are made at once.
+        /// Pays for the map and owns it; what the boot makes for each owned map (player skills,
+        /// decoration slots, desks' investments, police, mail, salesmen, investors) is made at once.
         /// </summary>
         public void UnlockWorldMap(int worldMapId)
         {
@@ -190,6 +191,12 @@ namespace TTB.Services
             UserWorldMapDao.Save(userWorldMap);
             InitUpdatePlayerSkill();
             InitUserDecorationType();
+            InitAddAllTraderInvestment();
+            InitAddUserPolice();
+            InitUserMail();
+            InitUserDecorationTrader();
+            InitUserRecommendTrader();
+            InitAddUserInvestor();
             TaskFullfill(TaskId.UnlockWorld, worldMapId);
         }
 
