@@ -302,12 +302,13 @@ namespace TTB.Services
 
         /// <summary>
         /// A tap on the boss pops the coin tap's coins, which the player's figure pays out; while
-        /// Katching Moment is active, KatchingMomentBuff multiplies them.
+        /// Katching Moment is active they are paid with KatchingMomentBuff.
         /// </summary>
         private void TapCoin()
         {
             _tapCountThisSecond++;
-            UserPlayer.PopEarnCoin = (int)(CoinTap.CurrentSkillUpgrade.Amount * CoinTapBuff * KatchingMomentBuff);
+            var buff = IsUserSkillActive(KingArthurRewardTraderId) ? KatchingMomentBuff : CoinTapBuff;
+            UserPlayer.PopEarnCoin = (int)(CoinTap.CurrentSkillUpgrade.Amount * buff);
             TaskFullfill(TaskId.GetBossTap);
             UpdateAchievementAmount(AchievementType.TapCount, 1);
         }
