@@ -167,7 +167,8 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// Pays for the map and owns it; its player skills and desks are made at once.
+        /// Pays for the map and owns it; what the boot makes for each owned map (player skills,
+        /// decoration slots, desks' investments, police, mail, salesmen, investors) is made at once.
         /// </summary>
         public void UnlockWorldMap(int worldMapId)
         {
@@ -189,6 +190,13 @@ namespace TTB.Services
             userWorldMap.IsOwned = true;
             UserWorldMapDao.Save(userWorldMap);
             InitUpdatePlayerSkill();
+            InitUserDecorationType();
+            InitAddAllTraderInvestment();
+            InitAddUserPolice();
+            InitUserMail();
+            InitUserDecorationTrader();
+            InitUserRecommendTrader();
+            InitAddUserInvestor();
             TaskFullfill(TaskId.UnlockWorld, worldMapId);
         }
 
@@ -329,7 +337,7 @@ namespace TTB.Services
 
         /// <summary>
         /// Coin earned on the current map. Earnings (taps, traders, buffs) also count toward a
-        /// visiting investor's challenge; sales, refunds and rewards don't.
+        /// visiting investor's challenge and the coins collected; sales, refunds and rewards don't.
         /// </summary>
         public void EarnCoin(long amount, bool isEarning = false)
         {
@@ -337,6 +345,7 @@ namespace TTB.Services
             if (isEarning)
             {
                 UpdateUserInvestorAmount(amount);
+                UpdateAchievementAmount(AchievementType.CollectCoin, amount);
             }
         }
 
@@ -472,7 +481,7 @@ namespace TTB.Services
         /// </summary>
         public void UpdateCurrentEarnCoin()
         {
-            _currentCoinHold = (long)GetTotalTraderEarnCoinPerSecond();
+            _currentCoinHold = (int)GetTotalTraderEarnCoinPerSecond();
         }
 
         /// <summary>
@@ -509,6 +518,7 @@ namespace TTB.Services
             userWorldMap.OfflineCoin = 0;
             UserWorldMapDao.Save(userWorldMap);
             EarnCoin(offlineCoin);
+            UpdateAchievementAmount(AchievementType.CollectCoin, offlineCoin);
         }
 
         public string GetCoinIconName(int worldMapId = 0)
