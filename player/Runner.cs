@@ -1,5 +1,5 @@
 // The Unity player's loop over the PlayerLoop: frames in real time at Application.targetFrameRate,
-// and the typed commands of the start (tap, wait, show, key, type, pause, resume, quit). The
+// and the typed commands of the start (tap, click, wait, show, key, type, pause, resume, quit). The
 // program and the tests drive the game through it.
 using System;
 using System.Collections.Generic;
@@ -82,6 +82,10 @@ namespace Player
 				switch (words[0]) {
 				case "tap":
 					return words.Count < 2 ? "usage: tap <object path> <Method> [args]" : Tap(words[1], words.Skip(2).ToList());
+				case "click":
+					PlayerLoop.Click(rest);
+					Frame();
+					return PlayerLoop.GuiLabels.Contains("[" + rest + "]") ? "clicked " + rest : "no IMGUI button " + rest;
 				case "wait":
 					return "ran " + RunFor(float.Parse(rest, CultureInfo.InvariantCulture)) + " frames";
 				case "show":
@@ -107,13 +111,41 @@ namespace Player
 			} catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException || e is InvalidCastException) {
 				return "error: " + e.Message;
 			}
-			return "unknown command; commands: tap, wait, show, key, type, pause, resume, quit";
+			return "unknown command; commands: tap, click, wait, show, key, type, pause, resume, quit";
 		}
 
-		/// <summary>Calls the public method on a component of the object, as a button wired in the editor does; without a method, presses its Button.</summary>
+		/// <summary>
+		/// GameObject.Find, but a part "Name[N]" takes the Nth (from 0, in sibling order) of the active objects that the path up to
+		/// it finds, and the rest of the path goes on below that one.
+		/// </summary>
+		private static GameObject Find(string path, GameObject root = null)
+		{
+			var m = Regex.Match(path, @"^(.*?)\[(\d+)\](?:/(.*))?$");
+			if (!m.Success && root == null)
+				return GameObject.Find(path);
+			var name = "/" + (m.Success ? m.Groups[1].Value : path).TrimStart('/');
+			var found = PlayerLoop.Objects.Where(go => go.activeInHierarchy && (root != null ? PathOf(go.transform, root.transform) == name
+				: path.StartsWith("/") ? PathOf(go.transform, null) == name : PathOf(go.transform, null).EndsWith(name)))
+				.OrderBy(go => go.transform.parent == null ? 0 : go.transform.parent.Cast<Transform>().ToList().IndexOf(go.transform)).ToList();
+			int n = m.Success ? int.Parse(m.Groups[2].Value) : 0;
+			if (n >= found.Count)
+				return null;
+			return m.Success && m.Groups[3].Success ? Find(m.Groups[3].Value, found[n]) : found[n];
+		}
+
+		/// <summary>"/A/B/C" from below the root (or from the scene's top) down to the object.</summary>
+		private static string PathOf(Transform t, Transform root)
+		{
+			return t == null || t == root ? "" : PathOf(t.parent, root) + "/" + t.gameObject.name;
+		}
+
+		/// <summary>
+		/// Calls the public method on a component of the object, as a button wired in the editor does; without a method, presses its Button.
+		/// A handler On&lt;X&gt;Button… is refused while the component's field &lt;X&gt;Button holds a hidden object, as no finger can press it.
+		/// </summary>
 		private static string Tap(string path, List<string> args)
 		{
-			var go = GameObject.Find(path);
+			var go = Find(path);
 			if (go == null)
 				return "no active object " + path;
 			if (args.Count == 0) {
@@ -128,6 +160,11 @@ namespace Player
 			foreach (var c in go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == go))
 				foreach (var method in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
 					if (method.Name == name && method.GetParameters().Length == values.Length) {
+						var button = Regex.Match(name, "^On(.*?Button)");
+						var field = button.Success ? c.GetType().GetField(button.Groups[1].Value) : null;
+						var wired = field == null ? null : field.GetValue(c) as GameObject ?? (field.GetValue(c) as Component)?.gameObject;
+						if (wired != null && !wired.activeInHierarchy)
+							return "refused: " + name + "'s button " + field.Name + " is hidden";
 						var parameters = method.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
 						object result;
 						try {
@@ -152,7 +189,7 @@ namespace Player
 		private static string Show(string path)
 		{
 			var text = new StringBuilder();
-			var roots = path == "" ? PlayerLoop.Objects.Where(go => go.transform.parent == null) : new[] { GameObject.Find(path) };
+			var roots = path == "" ? PlayerLoop.Objects.Where(go => go.transform.parent == null) : new[] { Find(path) };
 			foreach (var root in roots)
 				if (root != null && root.activeInHierarchy)
 					Show(root.transform, 0, text);

@@ -4,6 +4,7 @@
 // of the engine stand-in gives each component its children; this code sets what it can't infer.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using TTB.Managers;
 using TTB.Views;
@@ -45,17 +46,78 @@ namespace Player
 			(typeof(QuestPanelView), "QuestRewardElementViewPrefab", typeof(QuestRewardElementView)),
 		};
 
+		/// <summary>The components the views fetch with GetComponent from their serialized objects: the view, the field, the component.</summary>
+		private static readonly (Type View, string Field, Type Component)[] Components = {
+			(typeof(HUDView), "TapEventActiveContainer", typeof(CanvasGroup)),
+			(typeof(HUDView), "TapEventCompleteContainer", typeof(CanvasGroup)),
+		};
+
+		/// <summary>The containers the views hide to hide what is inside: the view, the container, the fields inside it.</summary>
+		private static readonly (Type View, string Container, string[] Fields)[] Containers = {
+			(typeof(DailyBonusPanelView), "NextBonusContainer", new[] { "NextBonusTimeText" }),
+			(typeof(TraderDetailPanelView), "SkillContainer", new[] { "SkillIcon", "SkillNameText", "SkillDescriptionText" }),
+		};
+
+		/// <summary>The lists the views read entries of: the view, the field, the entries.</summary>
+		private static readonly (Type View, string Field, int Count)[] Lists = {
+			(typeof(PoliceOverlayView), "ScreenList", 3),
+		};
+
+		/// <summary>Every animation name the views play: the string constants of the characters, the world and AnimationInfo.</summary>
+		private static readonly string[] AnimationNames = typeof(CharacterView).Assembly.GetTypes()
+			.Where(t => typeof(CharacterView).IsAssignableFrom(t) || t == typeof(CharacterListView) || t == typeof(AnimationInfo))
+			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			.Where(f => f.IsLiteral && f.FieldType == typeof(string)).Select(f => (string)f.GetRawConstantValue()).Distinct().ToArray();
+
+		/// <summary>The sprite names the code asks of the atlases as they stand.</summary>
+		private static readonly string[] SpriteNames = { "button_frame_bg_normal", "button_frame_bg_premium", "button_frame_gold",
+			"button_frame_silver", "button_menu_blue", "button_menu_grey", "button_menu_orange", "button_normal_blue", "button_normal_grey",
+			"gettrader_normal", "gettrader_premium", "icon_coin", "icon_gem", "icon_key", "icon_learning", "icon_newsfeed", "icon_star_event",
+			"icon_token", "jail_bg", "jail_button_frame_gold", "jail_button_frame_silver", "panel_banner_normal", "panel_banner_premium",
+			"flag_usa", "flag_japan", "flag_spooky" };
+
+		/// <summary>
+		/// The sprite names the code makes from the game data: a query of app.gamedata for the stems, and the endings the code adds.
+		/// </summary>
+		private static readonly (string Query, string[] Endings)[] DataSpriteNames = {
+			("SELECT icon AS Name FROM skill UNION SELECT 'skill_' || skill_id FROM skill UNION SELECT icon FROM achievement"
+				+ " UNION SELECT background_icon FROM achievement UNION SELECT icon FROM index_company UNION SELECT icon FROM player_investment"
+				+ " UNION SELECT icon FROM trader_investment UNION SELECT icon FROM store_product"
+				+ " UNION SELECT 'button_frame_bg_' || lower(investment_type) FROM player_investment UNION SELECT 'panel_banner_' || lower(investment_type) FROM player_investment"
+				+ " UNION SELECT 'button_frame_bg_' || lower(investment_type) FROM trader_investment"
+				+ " UNION SELECT 'icon_' || lower(location) FROM world_map UNION SELECT 'icon_coin_' || lower(location) FROM world_map"
+				+ " UNION SELECT 'icon_learning_' || lower(location) FROM world_map UNION SELECT 'panel_world_info_' || lower(location) FROM world_map"
+				+ " UNION SELECT 'police_0' || world_map_id || '_head_front_3' FROM world_map"
+				+ " UNION SELECT 'event_banner_' || event_id FROM event_gacha UNION SELECT 'event_button_banner_' || event_id FROM event_gacha", new[] { "" }),
+			("SELECT image AS Name FROM decoration", new[] { "", "_front", "_chair" }),
+			("SELECT 'trader_' || trader_id AS Name FROM trader UNION SELECT 'trader_' || body FROM trader",
+				new[] { "_head_front_1", "_head_front_3", "_stand_body_front_3", "_fail_head_front_1", "_fail_body_front_1" }),
+			("SELECT 'lend_character_' || lender_id AS Name FROM lender UNION SELECT 'debt_collector'",
+				new[] { "_head_front_2", "_head_front_3", "_stand_body_front_2", "_stand_body_front_3" }),
+			("SELECT image_name AS Name FROM player_custom", new[] { "", "_1", "_2", "_3", "_4", "_fail", "_fail_head" }.Concat(
+				from part in new[] { "_head_", "_accessory_", "_sit_body_", "_stand_body_" } from side in new[] { "front", "back" }
+				from frame in new[] { 1, 2, 3, 4, 5, 6 } select part + side + "_" + frame).ToArray()),
+		};
+
+		/// <summary>A row of a sprite-name query.</summary>
+		private class SpriteName
+		{
+			public string Name { get; set; }
+		}
+
 		public static void Build()
 		{
 			var camera = new GameObject("Main Camera") { tag = "MainCamera" };
 			camera.AddComponent<Camera>();
 			new GameObject("EventSystem").AddComponent<EventSystem>();
 			new GameObject("MainThread").AddComponent<MainThread>();
-			// The dev panel starts open, as after a tap on the DebugConsoleButton (IMGUI buttons
-			// can't be tapped here), so the console takes typed commands.
-			new GameObject("DevManager").AddComponent<DevManager>().visible = true;
+			new GameObject("DevManager").AddComponent<DevManager>();
 			new GameObject("DevConsole").AddComponent<DevConsole>();
 			new GameObject("DebugConsoleButton").AddComponent<DebugConsoleButton>();
+			new GameObject("DevCamera").AddComponent<DevCamera>().gameObject.AddComponent<Kit.CursorLock>();
+			new GameObject("DevDetectLeak").AddComponent<DevDetectLeak>();
+			var loader = new GameObject("DevComponentLoader").AddComponent<DevComponentLoader>();
+			loader.prefabLoader.Add(new DevComponentLoader.ScriptSetting { prefab = PlayerLoop.Template("DevPrefab").transform, parent = loader.transform });
 
 			BuildOffice(new GameObject("DecorationContainer") { tag = "DecorationContainer" });
 			new GameObject("FailBackground") { tag = "FailBackground" }.AddComponent<SpriteRenderer>();
@@ -70,6 +132,7 @@ namespace Player
 			tapjoy.AddComponent<TapjoyUnity.Internal.TapjoyUnityInit>();
 			tapjoy.AddComponent<TapjoyManager>();
 
+			BuildAtlases();
 			BuildViews(new GameObject("ViewManager").AddComponent<ViewManager>());
 
 			AddResources();
@@ -134,7 +197,31 @@ namespace Player
 				IosPluginInfo = plugins,
 				AndroidPluginInfo = plugins,
 				AmazonPluginInfo = plugins,
+				AndroidLeaderboardInfo = new Melsatra.LeaderboardInfo {
+					Leaderboard = Array.ConvertAll((Melsatra.LeaderboardInfo.Location[])Enum.GetValues(typeof(Melsatra.LeaderboardInfo.Location)),
+						location => new Melsatra.LeaderboardInfo.Info { Location = location, LeaderboardId = "leaderboard-" + location.ToString().ToLower() }),
+				},
 			};
+		}
+
+		/// <summary>
+		/// The atlases, which the ViewManager's atlas fields take: a blank sprite under every name that the code and the game
+		/// data ask of them.
+		/// </summary>
+		private static void BuildAtlases()
+		{
+			var names = new HashSet<string>(SpriteNames);
+			using (var data = new SQLite4Unity3d.SQLiteConnection(Application.dataPath + "/assets/app.gamedata", SQLite4Unity3d.SQLiteOpenFlags.ReadOnly))
+				foreach (var query in DataSpriteNames)
+					foreach (var row in data.Query<SpriteName>(query.Query))
+						names.UnionWith(query.Endings.Select(ending => row.Name + ending));
+			var sprites = names.Select(name => new Sprite { name = name }).ToList();
+			var atlas = new GameObject("Atlas");
+			atlas.SetActive(false);
+			atlas.AddComponent<Atlas>().SpAtlas.Sprites.AddRange(sprites);
+			atlas.SetActive(true);
+			var mapAtlas = new GameObject("MapAtlas").AddComponent<SpriteAtlas>();
+			sprites.ForEach(sprite => mapAtlas.SpriteDictionary[sprite.name] = sprite);
 		}
 
 		/// <summary>
@@ -150,10 +237,22 @@ namespace Player
 					if (panel is BaseBottomPanelView)
 						ScrollList(panel.transform);
 				}
-			foreach (var view in viewManager.GetComponentsInChildren<MonoBehaviour>(true))
+			foreach (var view in viewManager.GetComponentsInChildren<MonoBehaviour>(true)) {
 				foreach (var prefab in Prefabs)
 					if (prefab.View.IsInstanceOfType(view))
 						prefab.View.GetField(prefab.Field).SetValue(view, Template(prefab.Field, prefab.Component));
+				foreach (var component in Components)
+					if (component.View.IsInstanceOfType(view))
+						AddComponent(Field(view, component.Field), component.Component);
+				foreach (var container in Containers)
+					if (container.View.IsInstanceOfType(view))
+						foreach (var field in container.Fields)
+							Field(view, field).transform.SetParent(Field(view, container.Container).transform, false);
+				foreach (var list in Lists)
+					if (list.View.IsInstanceOfType(view))
+						for (int i = 1; i <= list.Count; i++)
+							((List<GameObject>)list.View.GetField(list.Field).GetValue(view)).Add(Child(view.transform, list.Field + i).gameObject);
+			}
 
 			// The canvas's raycaster, which panels switch off while an overlay plays.
 			viewManager.CanvasUI.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
@@ -175,6 +274,17 @@ namespace Player
 			foreach (var field in typeof(CharacterListView).GetFields(BindingFlags.Public | BindingFlags.Instance))
 				if (field.FieldType == typeof(IsoSpot))
 					field.SetValue(world, Spot(field.Name, world.transform));
+
+			// Every animator the views play has the animations, each with one blank frame.
+			foreach (var animator in viewManager.GetComponentsInChildren<CharacterAnimator>(true)) {
+				animator.Animations = Array.ConvertAll(AnimationNames, name => new CharacterAnimator.AnimationInfo {
+					Name = name, HeadFrames = new[] { "" }, BodyFrames = new[] { "" }, BgFrames = new string[0], AccessoryFrames = new string[0] });
+				foreach (var name in AnimationNames)
+					animator._animationDictionary[name] = new CharacterAnimator.Animation {
+						Name = name, HeadFrames = new Sprite[1], BodyFrames = new Sprite[1], BgFrames = new Sprite[0] };
+			}
+			foreach (var animator in viewManager.GetComponentsInChildren<ImageCharaterAnimator>(true))
+				animator.AnimationInfos = Array.ConvertAll(AnimationNames, Blank);
 		}
 
 		/// <summary>A bottom panel's scrolling list, which the panel scrolls to the top on opening.</summary>
@@ -197,6 +307,24 @@ namespace Player
 			return view;
 		}
 
+		/// <summary>An animation with no frames (there is no art).</summary>
+		private static AnimationInfo Blank(string name)
+		{
+			return new AnimationInfo { Name = name, Infos = new AnimationInfo.Info[0] };
+		}
+
+		/// <summary>The GameObject of a view's field that holds a GameObject or a component.</summary>
+		private static GameObject Field(MonoBehaviour view, string field)
+		{
+			var value = view.GetType().GetField(field).GetValue(view);
+			return value as GameObject ?? ((Component)value).gameObject;
+		}
+
+		private static void AddComponent(GameObject go, Type component)
+		{
+			typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(component).Invoke(go, null);
+		}
+
 		/// <summary>
 		/// The player's animator with the animations its wear is dressed into (no frames: there
 		/// is no art).
@@ -207,8 +335,7 @@ namespace Player
 			child.SetActive(false);
 			child.transform.SetParent(player);
 			var animator = child.AddComponent<PlayerAnimator>();
-			animator.Animations = Array.ConvertAll(new[] { "SitWork", "KneeFail", "StandWalk", "StandWalkBack" },
-				name => new AnimationInfo { Name = name, Infos = new AnimationInfo.Info[0] });
+			animator.Animations = Array.ConvertAll(AnimationNames, Blank);
 			child.SetActive(true);
 			return animator;
 		}
@@ -224,7 +351,7 @@ namespace Player
 		private static GameObject Template(string name, Type component)
 		{
 			var template = PlayerLoop.Template(name);
-			typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(component).Invoke(template, null);
+			AddComponent(template, component);
 			return template;
 		}
 

@@ -1,5 +1,6 @@
 // Stand-in for the Tapjoy Unity plug-in (namespace TapjoyUnity): events are logged; the offerwall
-// placement loads, is shown and dismissed at once; no offer is completed here, so the virtual
+// placement loads, is shown and dismissed, and the currency answers come, each on a later frame as
+// the SDK answers from its own thread; no offer is completed here, so the virtual
 // currency balance stays 0; the failure events never fire. The internals that
 // src/TapjoyUnity/*.cs use (TapjoyRuntimeCallbacks, Internal.ApiBindingAndroid) are here too.
 using System;
@@ -25,20 +26,24 @@ namespace TapjoyUnity
 
 		public static void GetCurrencyBalance()
 		{
-			if (OnGetCurrencyBalanceResponse != null)
-				OnGetCurrencyBalanceResponse(CurrencyName, _balance);
+			PlayerLoop.Later(() => {
+				if (OnGetCurrencyBalanceResponse != null)
+					OnGetCurrencyBalanceResponse(CurrencyName, _balance);
+			});
 		}
 
 		public static void SpendCurrency(int amount)
 		{
-			if (amount > _balance) {
-				if (OnSpendCurrencyResponseFailure != null)
-					OnSpendCurrencyResponseFailure("Balance too low");
-				return;
-			}
-			_balance -= amount;
-			if (OnSpendCurrencyResponse != null)
-				OnSpendCurrencyResponse(CurrencyName, _balance);
+			PlayerLoop.Later(() => {
+				if (amount > _balance) {
+					if (OnSpendCurrencyResponseFailure != null)
+						OnSpendCurrencyResponseFailure("Balance too low");
+					return;
+				}
+				_balance -= amount;
+				if (OnSpendCurrencyResponse != null)
+					OnSpendCurrencyResponse(CurrencyName, _balance);
+			});
 		}
 	}
 
@@ -62,15 +67,19 @@ namespace TapjoyUnity
 
 		public void RequestContent()
 		{
-			if (OnRequestSuccess != null)
-				OnRequestSuccess(this);
+			PlayerLoop.Later(() => {
+				if (OnRequestSuccess != null)
+					OnRequestSuccess(this);
+			});
 		}
 
 		public void ShowContent()
 		{
-			Debug.Log("Tapjoy stand-in: " + _name + " shown and closed, no offer completed");
-			if (OnContentDismiss != null)
-				OnContentDismiss(this);
+			Debug.Log("Tapjoy stand-in: " + _name + " shown, no offer completed");
+			PlayerLoop.Later(() => {
+				if (OnContentDismiss != null)
+					OnContentDismiss(this);
+			});
 		}
 	}
 

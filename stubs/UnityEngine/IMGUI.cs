@@ -1,6 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, Event and the skin types): drawing does
 // nothing, but the texts drawn in a frame are kept for the player's `show`; Event.current carries
-// the key pressed this frame; the focused text field (the first one drawn) takes the typed text.
+// the key pressed this frame; the focused text field (the first one drawn) takes the typed text;
+// a button clicked by its label (the player's `click`) returns true once, in the next frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -58,6 +59,8 @@ namespace UnityEngine
 	{
 		internal static readonly List<string> labels = new List<string>();
 		internal static string typed;
+		internal static string clicked;
+		private static string _click;
 		private static string _focused;
 		private static string _nextControlName = "";
 
@@ -69,12 +72,18 @@ namespace UnityEngine
 		{
 			labels.Clear();
 			Event.current.keyCode = Input.FirstDown;
+			_click = clicked;
+			clicked = null;
 		}
 
-		/// <summary>Nothing is clicked on this screen.</summary>
+		/// <summary>True for the button whose label was clicked since the last frame (once); its label is kept as "[text]".</summary>
 		public static bool Button(Rect position, string text)
 		{
-			return false;
+			labels.Add("[" + text + "]");
+			if (_click != text)
+				return false;
+			_click = null;
+			return true;
 		}
 
 		public static void SetNextControlName(string name)
@@ -115,7 +124,7 @@ namespace UnityEngine
 		public static void EndScrollView() { }
 		public static void FlexibleSpace() { }
 		public static void Space(float pixels) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(new Rect(), text); }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
 
 		public static void Box(string text, params GUILayoutOption[] options)

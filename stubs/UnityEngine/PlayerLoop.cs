@@ -19,6 +19,7 @@ namespace UnityEngine
 		private static readonly List<Tuple<MonoBehaviour, MethodInfo, float>> _invokes = new List<Tuple<MonoBehaviour, MethodInfo, float>>();
 		private static readonly List<Object> _toDestroy = new List<Object>();
 		private static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> _methods = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
+		private static readonly List<Action> _later = new List<Action>();
 		private static bool _reloadRequested;
 
 		/// <summary>Builds the scene; called by LoadScene and by SceneManager/Application reloads.</summary>
@@ -56,6 +57,12 @@ namespace UnityEngine
 			GUI.typed = text;
 		}
 
+		/// <summary>The IMGUI button with this label returns true in the next frame.</summary>
+		public static void Click(string label)
+		{
+			GUI.clicked = label;
+		}
+
 		/// <summary>The texts IMGUI drew in the last frame.</summary>
 		public static IList<string> GuiLabels {
 			get { return GUI.labels.AsReadOnly(); }
@@ -65,6 +72,12 @@ namespace UnityEngine
 		{
 			go.inScene = true;
 			_objects.Add(go);
+		}
+
+		/// <summary>Runs the action at the start of the next frame, as a plug-in's answer from its own thread arrives.</summary>
+		internal static void Later(Action action)
+		{
+			_later.Add(action);
 		}
 
 		internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
@@ -321,6 +334,14 @@ namespace UnityEngine
 		{
 			Time.BeginFrame(realDeltaTime);
 			Input.BeginFrame();
+			var answers = _later.ToList();
+			_later.Clear();
+			foreach (var answer in answers)
+				try {
+					answer();
+				} catch (Exception e) {
+					Debug.LogException(e);
+				}
 			foreach (var mb in Live())
 				if (!mb.started && mb.awoken && mb.isActiveAndEnabled && !mb.destroyed) {
 					mb.started = true;
@@ -356,6 +377,7 @@ namespace UnityEngine
 				DestroyNow(go);
 			_coroutines.Clear();
 			_invokes.Clear();
+			_later.Clear();
 			_toDestroy.Clear();
 			if (SceneBuilder != null)
 				SceneBuilder();

@@ -16,6 +16,7 @@ namespace Game.Tests.Engine
         public void HelpListsTheCommandsAndAnUnknownCommandIsAnswered()
         {
             Runner.Boot(Scene.Build);
+            Runner.Execute("click C");
             var help = Run("help");
             Assert.Contains("IMGUI: [help] = list all command registe.", help);
             Assert.Contains("IMGUI: [clear] = clear console result.", help);
