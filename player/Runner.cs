@@ -89,7 +89,7 @@ namespace Player
 				case "wait":
 					return "ran " + RunFor(float.Parse(rest, CultureInfo.InvariantCulture)) + " frames";
 				case "show":
-					return Show(rest);
+					return Show(rest.Trim('"'));
 				case "key":
 					PlayerLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
 					Frame();
@@ -141,7 +141,7 @@ namespace Player
 
 		/// <summary>
 		/// Calls the public method on a component of the object, as a button wired in the editor does; without a method, presses its Button.
-		/// A handler On&lt;X&gt;Button… is refused while the component's field &lt;X&gt;Button holds a hidden object, as no finger can press it.
+		/// A handler is refused while the button wired to it (WiredButton) is hidden, as no finger can press it.
 		/// </summary>
 		private static string Tap(string path, List<string> args)
 		{
@@ -160,11 +160,9 @@ namespace Player
 			foreach (var c in go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == go))
 				foreach (var method in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
 					if (method.Name == name && method.GetParameters().Length == values.Length) {
-						var button = Regex.Match(name, "^On(.*?Button)");
-						var field = button.Success ? c.GetType().GetField(button.Groups[1].Value) : null;
-						var wired = field == null ? null : field.GetValue(c) as GameObject ?? (field.GetValue(c) as Component)?.gameObject;
-						if (wired != null && !wired.activeInHierarchy)
-							return "refused: " + name + "'s button " + field.Name + " is hidden";
+						var button = WiredButton(c, name);
+						if (button != null && !button.activeInHierarchy)
+							return "refused: " + name + "'s button " + button.name + " is hidden";
 						var parameters = method.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
 						object result;
 						try {
@@ -176,6 +174,29 @@ namespace Player
 						return c.GetType().Name + "." + name + (method.ReturnType == typeof(void) ? " done" : " = " + result);
 					}
 			return "no public method " + name + " with " + values.Length + " arguments on " + path;
+		}
+
+		/// <summary>A name's words, lower case, less On, Click(ed), Button and Btn; a digit is its word (1 = one).</summary>
+		private static HashSet<string> Words(string name)
+		{
+			var numbers = new[] { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };
+			return new HashSet<string>(Regex.Matches(name, "[A-Z]+(?![a-z])|[A-Z]?[a-z]+|[0-9]").Cast<Match>()
+				.Select(m => char.IsDigit(m.Value[0]) ? numbers[m.Value[0] - '0'] : m.Value.ToLower()).Except(new[] { "on", "click", "clicked", "button", "btn" }));
+		}
+
+		/// <summary>
+		/// The button wired to the handler: of the component's fields named …Button or …Btn, the one with the handler's words,
+		/// else one whose words the handler holds all of, else one holding all the handler's words.
+		/// </summary>
+		private static GameObject WiredButton(Component c, string handler)
+		{
+			var words = Words(handler);
+			var buttons = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => Regex.IsMatch(f.Name, "Button|Btn"))
+				.Select(f => new { Words = Words(f.Name), Object = f.GetValue(c) as GameObject ?? (f.GetValue(c) as Component)?.gameObject })
+				.Where(b => b.Object != null && b.Words.Count > 0 && words.Count > 0).ToList();
+			var button = buttons.FirstOrDefault(b => b.Words.SetEquals(words)) ?? buttons.FirstOrDefault(b => b.Words.IsSubsetOf(words))
+				?? buttons.FirstOrDefault(b => b.Words.IsSupersetOf(words));
+			return button?.Object;
 		}
 
 		private static object Convert(string value, Type type)

@@ -56,6 +56,16 @@ namespace Player
 		private static readonly (Type View, string Container, string[] Fields)[] Containers = {
 			(typeof(DailyBonusPanelView), "NextBonusContainer", new[] { "NextBonusTimeText" }),
 			(typeof(TraderDetailPanelView), "SkillContainer", new[] { "SkillIcon", "SkillNameText", "SkillDescriptionText" }),
+			(typeof(HUDView), "TapEventActiveContainer", new[] { "TapEventProgress", "TapEventText", "TapEventCoinText" }),
+			(typeof(HUDView), "TapEventCompleteContainer", new[] { "SuccessText", "FailText" }),
+			(typeof(IndexForcastPanelView), "ForcastContainer", new[] { "ForcastTargetPriceText", "ForcastTargetPriceCurrencyIcon",
+				"ForcastTargetTimeText", "ForcastAccuracyText" }),
+			(typeof(IndexForcastPanelView), "ResultContainer", new[] { "ResultTitleMessageText", "ResultBuyPriceText", "ResultBuyPriceCurrencyIcon",
+				"ResultTargetHighLowText", "ResultTargetPriceText", "ResultTargetPriceCurrencyIcon", "ResultBonusTypeText", "ResultBonusText",
+				"ResultBonusCurrencyIcon" }),
+			(typeof(MailRewardPanelView), "CurrencyContainer", new[] { "CurrencyIcon", "AmountText" }),
+			(typeof(MailRewardPanelView), "SkillContainer", new[] { "SkillIcon", "SkillText", "SkillDurationText" }),
+			(typeof(WorldMapView), "UnlockContainer", new[] { "UnlockKeyText", "UnlockCostText", "UnlockCoinIcon", "UnlockBackground" }),
 		};
 
 		/// <summary>The lists the views read entries of: the view, the field, the entries.</summary>
