@@ -185,13 +185,13 @@ namespace Player
 		}
 
 		/// <summary>
-		/// The button wired to the handler: of the component's fields named …Button or …Btn, the one with the handler's words,
+		/// The button wired to the handler: of the component's fields named Btn…, …Button or …Btn, the one with the handler's words,
 		/// else one whose words the handler holds all of, else one holding all the handler's words.
 		/// </summary>
 		private static GameObject WiredButton(Component c, string handler)
 		{
 			var words = Words(handler);
-			var buttons = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => Regex.IsMatch(f.Name, "Button|Btn"))
+			var buttons = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => Regex.IsMatch(f.Name, "^Btn|(Button|Btn)$"))
 				.Select(f => new { Words = Words(f.Name), Object = f.GetValue(c) as GameObject ?? (f.GetValue(c) as Component)?.gameObject })
 				.Where(b => b.Object != null && b.Words.Count > 0 && words.Count > 0).ToList();
 			var button = buttons.FirstOrDefault(b => b.Words.SetEquals(words)) ?? buttons.FirstOrDefault(b => b.Words.IsSubsetOf(words))

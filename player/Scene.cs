@@ -66,6 +66,12 @@ namespace Player
 			(typeof(MailRewardPanelView), "CurrencyContainer", new[] { "CurrencyIcon", "AmountText" }),
 			(typeof(MailRewardPanelView), "SkillContainer", new[] { "SkillIcon", "SkillText", "SkillDurationText" }),
 			(typeof(WorldMapView), "UnlockContainer", new[] { "UnlockKeyText", "UnlockCostText", "UnlockCoinIcon", "UnlockBackground" }),
+			(typeof(PolicePanelView), "ActiveContainer", new[] { "AccusePeriodText", "AccuracyText" }),
+			(typeof(PolicePanelView), "SuccessContainer", new[] { "SuccessText", "TextSuccessGem" }),
+			(typeof(PolicePanelView), "FailContainer", new[] { "FailRemainTimeText", "FailDoubleRemainTimeText" }),
+			(typeof(PolicePanelView), "AdsWatchedContainer", new[] { "AdsWatchedRemainTimeText" }),
+			(typeof(PolicePanelView), "BribeButton", new[] { "BribeBackground", "BribeButtonText", "BribeCostText" }),
+			(typeof(PolicePanelView), "AdsButton", new[] { "AdsText" }),
 		};
 
 		/// <summary>The lists the views read entries of: the view, the field, the entries.</summary>
