@@ -46,10 +46,11 @@ namespace Player
 			(typeof(QuestPanelView), "QuestRewardElementViewPrefab", typeof(QuestRewardElementView)),
 		};
 
-		/// <summary>The components the views fetch with GetComponent from their serialized objects: the view, the field, the component.</summary>
+		/// <summary>The components fetched with GetComponent from the views' serialized objects: the view, the field, the component.</summary>
 		private static readonly (Type View, string Field, Type Component)[] Components = {
 			(typeof(HUDView), "TapEventActiveContainer", typeof(CanvasGroup)),
 			(typeof(HUDView), "TapEventCompleteContainer", typeof(CanvasGroup)),
+			(typeof(HUDView), "TapButton", typeof(UnityEngine.UI.Image)),
 		};
 
 		/// <summary>The containers the views hide to hide what is inside: the view, the container, the fields inside it.</summary>
@@ -72,6 +73,9 @@ namespace Player
 			(typeof(PolicePanelView), "AdsWatchedContainer", new[] { "AdsWatchedRemainTimeText" }),
 			(typeof(PolicePanelView), "BribeButton", new[] { "BribeBackground", "BribeButtonText", "BribeCostText" }),
 			(typeof(PolicePanelView), "AdsButton", new[] { "AdsText" }),
+			(typeof(TraderElementView), "TraderContainer", new[] { "TraderHead", "TraderBody", "TraderGradeBg", "TraderGradeFrame", "TraderRankText",
+				"TraderLevelText", "TraderNameText", "AccuracyText", "EarnCoinText", "UpgradeText", "UpgradeCostText", "UpgradeBackground",
+				"UpgradeButton", "UpgradeCostIcon", "ImageWorld", "ImageEarnIcon", "MaxContainer" }),
 		};
 
 		/// <summary>The lists the views read entries of: the view, the field, the entries.</summary>
@@ -251,23 +255,13 @@ namespace Player
 					panel.transform.SetParent(viewManager.CanvasUI.transform);
 					panel.gameObject.SetActive(false);
 					if (panel is BaseBottomPanelView)
-						ScrollList(panel.transform);
+						ScrollList(panel);
 				}
 			foreach (var view in viewManager.GetComponentsInChildren<MonoBehaviour>(true)) {
 				foreach (var prefab in Prefabs)
 					if (prefab.View.IsInstanceOfType(view))
 						prefab.View.GetField(prefab.Field).SetValue(view, Template(prefab.Field, prefab.Component));
-				foreach (var component in Components)
-					if (component.View.IsInstanceOfType(view))
-						AddComponent(Field(view, component.Field), component.Component);
-				foreach (var container in Containers)
-					if (container.View.IsInstanceOfType(view))
-						foreach (var field in container.Fields)
-							Field(view, field).transform.SetParent(Field(view, container.Container).transform, false);
-				foreach (var list in Lists)
-					if (list.View.IsInstanceOfType(view))
-						for (int i = 1; i <= list.Count; i++)
-							((List<GameObject>)list.View.GetField(list.Field).GetValue(view)).Add(Child(view.transform, list.Field + i).gameObject);
+				Dress(view);
 			}
 
 			// The canvas's raycaster, which panels switch off while an overlay plays.
@@ -303,12 +297,35 @@ namespace Player
 				animator.AnimationInfos = Array.ConvertAll(AnimationNames, Blank);
 		}
 
-		/// <summary>A bottom panel's scrolling list, which the panel scrolls to the top on opening.</summary>
-		private static void ScrollList(Transform panel)
+		/// <summary>What the editor gave a view (or a prefab's view) beyond its filled fields: components, containers, list entries.</summary>
+		private static void Dress(MonoBehaviour view)
 		{
-			var scrollView = Child(panel, "ScrollView");
+			foreach (var component in Components)
+				if (component.View.IsInstanceOfType(view))
+					AddComponent(Field(view, component.Field), component.Component);
+			foreach (var container in Containers)
+				if (container.View.IsInstanceOfType(view))
+					foreach (var field in container.Fields)
+						Field(view, field).transform.SetParent(Field(view, container.Container).transform, false);
+			foreach (var list in Lists)
+				if (list.View.IsInstanceOfType(view))
+					for (int i = 1; i <= list.Count; i++)
+						((List<GameObject>)list.View.GetField(list.Field).GetValue(view)).Add(Child(view.transform, list.Field + i).gameObject);
+		}
+
+		/// <summary>
+		/// A bottom panel's scrolling list, which the panel scrolls to the top on opening; its element grids go inside, where
+		/// a row finds the list it scrolls.
+		/// </summary>
+		private static void ScrollList(BaseView panel)
+		{
+			var scrollView = Child(panel.transform, "ScrollView");
 			scrollView.gameObject.AddComponent<ToggleScrollRect>();
-			Child(scrollView, "Content").gameObject.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
+			var content = Child(scrollView, "Content");
+			content.gameObject.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
+			foreach (var field in panel.GetType().GetFields())
+				if (typeof(UnityEngine.UI.LayoutGroup).IsAssignableFrom(field.FieldType) && field.GetValue(panel) != null)
+					((Component)field.GetValue(panel)).transform.SetParent(content, false);
 		}
 
 		/// <summary>Each character walks and animates on its own, and is sorted with the world.</summary>
@@ -336,9 +353,9 @@ namespace Player
 			return value as GameObject ?? ((Component)value).gameObject;
 		}
 
-		private static void AddComponent(GameObject go, Type component)
+		private static Component AddComponent(GameObject go, Type component)
 		{
-			typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(component).Invoke(go, null);
+			return (Component)typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(component).Invoke(go, null);
 		}
 
 		/// <summary>
@@ -367,7 +384,7 @@ namespace Player
 		private static GameObject Template(string name, Type component)
 		{
 			var template = PlayerLoop.Template(name);
-			AddComponent(template, component);
+			Dress((MonoBehaviour)AddComponent(template, component));
 			return template;
 		}
 
