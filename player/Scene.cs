@@ -94,7 +94,8 @@ namespace Player
 			"button_frame_silver", "button_menu_blue", "button_menu_grey", "button_menu_orange", "button_normal_blue", "button_normal_grey",
 			"gettrader_normal", "gettrader_premium", "icon_coin", "icon_gem", "icon_key", "icon_learning", "icon_newsfeed", "icon_star_event",
 			"icon_token", "jail_bg", "jail_button_frame_gold", "jail_button_frame_silver", "panel_banner_normal", "panel_banner_premium",
-			"flag_usa", "flag_japan", "flag_spooky" };
+			"flag_usa", "flag_japan", "flag_spooky", "player_101_head_front_3", "player_101_stand_body_front_3", "player_201_head_front_3",
+			"player_201_stand_body_front_3" };
 
 		/// <summary>
 		/// The sprite names the code makes from the game data: a query of app.gamedata for the stems, and the endings the code adds.
