@@ -1,5 +1,5 @@
 // The Unity player's loop over the PlayerLoop: frames in real time at Application.targetFrameRate,
-// and the typed commands of the start (tap, wait, show, key, type, pause, resume, quit). The
+// and the typed commands of the start (tap, click, wait, show, key, type, pause, resume, quit). The
 // program and the tests drive the game through it.
 using System;
 using System.Collections.Generic;
@@ -82,10 +82,14 @@ namespace Player
 				switch (words[0]) {
 				case "tap":
 					return words.Count < 2 ? "usage: tap <object path> <Method> [args]" : Tap(words[1], words.Skip(2).ToList());
+				case "click":
+					PlayerLoop.Click(rest);
+					Frame();
+					return PlayerLoop.GuiLabels.Contains("[" + rest + "]") ? "clicked " + rest : "no IMGUI button " + rest;
 				case "wait":
 					return "ran " + RunFor(float.Parse(rest, CultureInfo.InvariantCulture)) + " frames";
 				case "show":
-					return Show(rest);
+					return Show(rest.Trim('"'));
 				case "key":
 					PlayerLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
 					Frame();
@@ -107,13 +111,41 @@ namespace Player
 			} catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException || e is InvalidCastException) {
 				return "error: " + e.Message;
 			}
-			return "unknown command; commands: tap, wait, show, key, type, pause, resume, quit";
+			return "unknown command; commands: tap, click, wait, show, key, type, pause, resume, quit";
 		}
 
-		/// <summary>Calls the public method on a component of the object, as a button wired in the editor does; without a method, presses its Button.</summary>
+		/// <summary>
+		/// GameObject.Find, but a part "Name[N]" takes the Nth (from 0, in sibling order) of the active objects that the path up to
+		/// it finds, and the rest of the path goes on below that one.
+		/// </summary>
+		private static GameObject Find(string path, GameObject root = null)
+		{
+			var m = Regex.Match(path, @"^(.*?)\[(\d+)\](?:/(.*))?$");
+			if (!m.Success && root == null)
+				return GameObject.Find(path);
+			var name = "/" + (m.Success ? m.Groups[1].Value : path).TrimStart('/');
+			var found = PlayerLoop.Objects.Where(go => go.activeInHierarchy && (root != null ? PathOf(go.transform, root.transform) == name
+				: path.StartsWith("/") ? PathOf(go.transform, null) == name : PathOf(go.transform, null).EndsWith(name)))
+				.OrderBy(go => go.transform.parent == null ? 0 : go.transform.parent.Cast<Transform>().ToList().IndexOf(go.transform)).ToList();
+			int n = m.Success ? int.Parse(m.Groups[2].Value) : 0;
+			if (n >= found.Count)
+				return null;
+			return m.Success && m.Groups[3].Success ? Find(m.Groups[3].Value, found[n]) : found[n];
+		}
+
+		/// <summary>"/A/B/C" from below the root (or from the scene's top) down to the object.</summary>
+		private static string PathOf(Transform t, Transform root)
+		{
+			return t == null || t == root ? "" : PathOf(t.parent, root) + "/" + t.gameObject.name;
+		}
+
+		/// <summary>
+		/// Calls the public method on a component of the object, as a button wired in the editor does; without a method, presses its Button.
+		/// A handler is refused while the button wired to it (WiredButton) is hidden, as no finger can press it.
+		/// </summary>
 		private static string Tap(string path, List<string> args)
 		{
-			var go = GameObject.Find(path);
+			var go = Find(path);
 			if (go == null)
 				return "no active object " + path;
 			if (args.Count == 0) {
@@ -128,6 +160,9 @@ namespace Player
 			foreach (var c in go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == go))
 				foreach (var method in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
 					if (method.Name == name && method.GetParameters().Length == values.Length) {
+						var button = WiredButton(c, name);
+						if (button != null && !button.activeInHierarchy)
+							return "refused: " + name + "'s button " + button.name + " is hidden";
 						var parameters = method.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
 						object result;
 						try {
@@ -141,6 +176,29 @@ namespace Player
 			return "no public method " + name + " with " + values.Length + " arguments on " + path;
 		}
 
+		/// <summary>A name's words, lower case, less On, Click(ed), Button and Btn; a digit is its word (1 = one).</summary>
+		private static HashSet<string> Words(string name)
+		{
+			var numbers = new[] { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };
+			return new HashSet<string>(Regex.Matches(name, "[A-Z]+(?![a-z])|[A-Z]?[a-z]+|[0-9]").Cast<Match>()
+				.Select(m => char.IsDigit(m.Value[0]) ? numbers[m.Value[0] - '0'] : m.Value.ToLower()).Except(new[] { "on", "click", "clicked", "button", "btn" }));
+		}
+
+		/// <summary>
+		/// The button wired to the handler: of the component's fields named Btn…, …Button or …Btn, the one with the handler's words,
+		/// else one whose words the handler holds all of, else one holding all the handler's words.
+		/// </summary>
+		private static GameObject WiredButton(Component c, string handler)
+		{
+			var words = Words(handler);
+			var buttons = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => Regex.IsMatch(f.Name, "^Btn|(Button|Btn)$"))
+				.Select(f => new { Words = Words(f.Name), Object = f.GetValue(c) as GameObject ?? (f.GetValue(c) as Component)?.gameObject })
+				.Where(b => b.Object != null && b.Words.Count > 0 && words.Count > 0).ToList();
+			var button = buttons.FirstOrDefault(b => b.Words.SetEquals(words)) ?? buttons.FirstOrDefault(b => b.Words.IsSubsetOf(words))
+				?? buttons.FirstOrDefault(b => b.Words.IsSupersetOf(words));
+			return button?.Object;
+		}
+
 		private static object Convert(string value, Type type)
 		{
 			if (type.IsEnum)
@@ -152,7 +210,7 @@ namespace Player
 		private static string Show(string path)
 		{
 			var text = new StringBuilder();
-			var roots = path == "" ? PlayerLoop.Objects.Where(go => go.transform.parent == null) : new[] { GameObject.Find(path) };
+			var roots = path == "" ? PlayerLoop.Objects.Where(go => go.transform.parent == null) : new[] { Find(path) };
 			foreach (var root in roots)
 				if (root != null && root.activeInHierarchy)
 					Show(root.transform, 0, text);
