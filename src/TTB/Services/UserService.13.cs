@@ -27,6 +27,7 @@ namespace TTB.Services
                     UpdateUserTraderProgress();
                     UpdatePlayerProgress();
                     UpdatePlayerSkillRemainTime();
+                    UpdateAchievementAmount(AchievementType.CoinPerSecond, (long)GetTotalTraderEarnCoinPerSecond());
                 }
                 UpdateUserData();
                 UserPlayer.TapCountPerSecond = _tapCountThisSecond;
@@ -49,11 +50,13 @@ namespace TTB.Services
         /// <summary>
         /// A second of every trader at a desk, on any map: its action runs on, and a trader at
         /// work (idle or in a frenzy, not asleep or in jail) is paid its coin and learning each
-        /// period; a frenzy pays the frenzy coin every second on top.
+        /// period; a frenzy pays the frenzy coin every second on top. An owned trader in jail,
+        /// taken off his desk, counts down his time too. Once the accused trader is back at its
+        /// desk, the waiting police comes for it.
         /// </summary>
         private void UpdateUserTraderProgress()
         {
-            foreach (var userTrader in AllActiveUserTraderList.ToList())
+            foreach (var userTrader in AllActiveUserTraderList.Union(OwnedUserTraderList.Where(x => x.ActionType == UserTrader.JAIL)).ToList())
             {
                 if (userTrader.Trader == null)
                 {
@@ -64,6 +67,11 @@ namespace TTB.Services
                     userTrader.ActionRemainTime--;
                 }
                 UpdateUserTraderAction(userTrader);
+                var userPolice = GetUserPolice();
+                if (userTrader.ActionType == "PoliceActive" && userPolice.TraderId == userTrader.TraderId && userPolice.ActionType == "Standby")
+                {
+                    UpdatePoliceAction("ComeTransition");
+                }
                 var atWork = userTrader.ActionType == UserTrader.IDLE || userTrader.ActionType == UserTrader.IDLE_STOP
                     || userTrader.ActionType == UserTrader.IDLE_FRENZY;
                 if (!atWork)
