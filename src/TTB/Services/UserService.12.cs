@@ -372,8 +372,9 @@ namespace TTB.Services
             UserData.CurrentGemTapCount++;
             if (UserData.CurrentGemTapCount >= UserData.RewardGemTapCount)
             {
-                UserPlayer.TriggerPopGem = GetTapSequence(UserData.RewardGemSeq).GemRewardAmount;
-                UserData.RewardGemSeq++;
+                var tapSequence = GetTapSequence(UserData.RewardGemSeq);
+                UserPlayer.TriggerPopGem = tapSequence.GemRewardAmount;
+                UserData.RewardGemSeq = tapSequence.Sequence + 1;
                 ResetGemTapCount();
             }
             UserDataDao.Save(UserData);
@@ -388,8 +389,9 @@ namespace TTB.Services
             UserData.CurrentTokenTapCount++;
             if (UserData.CurrentTokenTapCount >= UserData.RewardTokenTapCount)
             {
-                UserPlayer.TriggerPopToken = GetTapSequence(UserData.RewardTokenSeq).TokenRewardAmount;
-                UserData.RewardTokenSeq++;
+                var tapSequence = GetTapSequence(UserData.RewardTokenSeq);
+                UserPlayer.TriggerPopToken = tapSequence.TokenRewardAmount;
+                UserData.RewardTokenSeq = tapSequence.Sequence + 1;
                 ResetTokenTapCount();
             }
             UserDataDao.Save(UserData);

@@ -1282,6 +1282,7 @@ namespace TTB.Views
 								ViewManager.AlertPanelView.Show (true);
 								ViewManager.AlertPanelView.Init ("Your already restored the packer");
 								UserService.EarnUserStoreProductBundle (productModel.StoreProductId, true);
+								ViewManager.StorePanelView.IsPurchasing = false;
 							} else {
 								ViewManager.StoreProductBundlePanelView.Close (true);
 								ViewManager.CloseAllPanel ();
