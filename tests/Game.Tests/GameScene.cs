@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using Melsatra;
 using Player;
 using TTB.Managers;
 using TTB.Services;
+using TTB.Views;
 
 namespace Game.Tests
 {
@@ -25,9 +27,36 @@ namespace Game.Tests
             Stubs.GameServer.Start();
             SC.RegisterSingleton<UserService>(null);
             Runner.Boot(Scene.Build);
-            for (int i = 0; i < 20 && !Loaded; i++)
-                Runner.RunFor(0.5f);
+            RunUntil(() => Loaded, 10f);
             return SC.Resolve<ViewManager>();
+        }
+
+        private static string _playedSave;
+
+        /// <summary>
+        /// Boots on a copy of a save past the first-run setup: the name entered, every tutorial
+        /// finished, as a player who has played a while. The save is made once a run; the SQL
+        /// given edits the copy before the boot.
+        /// </summary>
+        public static ViewManager BootPlayed(params string[] edits)
+        {
+            if (_playedSave == null)
+            {
+                var viewManager = Boot();
+                viewManager.TutorialListView.GetComponentInChildren<TutorialView>().OnContinueButtonClick();
+                viewManager.InitGamePanelView.OnNameInputEndEdit("Alice");
+                viewManager.InitGamePanelView.OnConfirmButtonClick();
+                Quit();
+                GameDatabase.OnSave("UPDATE user_tutorial SET action_type = 'Finished'");
+                _playedSave = UnityEngine.Application.persistentDataPath;
+            }
+            var folder = GameDatabase.NewSaveFolder();
+            Directory.CreateDirectory(folder);
+            foreach (var file in Directory.GetFiles(_playedSave))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            foreach (var sql in edits)
+                GameDatabase.OnSave(sql);
+            return Boot(folder);
         }
 
         private static bool Loaded
@@ -37,6 +66,17 @@ namespace Game.Tests
                 UserService userService;
                 return SC.TryResolve(out userService) && userService != null && userService.UserData.LoadUIFinish;
             }
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds, for at most the seconds given; returns the
+        /// condition.
+        /// </summary>
+        public static bool RunUntil(Func<bool> condition, float seconds = 5f)
+        {
+            for (var i = 0; i < seconds * 10 && !condition(); i++)
+                Runner.RunFor(0.1f);
+            return condition();
         }
 
         public static void Quit()

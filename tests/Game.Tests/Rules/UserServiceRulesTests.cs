@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using TTB.Business;
 using TTB.Models;
@@ -8,32 +7,10 @@ using Xunit;
 namespace Game.Tests.Rules
 {
     /// <summary>
-    /// The rules the jobs rest on, each on a new save booted the way ProjectRoot boots it.
+    /// Coin, hiring, trader investments and the game's progress over time.
     /// </summary>
-    public class UserServiceRulesTests : IDisposable
+    public class UserServiceRulesTests : RulesTest
     {
-        private readonly Melsatra.Data.TTBSQLiteDatabaseService _database = GameDatabase.Open();
-        private readonly UserService _userService;
-
-        public UserServiceRulesTests()
-        {
-            bool firstLaunch;
-            _userService = GameUserService.Boot(_database, out firstLaunch);
-        }
-
-        public void Dispose()
-        {
-            _database.Disconnect();
-        }
-
-        private UserTrader HireFirstTrader()
-        {
-            int duplicateLearning = 0, duplicateToken = 0;
-            var price = _userService.GetCurrentTraderGetchaConfig().TraderGetchaCoin;
-            var trader = _userService.HireTrader(CurrencyType.Coin, price, ref duplicateLearning, ref duplicateToken);
-            return _userService.GetUserTraderByTraderId(trader.TraderId);
-        }
-
         [Fact]
         public void EarningRaisesThePlayersAndTheMapsCoinAndSpendingMoreThanHeldChangesNothing()
         {
@@ -72,41 +49,6 @@ namespace Game.Tests.Rules
         }
 
         [Fact]
-        public void LevelUpTakesTheUpgradePrice()
-        {
-            var userTrader = HireFirstTrader();
-            _userService.EarnCoin(100000);
-            var coin = _userService.GetCurrentCoin();
-            var cost = _userService.GetTraderNextUpgradeCost(userTrader);
-
-            _userService.UpgradeUserTrader(userTrader);
-
-            Assert.Equal(2, userTrader.Level);
-            Assert.Equal(coin - cost, _userService.GetCurrentCoin());
-            Assert.Equal(2, userTrader.CurrentTraderUpgrade.Level);
-        }
-
-        [Fact]
-        public void PlayerInvestmentIsBoughtAndSoldAtItsPrice()
-        {
-            _userService.EarnCoin(1000000);
-            var investment = _userService.UserPlayerInvestmentList.First(x => x.PlayerInvestment.WorldMapId == _userService.GetCurrentWorldMapId());
-            if (!investment.Unlocked)
-            {
-                _userService.UnlockPlayerInvestment(investment);
-            }
-            var coin = _userService.GetCurrentCoin();
-
-            _userService.BuyPlayerInvestment(investment);
-            Assert.Equal(1, investment.LotCount);
-            Assert.Equal(coin - (long)(investment.CurrentPrice * investment.PlayerInvestment.Lot), _userService.GetCurrentCoin());
-
-            _userService.SellPlayerInvestment(investment);
-            Assert.Equal(0, investment.LotCount);
-            Assert.Equal(coin, _userService.GetCurrentCoin());
-        }
-
-        [Fact]
         public void TraderInvestmentIsBoughtThenSold()
         {
             var userTrader = HireFirstTrader();
@@ -125,22 +67,6 @@ namespace Game.Tests.Rules
             coin = _userService.GetCurrentCoin();
             _userService.SellTraderInvestment(userTraderInvestment);
             Assert.Equal(coin + sellPrice, _userService.GetCurrentCoin());
-        }
-
-        [Fact]
-        public void DailyBonusIsClaimedOnceADay()
-        {
-            var timestamp = new DateTimeOffset(2026, 12, 14, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
-            _userService.InitDailyBonusTimestamp(timestamp);
-            var bonus = _userService.GetNextClaimableDailyBonus();
-            Assert.NotNull(bonus);
-
-            var result = _userService.ClaimDailyBonus(bonus);
-
-            Assert.True(result.Success);
-            Assert.Null(_userService.GetNextClaimableDailyBonus());
-            _userService.InitDailyBonusTimestamp(timestamp + 24 * 3600);
-            Assert.NotNull(_userService.GetNextClaimableDailyBonus());
         }
 
         [Fact]
