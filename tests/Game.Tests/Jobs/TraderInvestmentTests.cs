@@ -40,6 +40,31 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void PastTheFirstProfitableTradesAMissedTradeIsSoldAtALossAndTheTraderComesBackDisabled()
+        {
+            var viewManager = GameScene.BootPlayed("UPDATE user_data SET buy_recommend_remain_time = 1");
+            var userService = viewManager.UserService;
+            var panel = viewManager.TraderInvestmentPanelView;
+            var trader = Hire(userService, 0);
+            userService.EarnCoin(1000000);
+            userService.InitialConfig.InitialTraderInvestmentProfitCount = -1;
+            userService.GeneralConfig.MaxTradeChance = 0;
+            var offer = Offer(viewManager);
+            panel.OnBuyButtonClick();
+
+            Sale(viewManager, offer);
+            Assert.Equal(offer.BuyPrice - offer.TraderInvestmentConfig.SellChangePriceUnitMultiplier * offer.TraderInvestment.ChangePriceUnit, offer.SellPrice, 3);
+            Assert.True(panel.RecoverButton.gameObject.activeSelf);
+            var sale = offer.TotalSellPrice;
+            Assert.True(sale < offer.TotalBuyPrice);
+            var coin = userService.GetCurrentCoin();
+            panel.OnSellButtonClick();
+            Assert.Equal(coin + sale, userService.GetCurrentCoin());
+            Assert.True(GameScene.RunUntil(() => trader.ActionType == "Disabled", 20));
+            GameScene.Quit();
+        }
+
+        [Fact]
         public void OnALaterMapTrader112TradesOnMarginAtRealPricesAndALosingMarginTradeIsRecovered()
         {
             var viewManager = GameScene.BootPlayed("UPDATE user_world_map SET is_owned = 1 WHERE world_map_id = 2", "UPDATE user_data SET world_map_id = 2, buy_recommend_remain_time = 1, marginal_trader_cool_down_remain_time = 0");
@@ -90,6 +115,20 @@ namespace Game.Tests.Jobs
             panel.OnRecoverButtonClick();
             Assert.Equal((gem - recoverGem, coin + paid), (userService.UserData.UserGem, userService.GetCurrentCoin()));
             Assert.Equal("None", offer.ActionType);
+            GameScene.Quit();
+        }
+
+        [Fact]
+        public void Trader112KeepsHisMarginSkillAfterARestart()
+        {
+            var userService = GameScene.BootPlayed("UPDATE user_world_map SET is_owned = 1 WHERE world_map_id = 2", "UPDATE user_data SET world_map_id = 2").UserService;
+            userService.DismissUserTrader(Hire(userService, 0), false);
+            Hire(userService, 112);
+            var save = UnityEngine.Application.persistentDataPath;
+            GameScene.Quit();
+
+            userService = GameScene.Boot(save).UserService;
+            Assert.Equal(228, userService.GetUserTraderByTraderId(112).TraderSkill.SkillId);
             GameScene.Quit();
         }
 
