@@ -20,12 +20,16 @@ namespace Game.Tests.Jobs
             Assert.True(hud.TapEventActiveContainer.activeSelf);
             Assert.EndsWith(investor.RequireAmount + "!", hud.TapEventCoinText.text);
             var gem = userService.UserData.UserGem;
+            var investorGems = userService.UserStats.InvestorGems;
 
             Assert.True(GameScene.RunUntil(() => Tap(hud) && investor.ActionType != "Active", 20));
 
             Assert.Equal(investor.RequireAmount, investor.Amount);
             Assert.True(hud.SuccessText.gameObject.activeSelf);
-            Assert.True(GameScene.RunUntil(() => userService.UserData.UserGem == gem + userService.GeneralConfig.TapEventRewardGemAmount, 20));
+            // Taps may pay gems of their own (the gem tap bar), so the investor's are told by his stat.
+            var reward = userService.GeneralConfig.TapEventRewardGemAmount;
+            Assert.True(GameScene.RunUntil(() => userService.UserStats.InvestorGems == investorGems + reward, 20));
+            Assert.True(userService.UserData.UserGem >= gem + reward);
             Assert.True(GameScene.RunUntil(() => investor.ActionType == "Cooldown", 20));
             Assert.False(hud.TapEventActiveContainer.activeSelf);
             GameScene.Quit();

@@ -11,7 +11,7 @@ namespace Game.Tests.Jobs
     public class LendingTests
     {
         [Fact]
-        public void ALendIsConfirmedAndLentAndItsDefaultIsPaidToTheDebtCollector()
+        public void ALendIsConfirmedAndLentItsInterestCollectedAndItsDefaultPaidToTheDebtCollector()
         {
             var viewManager = GameScene.BootPlayed("UPDATE user_world_map SET is_owned = 1 WHERE world_map_id = 5", "UPDATE user_data SET world_map_id = 5");
             var userService = viewManager.UserService;
@@ -34,6 +34,13 @@ namespace Game.Tests.Jobs
             Assert.Equal(UserLendRecord.LendRecordState.Collecting, lend.State);
             Assert.Equal(coin - lend.LendAmount, userService.GetCurrentCoin());
 
+            lend.NextCollectTime = 1;
+            Assert.True(GameScene.RunUntil(() => lend.CollectAmount > 0, 10));
+            var interest = lend.CollectAmount;
+            coin = userService.GetCurrentCoin();
+            row.OnCollectButtonClick();
+            Assert.Equal((coin + interest, 0L), (userService.GetCurrentCoin(), lend.CollectAmount));
+
             lend.CoolDown = 1;
             lend.DefaultRate = 1;
             Assert.True(GameScene.RunUntil(() => lend.State == UserLendRecord.LendRecordState.Result, 10));
@@ -48,7 +55,7 @@ namespace Game.Tests.Jobs
             userService.EarnGem(fee);
             var gem = userService.UserData.UserGem;
             coin = userService.GetCurrentCoin();
-            var interest = lend.CollectAmount;
+            interest = lend.CollectAmount;
             debt.OnPayButtonClick();
             Assert.Equal((gem - fee, coin + lend.LendAmount + interest), (userService.UserData.UserGem, userService.GetCurrentCoin()));
             Assert.Equal(UserLendRecord.LendRecordState.WaitForNextLender, lend.State);

@@ -51,6 +51,10 @@ namespace Game.Tests.Jobs
             var row = viewManager.SwitchTraderMenuPanelView.GetComponentsInChildren<SwitchTraderElementView>().Single(x => x.UserTrader == trader);
             Assert.True(row.JailContainer.activeSelf);
             var rescue = int.Parse(row.RescueCostText.text);
+            userService.SpendGem(userService.UserData.UserGem);
+            row.OnRescueButtonClick();
+            Assert.Equal("Jail", trader.ActionType);
+            Assert.True(viewManager.CurrencyStorePanelView.gameObject.activeSelf);
             userService.EarnGem(rescue);
             var gem = userService.UserData.UserGem;
             row.OnRescueButtonClick();

@@ -18,11 +18,15 @@ namespace Game.Tests.Jobs
             Assert.False(userService.GetUserTraderByTraderId(trader.TraderId).IsOwned);
             int duplicateLearning = 0, duplicateToken = 0;
             userService.HireTrader(TTB.Business.CurrencyType.Coin, 0, ref duplicateLearning, ref duplicateToken);
-            userService.EarnGem(trader.RecommendGem);
-            var gem = userService.UserData.UserGem;
+            userService.SpendGem(userService.UserData.UserGem);
 
             viewManager.HUDView.OnRecommendTraderButtonClick();
             Assert.Equal(trader.RecommendGem.ToString(), viewManager.RecommendTraderPanelView.BuyCurrencyText.text);
+            viewManager.RecommendTraderPanelView.OnBuyButtonClick();
+            Assert.True(viewManager.CurrencyStorePanelView.gameObject.activeSelf);
+            Assert.False(userService.GetUserTraderByTraderId(trader.TraderId).IsOwned);
+            userService.EarnGem(trader.RecommendGem);
+            var gem = userService.UserData.UserGem;
             viewManager.RecommendTraderPanelView.OnBuyButtonClick();
 
             Assert.True(userService.GetUserTraderByTraderId(trader.TraderId).IsOwned);

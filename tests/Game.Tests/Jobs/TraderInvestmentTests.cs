@@ -85,6 +85,7 @@ namespace Game.Tests.Jobs
             var coin = userService.GetCurrentCoin();
             panel.OnMarginalBuyClick();
             Assert.True(panel.PanelAlert.activeSelf);
+            panel.ToggleDontShowAgain.isOn = true;
             panel.OnAlertOkClick();
             Assert.Equal(("Holding", coin - offer.TotalBuyPrice), (offer.ActionType, userService.GetCurrentCoin()));
 
@@ -102,7 +103,7 @@ namespace Game.Tests.Jobs
             userService.UserData.BuyRecommendRemainTime = 1;
             offer = Offer(viewManager);
             panel.OnMarginalBuyClick();
-            panel.OnAlertOkClick();
+            Assert.Equal((false, "Holding"), (panel.PanelAlert.activeSelf, offer.ActionType));
             var paid = offer.TotalBuyPrice;
             Sale(viewManager, offer);
             Assert.True(offer.SellPrice < offer.BuyPrice + offer.Debit);

@@ -18,9 +18,13 @@ namespace Game.Tests.Jobs
             int duplicateLearning = 0, duplicateToken = 0;
             var trader = userService.HireTrader(CurrencyType.Coin, 0, ref duplicateLearning, ref duplicateToken);
             var userTrader = userService.GetUserTraderByTraderId(trader.TraderId);
-            userService.EarnCoin(100000000000);
+            userService.SpendCoin(userService.GetCurrentCoin());
             viewManager.MenuButtonView.OnTraderButtonClick();
             var row = viewManager.TraderMenuPanelView.GetComponentsInChildren<TraderElementView>().Single(x => x.UserTrader == userTrader);
+            row.OnUpgradeButtonClick();
+            Assert.Equal(1, userTrader.Level);
+            Assert.Contains("#666666", row.UpgradeText.text);
+            userService.EarnCoin(100000000000);
 
             for (var level = 1; level < trader.MaxLevel; level++)
             {
