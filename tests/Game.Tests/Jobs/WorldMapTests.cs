@@ -54,8 +54,12 @@ namespace Game.Tests.Jobs
             Assert.True(GameScene.RunUntil(() => panel.ConfirmButton.gameObject.activeSelf, 10));
             panel.OnConfirmButtonClick();
             Assert.True(GameScene.RunUntil(() => !panel.gameObject.activeSelf, 5));
+            var save = UnityEngine.Application.persistentDataPath;
             GameScene.Quit();
-            Assert.Equal("1", GameDatabase.OnSave("SELECT become_trillionaire AS Value FROM user_data")[0]);
+
+            viewManager = GameScene.Boot(save);
+            Assert.True(GameScene.RunUntil(() => viewManager.TrillionairePanelView == null, 2));
+            GameScene.Quit();
         }
     }
 }
