@@ -56,6 +56,23 @@ namespace Game.Tests.Jobs
             GameScene.Quit();
         }
 
+        [Fact]
+        public void NoInvestorComesBeforeTheTutorialBringsHimIn()
+        {
+            var viewManager = GameScene.Boot();
+            var userService = viewManager.UserService;
+            viewManager.TutorialListView.GetComponentInChildren<TTB.Views.TutorialView>().OnContinueButtonClick();
+            viewManager.InitGamePanelView.OnNameInputEndEdit("Alice");
+            viewManager.InitGamePanelView.OnConfirmButtonClick();
+            Assert.True(userService.UserData.Inited);
+            var investor = userService.GetUserInvestor(userService.AvailUserInvestorIdList[0]);
+            investor.ActionRemainTime = 1;
+
+            Assert.False(GameScene.RunUntil(() => investor.ActionType != "Cooldown", 3));
+            Assert.Null(userService.CurrentUserInvestor.UserInvestor);
+            GameScene.Quit();
+        }
+
         private static bool Tap(TTB.Views.HUDView hud)
         {
             for (var i = 0; i < 5; i++)
