@@ -24,12 +24,14 @@ namespace Game.Tests.Jobs
             Assert.True(offer.TotalTargetPrice > offer.TotalBuyPrice);
             Assert.True(offer.TotalBuyPrice > 0);
             Assert.Equal(Converters.ShortenNumberText(offer.TotalBuyPrice), panel.BuyButtonText.text);
+            Assert.DoesNotContain("[", panel.TraderDialogText.text);
             var coin = userService.GetCurrentCoin();
             panel.OnBuyButtonClick();
             Assert.Equal(("Holding", coin - offer.TotalBuyPrice), (offer.ActionType, userService.GetCurrentCoin()));
 
             Sale(viewManager, offer);
             Assert.False(panel.RecoverButton.gameObject.activeSelf);
+            Assert.DoesNotContain("[", panel.TraderDialogText.text);
             var sale = offer.TotalSellPrice;
             Assert.True(sale > offer.TotalBuyPrice);
             coin = userService.GetCurrentCoin();

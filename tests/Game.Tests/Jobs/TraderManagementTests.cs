@@ -40,6 +40,7 @@ namespace Game.Tests.Jobs
 
             var spot = userService.GetUserTraderSpot(userTrader, false);
             row.OnTraderButtonClick();
+            Assert.DoesNotContain("[", viewManager.TraderDetailPanelView.TraderDescriptionText.text);
             viewManager.TraderDetailPanelView.OnDismissButtonClick();
             Assert.Null(userService.GetUserTraderSpot(userTrader, false));
             Assert.DoesNotContain(userTrader, userService.AllActiveUserTraderList);
