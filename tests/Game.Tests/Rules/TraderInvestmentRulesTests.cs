@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests.Rules
 {
     /// <summary>
-    /// A trader's offer turned down.
+    /// A trader's offer turned down, and what a margin trader borrows on a later map.
     /// </summary>
     public class TraderInvestmentRulesTests : RulesTest
     {
@@ -26,6 +26,33 @@ namespace Game.Tests.Rules
             Assert.Equal(("None", 0, coin), (offer.ActionType, offer.TraderInvestmentId, _userService.GetCurrentCoin()));
             Assert.Equal("BuyReturn", userTrader.ActionType);
             Assert.True(_userService.UserData.BuyRecommendRemainTime > 0);
+        }
+
+        [Fact]
+        public void OnALaterMapAMarginTraderBorrowsHisShareOfACoinStakeAndNoneOfAGemStake()
+        {
+            var japan = _userService.GetWorldMap(WorldMap.Japan);
+            _userService.EarnCoin(japan.UnlockAmount);
+            _userService.EarnWorldKey(0);
+            _userService.UnlockWorldMap(WorldMap.Japan);
+            _userService.SwitchWorldMap(WorldMap.Japan);
+            HireFirstTrader();
+            int duplicateLearning = 0, duplicateToken = 0;
+            _userService.HireTrader(CurrencyType.Coin, 0, ref duplicateLearning, ref duplicateToken, 112);
+            var trader = _userService.GetUserTraderByTraderId(112);
+            _userService.EarnCoin(100000);
+            _userService.EarnGem(100);
+
+            var offer = _userService.RecommendBuyTraderInvestmentNew(_userService.GetTraderInvestmentList(0).First(x => x.CurrencyType == CurrencyType.Coin), trader);
+            var stake = offer.BuyPrice + offer.Debit;
+            Assert.Equal(1, offer.InvestmentType);
+            Assert.Equal(stake * trader.TraderSkill.Amount, offer.Debit, 1);
+            Assert.Equal(stake * offer.TraderInvestmentConfig.CoinPortionBuyMultiplier, offer.TargetPrice, 1);
+            _userService.RejectBuyTraderInvestment(offer, false);
+
+            offer = _userService.RecommendBuyTraderInvestmentNew(_userService.GetTraderInvestmentList(0).First(x => x.CurrencyType == CurrencyType.Gem), trader);
+            Assert.Equal((0, 0f), (offer.InvestmentType, offer.Debit));
+            Assert.True(offer.TotalBuyPrice > 0);
         }
     }
 }
