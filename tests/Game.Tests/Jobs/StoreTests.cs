@@ -44,7 +44,7 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
-        public void TheStarterBundleIsGrantedOnceTheWeeklyBundlePaysThenCoolsDownAndTheStarterIsRestored()
+        public void TheStarterBundleIsGrantedOnceThenRestoredAndTheWeeklyBundleStillPaysThenCoolsDown()
         {
             var viewManager = GameScene.BootPlayed();
             var userService = viewManager.UserService;
@@ -61,7 +61,13 @@ namespace Game.Tests.Jobs
             Assert.True(userService.GetUserTraderByTraderId(106).IsOwned);
             Assert.False(panel.gameObject.activeSelf);
 
-            // The weekly bundle, bought in the store, pays each time and then cools down.
+            // Bought again, the starter is restored and gives nothing more.
+            viewManager.HUDView.OnBundleButtonClick();
+            panel.OnBuyButtonClick();
+            Assert.True(viewManager.AlertPanelView.gameObject.activeSelf);
+            Assert.Equal(gem + 200, userService.UserData.UserGem);
+
+            // The store still takes a purchase: the weekly bundle pays and then cools down.
             viewManager.MenuButtonView.OnStoreButtonClick();
             var weekly = viewManager.StorePanelView.GetComponentsInChildren<StoreElementView>().Single(x => x.StoreProduct.ProductType == "ConsumableBundle");
             var token = userService.UserData.UserToken;
@@ -70,10 +76,6 @@ namespace Game.Tests.Jobs
             Assert.Equal((gem + 250, token + 5), (userService.UserData.UserGem, userService.UserData.UserToken));
             Assert.Equal(weekly.StoreProduct.PurchaseCooldown, userService.GetUserStoreProduct(weekly.StoreProduct.StoreProductId).RemainCooldownTime);
 
-            viewManager.HUDView.OnBundleButtonClick();
-            panel.OnBuyButtonClick();
-            Assert.True(viewManager.AlertPanelView.gameObject.activeSelf);
-            Assert.Equal(gem + 250, userService.UserData.UserGem);
             GameScene.Quit();
         }
 
