@@ -51,7 +51,7 @@ namespace Game.Tests.Rules
         {
             var userData = _userService.UserData;
             var sequences = TTB.Models.TapSequenceDao.GetAll().OrderBy(x => x.Sequence).ToList();
-            userData.RewardGemSeq = sequences[0].Sequence;
+            userData.RewardGemSeq = 0; // as a new save starts
             for (var round = 0; round <= sequences.Count; round++)
             {
                 var sequence = sequences[Math.Min(round, sequences.Count - 1)];
