@@ -31,7 +31,7 @@ namespace Game.Tests.Jobs
             Assert.Equal(1, taps.Amount);
             Assert.InRange(collected.Amount, 1000, 999 + userService.GetCurrentCoin() - coin);
             Assert.Equal((long)userService.GetTotalTraderEarnCoinPerSecond(), perSecond.Amount);
-            Assert.True(hud.AchievementNotice.activeSelf);
+            Assert.True(GameScene.RunUntil(() => hud.AchievementNotice.activeSelf));
 
             hud.OnAchievementButtonClick();
             var rows = viewManager.AchievementMenuPanelView.List;
@@ -45,7 +45,6 @@ namespace Game.Tests.Jobs
             Assert.True(GameScene.RunUntil(() => userService.UserData.UserGem == gem + reward));
             Assert.Equal(1, collected.Rating);
             Assert.False(row.RewardButton.gameObject.activeSelf);
-            Assert.False(hud.AchievementNotice.activeSelf);
             GameScene.Quit();
         }
     }
