@@ -11,11 +11,11 @@ namespace Game.Tests.Jobs
     public class DecorationTests
     {
         [Fact]
-        public void AFortuneSpotBoughtFromTheMenuIsPlacedAndPaysItsGems()
+        public void AFortuneSpotBoughtFromTheMenuIsPlacedAndPaysItsGemsAndTooFewGemsOpenTheGemStore()
         {
             var viewManager = GameScene.BootPlayed();
             var userService = viewManager.UserService;
-            userService.EarnGem(100);
+            userService.SpendGem(userService.UserData.UserGem);
             viewManager.MenuButtonView.OnDecorationButtonClick();
             var switchPanel = viewManager.SwitchDecorationMenuPanelView;
             // The player opens slot after slot until the Gold Statue is offered.
@@ -25,6 +25,10 @@ namespace Game.Tests.Jobs
                 return switchPanel.List.Any(y => y.UserDecoration.DecorationId == 14);
             });
             var row = switchPanel.List.Single(x => x.UserDecoration.DecorationId == 14);
+            row.OnBuyButtonClick();
+            Assert.True(viewManager.CurrencyStorePanelView.gameObject.activeSelf);
+            Assert.False(row.UserDecoration.Owned);
+            userService.EarnGem(100);
             var gem = userService.UserData.UserGem;
 
             row.OnBuyButtonClick();

@@ -17,7 +17,6 @@ namespace Game.Tests.Jobs
             var viewManager = GameScene.BootPlayed();
             var userService = viewManager.UserService;
             File.WriteAllText(GameServer.DataPath, "{\"events\":[{\"event_id\":1,\"start_time\":0,\"start_buy_time\":0,\"end_time\":4000000000}]}");
-            userService.EarnToken(1000);
             var menu = viewManager.EventMenuPanelView;
             var store = viewManager.EventStorePanelView;
 
@@ -29,6 +28,10 @@ namespace Game.Tests.Jobs
             Assert.True(GameScene.RunUntil(() => store.MainPanel.gameObject.activeSelf));
             Assert.False(viewManager.AnimatedLoadingScreen.gameObject.activeSelf);
             var data = userService.GetEventData(1);
+            userService.SpendCurrency("Token", userService.UserData.UserToken);
+            store.OnGetChaBtnClick();
+            Assert.Equal(0, userService.GetOwnedEventGachaCount(1));
+            userService.EarnToken(1000);
             var token = userService.UserData.UserToken;
 
             store.OnGetChaBtnClick();
@@ -43,6 +46,21 @@ namespace Game.Tests.Jobs
 
             Assert.True(userService.IsOwnedGachaItem(data.BonusItem));
             Assert.True(viewManager.DecorationDetailPanelView.gameObject.activeSelf);
+            GameScene.Quit();
+        }
+
+        [Fact]
+        public void WithNoEventOnTheServerTheMenuSaysSoAndCloses()
+        {
+            var viewManager = GameScene.BootPlayed();
+            File.WriteAllText(GameServer.DataPath, "{\"events\":[{\"event_id\":1,\"start_time\":0,\"start_buy_time\":0,\"end_time\":1}]}");
+
+            viewManager.MenuButtonView.OnEventStoreButtonClick();
+
+            Assert.True(GameScene.RunUntil(() => viewManager.AlertPanelView.gameObject.activeSelf));
+            Assert.Equal(viewManager.UserService.GetTranslatedNewMessage("UI_EventStore_NoEvent"), viewManager.AlertPanelView.AlertText.text);
+            Assert.False(viewManager.EventMenuPanelView.gameObject.activeSelf);
+            Assert.False(viewManager.AnimatedLoadingScreen.gameObject.activeSelf);
             GameScene.Quit();
         }
     }

@@ -11,12 +11,12 @@ namespace Game.Tests.Jobs
     public class PlayerCustomTests
     {
         [Fact]
-        public void AnEventItemIsNotForSaleGemAndCoinItemsAreBoughtAndWornAndAnOwnedItemIsWornAgain()
+        public void AnEventItemIsNotForSaleTooFewGemsOpenTheGemStoreGemAndCoinItemsAreBoughtAndWornAndAnOwnedItemIsWornAgain()
         {
             var viewManager = GameScene.BootPlayed();
             var userService = viewManager.UserService;
             var panel = viewManager.PlayerCustomPanelView;
-            userService.EarnGem(100);
+            userService.SpendGem(userService.UserData.UserGem);
             userService.EarnCoin(20000);
             viewManager.MenuButtonView.OnPlayerButtonClick();
             viewManager.PlayerSkillMenuPanelView.OnPlayerCustomButtonClick();
@@ -29,6 +29,11 @@ namespace Game.Tests.Jobs
             Assert.False(viewManager.CurrencyStorePanelView.gameObject.activeSelf);
 
             Select(panel, 101).OnBuyButtonClick();
+            Assert.True(viewManager.CurrencyStorePanelView.gameObject.activeSelf);
+            Assert.False(userService.GetUserPlayerCustom(101).IsOwned());
+            userService.EarnGem(100);
+            gem = userService.UserData.UserGem;
+            panel.OnBuyButtonClick();
             Assert.Equal(gem - 20, userService.UserData.UserGem);
             Assert.True(userService.GetUserPlayerCustom(101).Wear);
 
