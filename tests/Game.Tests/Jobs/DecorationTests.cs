@@ -46,7 +46,7 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
-        public void TheSalesmanComesForTheMapsTraderOnlyDecorationAndSellsItAtHisDiscount()
+        public void TheSalesmanComesForTheMapsTraderOnlyDecorationAndSellsItAtHisDiscountOnceThePlayerCanPay()
         {
             // Decoration 13, the other coin piece that he could offer, is owned already.
             var viewManager = GameScene.BootPlayed("UPDATE user_decoration_trader SET action_type = 'Cooldown', action_remain_time = 1",
@@ -62,6 +62,11 @@ namespace Game.Tests.Jobs
             var panel = viewManager.BuyDecorationPanelView;
             var price = userService.GetDecorationDiscountPrice(panel.Decoration);
             Assert.True(price < panel.Decoration.CurrencyAmount);
+            userService.SpendCoin(userService.GetCurrentCoin() - price + 1);
+            panel.OnBuyButtonClick();
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.False(userService.GetUserDecoration(24).Owned);
+            userService.EarnCoin(1);
             var coin = userService.GetCurrentCoin();
 
             panel.OnBuyButtonClick();
