@@ -1,5 +1,4 @@
 using System.Linq;
-using TTB.Views;
 using Xunit;
 
 namespace Game.Tests.Jobs

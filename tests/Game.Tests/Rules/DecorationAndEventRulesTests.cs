@@ -1,5 +1,4 @@
 using System.Linq;
-using TTB.Business;
 using Xunit;
 
 namespace Game.Tests.Rules
