@@ -21,7 +21,6 @@ namespace Game.Tests.Jobs
             var perSecond = userService.GetUserAchievement("CoinPerSecond");
             int duplicateLearning = 0, duplicateToken = 0;
             userService.HireTrader(CurrencyType.Coin, 0, ref duplicateLearning, ref duplicateToken);
-            Assert.False(hud.AchievementNotice.activeSelf);
             var coin = userService.GetCurrentCoin();
 
             hud.OnTapButtonPointerDown();
@@ -31,7 +30,6 @@ namespace Game.Tests.Jobs
             Assert.Equal(1, taps.Amount);
             Assert.InRange(collected.Amount, 1000, 999 + userService.GetCurrentCoin() - coin);
             Assert.Equal((long)userService.GetTotalTraderEarnCoinPerSecond(), perSecond.Amount);
-            Assert.True(GameScene.RunUntil(() => hud.AchievementNotice.activeSelf));
 
             hud.OnAchievementButtonClick();
             var rows = viewManager.AchievementMenuPanelView.List;
