@@ -153,7 +153,7 @@ namespace Game.Tests.Jobs
         {
             for (var i = 0; i < 5; i++)
             {
-                Assert.True(GameScene.RunUntil(() => viewManager.HUDView.TraderBuyButton.gameObject.activeSelf, 60));
+                Assert.True(GameScene.RunUntil(() => viewManager.HUDView.TraderBuyButton.gameObject.activeSelf, 30));
                 var offer = viewManager.UserService.UserData.BuyRecommendInvestment;
                 viewManager.HUDView.OnTraderBuyRecommendButtonClick();
                 if (offer.TraderInvestment.CurrencyType == CurrencyType.Coin)
@@ -171,7 +171,7 @@ namespace Game.Tests.Jobs
         {
             holding.RemainTime = 0;
             viewManager.UserService.UserData.SellRecommendRemainTime = 1;
-            Assert.True(GameScene.RunUntil(() => viewManager.HUDView.TraderSellButton.gameObject.activeSelf, 60));
+            Assert.True(GameScene.RunUntil(() => viewManager.HUDView.TraderSellButton.gameObject.activeSelf, 30));
             Assert.Same(holding, viewManager.UserService.UserData.SellRecommendInvestment);
             viewManager.HUDView.OnTraderSellRecommendButtonClick();
         }

@@ -49,7 +49,7 @@ namespace Game.Tests.Jobs
             var userService = viewManager.UserService;
             userService.EarnCoin(1000000000000L);
 
-            Assert.True(GameScene.RunUntil(() => viewManager.TrillionairePanelView.gameObject.activeSelf, 30));
+            Assert.True(GameScene.RunUntil(() => viewManager.TrillionairePanelView.gameObject.activeSelf, 10));
             var panel = viewManager.TrillionairePanelView;
             Assert.True(GameScene.RunUntil(() => panel.ConfirmButton.gameObject.activeSelf, 10));
             panel.OnConfirmButtonClick();
