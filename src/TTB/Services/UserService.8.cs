@@ -537,10 +537,11 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// The icon of a currency; coin and learning take the current map's.
+        /// The icon of a currency; coin and learning take the current map's. The name matches in any case ("gem" as "Gem").
         /// </summary>
         public string GetCurrencyIconName(string currencyType)
         {
+            currencyType = Array.Find(new[] { CurrencyType.Coin, CurrencyType.Learning, CurrencyType.Gem, CurrencyType.Token, CurrencyType.Key }, x => string.Equals(x, currencyType, StringComparison.OrdinalIgnoreCase));
             switch (currencyType)
             {
                 case CurrencyType.Coin:

@@ -299,7 +299,7 @@ namespace TTB.Views
                 if(userTrader != null)
                 {
                     ViewManager.AlertPanelView.Show(true);
-                    ViewManager.AlertPanelView.Init(string.Format(UserService.GetTranslatedNewMessage("{0} has been released from jail"), userTrader.Trader.Name));
+                    ViewManager.AlertPanelView.Init(string.Format(UserService.GetTranslatedNewMessage("{0} has been released from jail"), UserService.GetTranslatedNewMessage(userTrader.Trader.Name)));
                 }
             }
         }

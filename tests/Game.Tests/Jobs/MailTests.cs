@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Stubs;
 using Xunit;
 
@@ -44,17 +45,23 @@ namespace Game.Tests.Jobs
             var userService = viewManager.UserService;
             var panel = viewManager.ServerMailPanelView;
             File.WriteAllText(GameServer.DataPath, "{\"mail\":{\"" + UnityEngine.SystemInfo.deviceUniqueIdentifier + "\":[{\"mail_id\":7,\"title\":\"Gift\",\"message\":\"Hello\","
-                + "\"mail_type\":\"gift\",\"display_icon\":\"icon\",\"sender_info\":\"Studio\",\"reward_detail\":[{\"type\":\"gem\",\"value\":10,\"icon\":\"gem\"}]}]}}");
+                + "\"mail_type\":\"gift\",\"display_icon\":\"icon\",\"sender_info\":\"Studio\",\"reward_detail\":[{\"type\":\"gem\",\"value\":10,\"icon\":\"gem\"}]},"
+                + "{\"mail_id\":8,\"title\":\"Free\",\"message\":\"\",\"mail_type\":\"gift\",\"display_icon\":\"icon\",\"sender_info\":\"Studio\",\"reward_detail\":[{\"type\":\"jail_trader\",\"value\":101,\"icon\":\"\"}]}]}}");
             var gem = userService.UserData.UserGem;
 
             viewManager.HUDView.OnServerMailButtonClick();
-            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 1));
-            Assert.StartsWith("1 / ", panel.TextReceiveMail.text);
-            panel.SmevList[0].OnBtnCollectClick();
+            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 2));
+            Assert.StartsWith("2 / ", panel.TextReceiveMail.text);
+            var gift = panel.SmevList.Single(x => x.TextTitle.text == "Gift");
+            Assert.Equal("icon_gem", gift.ImageRewardCurrency.sprite.name);
+            gift.OnBtnCollectClick();
 
-            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 0));
+            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 1));
             Assert.Equal(gem + 10, userService.UserData.UserGem);
             Assert.DoesNotContain("Gift", File.ReadAllText(GameServer.DataPath));
+            panel.SmevList[0].OnBtnCollectClick();
+            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 0));
+            Assert.Equal("Sam Tapper has been released from jail", viewManager.AlertPanelView.AlertText.text);
             GameScene.Quit();
         }
     }
