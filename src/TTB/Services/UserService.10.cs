@@ -34,9 +34,9 @@ namespace TTB.Services
         /// </summary>
         public void UpdateSkillInfo(UserSkill userSkill, int levels)
         {
+            userSkill.CurrentSkillUpgrade = GetSkillUpgrade(userSkill.SkillId, userSkill.Level + levels);
+            userSkill.NextSkillUpgrade = GetSkillUpgrade(userSkill.SkillId, userSkill.Level + levels + 1);
             userSkill.Level += levels;
-            userSkill.CurrentSkillUpgrade = GetSkillUpgrade(userSkill.SkillId, userSkill.Level);
-            userSkill.NextSkillUpgrade = GetSkillUpgrade(userSkill.SkillId, userSkill.Level + 1);
             if (userSkill.CurrentSkillUpgrade != null)
             {
                 userSkill.HoldingCoolDownTime = userSkill.CurrentSkillUpgrade.CooldownTime;

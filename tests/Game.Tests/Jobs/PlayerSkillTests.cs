@@ -25,6 +25,7 @@ namespace Game.Tests.Jobs
 
             Assert.Equal(1, skill.Level);
             Assert.Equal(learning - skill.CurrentSkillUpgrade.CurrencyCost, userService.UserData.UserLearning);
+            Assert.Equal(Converters.ShortenNumberText(skill.NextSkillUpgrade.CurrencyCost), element.UpgradeCostText.text);
             var button = hud.List.Single(x => x.UserSkill == skill);
             Assert.True(button.gameObject.activeSelf);
             var idleTap = Tap(viewManager);
