@@ -256,17 +256,18 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// The bonus item is given once the player owns every other item of the event.
+        /// The bonus item is given once the player owns every other item of the event; the store
+        /// shows it as collected once owned.
         /// </summary>
         public bool CanGetBonusItem(EventData data)
         {
-            return data.BonusItem != null && !IsOwnedGachaItem(data.BonusItem)
+            return data.BonusItem != null
                 && GetOwnedEventGachaCount(data.EventId) >= GetEventGachaCountByEventId(data.EventId);
         }
 
         public void GetBonusItem(EventData data)
         {
-            if (CanGetBonusItem(data))
+            if (CanGetBonusItem(data) && !IsOwnedGachaItem(data.BonusItem))
             {
                 GainGachaItem(data.BonusItem);
                 UpdateEventAchievement(data);

@@ -45,6 +45,7 @@ namespace Game.Tests.Jobs
             store.OnBtnCollectionRewardClick();
 
             Assert.True(userService.IsOwnedGachaItem(data.BonusItem));
+            Assert.Equal(userService.GetTranslatedNewMessage("UI_EventStore_Collected"), store.TextCollectionReward.text);
             Assert.True(viewManager.DecorationDetailPanelView.gameObject.activeSelf);
             GameScene.Quit();
         }

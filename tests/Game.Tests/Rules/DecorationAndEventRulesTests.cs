@@ -47,10 +47,10 @@ namespace Game.Tests.Rules
 
             _userService.GetBonusItem(data);
             Assert.True(_userService.GetUserDecoration(30).Owned);
-            Assert.False(_userService.CanGetBonusItem(data));
 
             _userService.EarnToken(_userService.GeneralConfig.EventStartGachaRequirement);
             var (gem, token) = (_userService.UserData.UserGem, _userService.UserData.UserToken);
+            _userService.GetBonusItem(data);
             bool duplicate;
             var item = _userService.EventDoGacha(data, out duplicate);
             Assert.True(duplicate);
