@@ -618,6 +618,7 @@ namespace TTB.Services
 				userTraderInvestment.TargetPercentage = (userTraderInvestment.TargetPrice - userTraderInvestment.BuyPrice) / userTraderInvestment.BuyPrice * 100;
 			}
 
+			userTraderInvestment.LotCount = 1;
 			userTraderInvestment.TraderInvestmentId = traderInvestment.TraderInvestmentId;
 			userTraderInvestment.ActionType = "BuyRecommend";
 			userTraderInvestment.RemainTime = traderInvestment.InvestmentRecommendTime;

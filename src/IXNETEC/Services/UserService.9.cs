@@ -97,12 +97,7 @@ namespace TTB.Services
 										}
 										else
 										{
-											// The integer Range excludes its upper bound, so the
-											// index is always in range. The list must hold at
-											// least one entry. Unlike world map 1, this pick does
-											// not check CanBuyTraderInvestment.
-											var randomIndex = UnityEngine.Random.Range(0, traderInvestmentList.Count);
-											recommendTraderInvestment = traderInvestmentList[randomIndex];
+											recommendTraderInvestment = traderInvestmentList.Where(x => CanBuyTraderInvestment(x, 0)).OrderBy(x => UnityEngine.Random.value).FirstOrDefault();
 										}
 										if (recommendTraderInvestment != null)
 										{

@@ -76,7 +76,7 @@ namespace TTB.Views
 				BuyCurrencyText.text = Converters.ShortenNumberText(UserTraderInvestment.TotalBuyPrice);
 				TargetCurrencyText.text = Converters.ShortenNumberText(UserTraderInvestment.TotalTargetPrice);
 				// Percentage is truncated toward zero, so 12.9 shows as +12%.
-				TargetProfitText.text = Converters.ShortenNumberText(UserTraderInvestment.TotalTargetPrice - UserTraderInvestment.TotalBuyPrice) + " " +
+				TargetProfitText.text = Converters.ShortenNumberText(UserTraderInvestment.TotalTargetPrice - UserTraderInvestment.TotalBuyPrice - (long)(UserTraderInvestment.InvestmentType == (int)TTB.Business.TraderInvestmentType.Marginal ? UserTraderInvestment.Debit : 0)) + " " +
 					"(+" + ((int)UserTraderInvestment.TargetPercentage) + "%)";
 				ShareOfferText.text = (UserTraderInvestment.LotCount * UserTraderInvestment.TraderInvestment.Lot).ToString();
 				AccuracyText.text = Converters.FloatText(UserService.GetTraderAccuracy(UserTrader) * 100) + "%";	
@@ -159,8 +159,7 @@ namespace TTB.Views
 		}
 
 		/// <summary>
-		/// Profit or loss dialog is chosen from the per-unit prices without the debit. A margin
-		/// trade can show the profit line and still lose overall.
+		/// Profit or loss dialog is chosen from the per-unit prices, a margin trade's debit counted.
 		/// </summary>
 		public void UpdateTraderDialog(TTB.Business.UserTrader userTrader)
 		{
@@ -171,7 +170,7 @@ namespace TTB.Views
 			}
 			else if (UserTraderInvestment.ActionType == "SellRecommend")
 			{
-				if (UserTraderInvestment.SellPrice > UserTraderInvestment.BuyPrice)
+				if (UserTraderInvestment.SellPrice > UserTraderInvestment.BuyPrice + (UserTraderInvestment.InvestmentType == (int)TTB.Business.TraderInvestmentType.Marginal ? UserTraderInvestment.Debit : 0))
 				{
 					dialogKey = TTB.Business.TraderDialogType.GetDialogKey(userTrader.TraderId, TTB.Business.TraderDialogType.SellProfit);
 				}
@@ -290,7 +289,7 @@ namespace TTB.Views
 		{
 			if (UserTraderInvestment.ActionType == "SellRecommend")
 			{
-				if (UserTraderInvestment.SellPrice > UserTraderInvestment.BuyPrice)
+				if (UserTraderInvestment.SellPrice > UserTraderInvestment.BuyPrice + (UserTraderInvestment.InvestmentType == (int)TTB.Business.TraderInvestmentType.Marginal ? UserTraderInvestment.Debit : 0))
 				{
 					if (UserTraderInvestment.TraderInvestment.CurrencyType == TTB.Business.CurrencyType.Coin)
 					{

@@ -75,10 +75,18 @@ namespace Game.Tests.Jobs
             userService.DismissUserTrader(Hire(userService, 0), false);
             var trader = Hire(userService, 112);
             Assert.Equal(228, trader.TraderSkill.SkillId);
+            // Neither gems nor coins enough for a lot: no offer comes, as on map 1.
+            userService.SpendGem(userService.UserData.UserGem);
+            userService.SpendCoin(userService.GetCurrentCoin() - 1);
+            Assert.True(GameScene.RunUntil(() => userService.UserData.BuyRecommendRemainTime == 5));
+            Assert.Equal("None", userService.GetUserTraderInvestment(trader).ActionType);
             userService.EarnCoin(1000000);
+            userService.UserData.BuyRecommendRemainTime = 1;
 
             var offer = Offer(viewManager);
             Assert.Equal((1, 2), (offer.InvestmentType, offer.WorldMapId));
+            Assert.Equal(offer.TraderInvestment.Lot.ToString(), panel.ShareOfferText.text);
+            Assert.StartsWith(Converters.ShortenNumberText(offer.TotalTargetPrice - offer.TotalBuyPrice - (long)offer.Debit) + " ", panel.TargetProfitText.text);
             Assert.True(panel.gameObject.activeSelf);
             Assert.True(offer.TotalBuyPrice > 0 && offer.Debit > 0);
             Assert.True(offer.TotalTargetPrice > offer.TotalBuyPrice + (long)offer.Debit);
@@ -109,6 +117,7 @@ namespace Game.Tests.Jobs
             var paid = offer.TotalBuyPrice;
             Sale(viewManager, offer);
             Assert.True(offer.SellPrice < offer.BuyPrice + offer.Debit);
+            Assert.Equal(userService.GetTranslatedNewMessage(TraderDialogType.GetDialogKey(112, TraderDialogType.SellLoss)), panel.TraderDialogText.text);
             Assert.StartsWith("<color=red>-", panel.SellDebitCurrencyText.text);
             Assert.True(panel.RecoverButton.gameObject.activeSelf);
             var recoverGem = int.Parse(panel.RecoverGemText.text);
