@@ -56,7 +56,7 @@ namespace TTB.Views
 
         /// <summary>
         /// Profit is the change of the current price from the average buy price, in percent:
-        /// bought at 10 and now at 12 shows +20%.
+        /// bought at 10 and now at 12 shows +20%. The menu's total value follows.
         /// </summary>
         public void OnPriceChanged()
         {
@@ -76,6 +76,7 @@ namespace TTB.Views
             {
                 ProfitText.text = "---";
             }
+            ViewManager.PlayerInvestmentMenuPanelView.RefreshTotalValue();
         }
 
         public void OnRemainRefreshTimeChanged()

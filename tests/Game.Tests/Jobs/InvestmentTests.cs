@@ -29,6 +29,9 @@ namespace Game.Tests.Jobs
             var investment = userService.OwnedPlayerInvestmentList.Single();
             var price = (long)(investment.CurrentPrice * investment.PlayerInvestment.Lot);
             Assert.Equal((1, coin - price), (investment.LotCount, userService.GetCurrentCoin()));
+            investment.CurrentPrice *= 2;
+            Assert.Equal(Converters.ShortenNumberText(userService.GetTotalPlayerInvestmentValue()), viewManager.PlayerInvestmentMenuPanelView.TotalValueText.text);
+            investment.CurrentPrice /= 2;
 
             panel.OnSellButtonClick();
             Assert.Equal((0, coin), (investment.LotCount, userService.GetCurrentCoin()));
