@@ -116,7 +116,7 @@ namespace TTB.Views
                 }
                 else
                 {
-                    TextOtherInfo.text = UserService.GetTranslatedNewMessage("UI_Btn_Locked");
+                    TextOtherInfo.text = UserService.GetTranslatedNewMessage(UserService.IsEventItem("PlayerCustom", _upc.PlayerCustomId) ? "UI_Decoration_LockedByEvent" : "UI_Btn_Locked");
                 }
             }
         }
@@ -154,8 +154,8 @@ namespace TTB.Views
                     TextTopInfo.text = string.Empty;
                 }
                 
-                // Owned tiles hide price and claim info; unowned claim items show Claim or Locked
-                // text instead of a currency price.
+                // Owned tiles hide price and claim info; unowned claim and event items show Claim,
+                // Locked or Locked by event text instead of a currency price.
                 if (_upc.IsOwned())
                 {
                     BottomInfo.SetActive(false);
@@ -163,7 +163,7 @@ namespace TTB.Views
                 else
                 {
                     BottomInfo.SetActive(true);
-                    if (_upc.PlayerCustom.IsClaimCustom())
+                    if (_upc.PlayerCustom.IsClaimCustom() || UserService.IsEventItem("PlayerCustom", _upc.PlayerCustomId))
                     {
                         CurrencyInfo.SetActive(false);
                         OtherInfo.SetActive(true);

@@ -23,6 +23,8 @@ namespace Game.Tests.Jobs
             var (gem, coin) = (userService.UserData.UserGem, userService.GetCurrentCoin());
 
             panel.OnBtnTapClick(0);
+            var tile = panel.List.Single(x => x.GetUserPlayerCustom().PlayerCustomId == 111);
+            Assert.Equal((false, userService.GetTranslatedNewMessage("UI_Decoration_LockedByEvent")), (tile.CurrencyInfo.activeSelf, tile.TextOtherInfo.text));
             Select(panel, 111).OnBuyButtonClick();
             Assert.Equal(userService.GetTranslatedNewMessage("UI_Decoration_LockedByEvent"), panel.BuyText.text);
             Assert.False(userService.GetUserPlayerCustom(111).IsOwned());
