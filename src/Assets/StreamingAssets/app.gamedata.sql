@@ -363,13 +363,15 @@ INSERT INTO trader_investment_config (investment_type, currency_type, trader_ran
  ('Artifact', 'Gem', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
  ('Artifact', 'Gem', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5);
 
--- Player investments on maps 1, 2 and 4 (stocks, bonds, artifacts); unlock_currency_amount 0 = unlocked at start. name/description not mapped (PlayerInvestmentName{id}, PlayerInvestmentDescription{id}).
+-- Player investments on maps 1, 2 and 4, a stock, a bond and an artifact on each (the menu shows one of each type of the map); unlock_currency_amount 0 = unlocked at start. name/description not mapped (PlayerInvestmentName{id}, PlayerInvestmentDescription{id}).
 INSERT INTO player_investment (player_investment_id, icon, investment_type, unlock_currency_type, unlock_currency_amount, max_price, min_price, accuracy_price, change_price_unit, lot, max_lot, max_coin_portion, investment_refresh_time, world_map_id) VALUES
  (1, 'stock_1', 'Stock', 'Coin', 0, 30.0, 10.0, 0.5, 1.0, 1, 20, 0.5, 30, 1),
  (2, 'bond_2', 'Bond', 'Coin', 500, 60.0, 40.0, 0.5, 2.0, 1, 20, 0.5, 30, 1),
  (3, 'artifact_3', 'Artifact', 'Coin', 500, 200.0, 100.0, 0.5, 10.0, 1, 20, 0.5, 30, 1),
  (4, 'stock_4', 'Stock', 'Coin', 1000, 30.0, 10.0, 0.5, 1.0, 1, 20, 0.5, 30, 2),
  (5, 'artifact_5', 'Artifact', 'Coin', 1000, 200.0, 100.0, 0.5, 10.0, 1, 20, 0.5, 30, 2),
+ (8, 'bond_8', 'Bond', 'Coin', 1000, 60.0, 40.0, 0.5, 2.0, 1, 20, 0.5, 30, 2),
+ (9, 'stock_9', 'Stock', 'Coin', 2000, 30.0, 10.0, 0.5, 1.0, 1, 20, 0.5, 30, 4),
  (6, 'bond_6', 'Bond', 'Coin', 2000, 60.0, 40.0, 0.5, 2.0, 1, 20, 0.5, 30, 4),
  (7, 'artifact_7', 'Artifact', 'Coin', 2000, 200.0, 100.0, 0.5, 10.0, 1, 20, 0.5, 30, 4);
 
@@ -385,6 +387,10 @@ INSERT INTO player_investment_pattern (investment_id, pattern, accuracy, change_
  (4, 2, 0.3, 2, 4),
  (5, 1, 0.7, 2, 4),
  (5, 2, 0.3, 2, 4),
+ (8, 1, 0.7, 2, 4),
+ (8, 2, 0.3, 2, 4),
+ (9, 1, 0.7, 2, 4),
+ (9, 2, 0.3, 2, 4),
  (6, 1, 0.7, 2, 4),
  (6, 2, 0.3, 2, 4),
  (7, 1, 0.7, 2, 4),
@@ -1056,6 +1062,10 @@ INSERT INTO translation_new ("key", eng) VALUES
  ('PlayerInvestmentDescription4', 'A stock you can buy in lots and sell when the price is up.'),
  ('PlayerInvestmentName5', 'Japan Vase'),
  ('PlayerInvestmentDescription5', 'An artifact you can buy in lots and sell when the price is up.'),
+ ('PlayerInvestmentName8', 'Japan Treasury'),
+ ('PlayerInvestmentDescription8', 'A bond you can buy in lots and sell when the price is up.'),
+ ('PlayerInvestmentName9', 'Egypt Motors'),
+ ('PlayerInvestmentDescription9', 'A stock you can buy in lots and sell when the price is up.'),
  ('PlayerInvestmentName6', 'Egypt Treasury'),
  ('PlayerInvestmentDescription6', 'A bond you can buy in lots and sell when the price is up.'),
  ('PlayerInvestmentName7', 'Egypt Vase'),
