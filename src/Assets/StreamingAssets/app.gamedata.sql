@@ -83,14 +83,15 @@ INSERT INTO initial_config (initial_coin, initial_gem, initial_learning, first_g
 
 -- Maps 1-5 (ids as IXNETEC.Business.WorldMap: US, Japan, Spooky, Egypt, England); map 1 is the default.
 -- Map N>1 unlocks with unlock_amount coins earned on map N-1 (unlock_By_world_may_id_currency) plus the key
--- (WorldMap.UnlockWorldKeyAmount); gain_key_target = coins on that map that earn the key. display_name and info_*
+-- (WorldMap.UnlockWorldKeyAmount); gain_key_target = coins on that map that earn the key: 1, 100 or
+-- 500 billion or trillion, the amounts EarnKeyPanelView shows (the world-map button comes at 1M coins). display_name and info_*
 -- are not mapped (keys LocationName{id}, InfoInvestorDialogue{id}, InfoFeatureTitle{id}, InfoFeatureDescription{id}).
 INSERT INTO world_map (world_map_id, sequence, location, unlock_By_world_may_id_currency, unlock_currency, unlock_requirement, unlock_amount, gain_key_target, difficulty, icon_name, min_gem_investment_cap, max_gem_investment_cap, min_trader_investment_cap, max_trader_investment_cap, initial_trader_id, "default", is_hidden) VALUES
- (1, 1, 'US', 0, '', 'Coin', 0, 5000, 'Easy', 'icon_us', 5, 20, 500, 5000, 101, 1, 0),
- (2, 2, 'Japan', 1, 'Coin', 'Coin', 4000, 10000, 'Easy', 'icon_japan', 5, 20, 500, 10000, 111, 0, 0),
- (3, 3, 'Spooky', 2, 'Coin', 'Coin', 6000, 15000, 'Medium', 'icon_spooky', 5, 20, 500, 15000, 121, 0, 0),
- (4, 4, 'Egypt', 3, 'Coin', 'Coin', 8000, 20000, 'Medium', 'icon_egypt', 5, 20, 500, 20000, 131, 0, 0),
- (5, 5, 'England', 4, 'Coin', 'Coin', 10000, 25000, 'Hard', 'icon_england', 5, 20, 500, 25000, 141, 0, 0);
+ (1, 1, 'US', 0, '', 'Coin', 0, 1000000000, 'Easy', 'icon_us', 5, 20, 500, 5000, 101, 1, 0),
+ (2, 2, 'Japan', 1, 'Coin', 'Coin', 4000, 100000000000, 'Easy', 'icon_japan', 5, 20, 500, 10000, 111, 0, 0),
+ (3, 3, 'Spooky', 2, 'Coin', 'Coin', 6000, 500000000000, 'Medium', 'icon_spooky', 5, 20, 500, 15000, 121, 0, 0),
+ (4, 4, 'Egypt', 3, 'Coin', 'Coin', 8000, 1000000000000, 'Medium', 'icon_egypt', 5, 20, 500, 20000, 131, 0, 0),
+ (5, 5, 'England', 4, 'Coin', 'Coin', 10000, 100000000000000, 'Hard', 'icon_england', 5, 20, 500, 25000, 141, 0, 0);
 
 -- Map 1: 101-107 (101 = first hire, TutorialView reads its base_accuracy); maps 2-5: ids 1M1-1M5 (M = map-1), one per rank 1-5,
 -- so every trader_getcha rank has a trader on every map. Ranks 1-3 Normal, 4-5 Premium. Platform '' (all platforms).
