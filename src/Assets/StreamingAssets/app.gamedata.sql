@@ -268,23 +268,24 @@ INSERT INTO trader_dialog (trader_id, trader_dialog_type, dialog) VALUES
  (105, 'SellProfit', 'TraderDialogSellProfit105'),
  (105, 'SellLoss', 'TraderDialogSellLoss105');
 
--- Per map a coin stock, a coin bond and a gem artifact; tid = translation key of the name.
+-- Per map a coin stock, a coin bond and a gem artifact; tid = translation key of the name. Ids 101-115, apart from the player
+-- investments' ids: a news row's investment_id is read as a player investment, and a trader's buy/sell news holds one of these.
 INSERT INTO trader_investment (trader_investment_id, investment_name, icon, investment_type, currency_type, min_price, max_price, change_price_unit, lot, max_total_price, max_total_price_reduce_portion, investment_recommend_time, world_map_id, tid) VALUES
- (1, '', 'stock_icon', 'Stock', 'Coin', 10.0, 20.0, 1.0, 10, 100000, 0.5, 30, 1, 'TraderInvestment1'),
- (2, '', 'bond_icon', 'Bond', 'Coin', 50.0, 60.0, 1.0, 5, 100000, 0.5, 30, 1, 'TraderInvestment2'),
- (3, '', 'artifact_icon', 'Artifact', 'Gem', 1.0, 3.0, 1.0, 1, 100000, 0.5, 30, 1, 'TraderInvestment3'),
- (4, '', 'stock_icon', 'Stock', 'Coin', 20.0, 40.0, 2.0, 10, 200000, 0.5, 30, 2, 'TraderInvestment4'),
- (5, '', 'bond_icon', 'Bond', 'Coin', 100.0, 120.0, 2.0, 5, 200000, 0.5, 30, 2, 'TraderInvestment5'),
- (6, '', 'artifact_icon', 'Artifact', 'Gem', 2.0, 6.0, 2.0, 1, 200000, 0.5, 30, 2, 'TraderInvestment6'),
- (7, '', 'stock_icon', 'Stock', 'Coin', 30.0, 60.0, 3.0, 10, 300000, 0.5, 30, 3, 'TraderInvestment7'),
- (8, '', 'bond_icon', 'Bond', 'Coin', 150.0, 180.0, 3.0, 5, 300000, 0.5, 30, 3, 'TraderInvestment8'),
- (9, '', 'artifact_icon', 'Artifact', 'Gem', 3.0, 9.0, 3.0, 1, 300000, 0.5, 30, 3, 'TraderInvestment9'),
- (10, '', 'stock_icon', 'Stock', 'Coin', 40.0, 80.0, 4.0, 10, 400000, 0.5, 30, 4, 'TraderInvestment10'),
- (11, '', 'bond_icon', 'Bond', 'Coin', 200.0, 240.0, 4.0, 5, 400000, 0.5, 30, 4, 'TraderInvestment11'),
- (12, '', 'artifact_icon', 'Artifact', 'Gem', 4.0, 12.0, 4.0, 1, 400000, 0.5, 30, 4, 'TraderInvestment12'),
- (13, '', 'stock_icon', 'Stock', 'Coin', 50.0, 100.0, 5.0, 10, 500000, 0.5, 30, 5, 'TraderInvestment13'),
- (14, '', 'bond_icon', 'Bond', 'Coin', 250.0, 300.0, 5.0, 5, 500000, 0.5, 30, 5, 'TraderInvestment14'),
- (15, '', 'artifact_icon', 'Artifact', 'Gem', 5.0, 15.0, 5.0, 1, 500000, 0.5, 30, 5, 'TraderInvestment15');
+ (101, '', 'stock_icon', 'Stock', 'Coin', 10.0, 20.0, 1.0, 10, 100000, 0.5, 30, 1, 'TraderInvestment1'),
+ (102, '', 'bond_icon', 'Bond', 'Coin', 50.0, 60.0, 1.0, 5, 100000, 0.5, 30, 1, 'TraderInvestment2'),
+ (103, '', 'artifact_icon', 'Artifact', 'Gem', 1.0, 3.0, 1.0, 1, 100000, 0.5, 30, 1, 'TraderInvestment3'),
+ (104, '', 'stock_icon', 'Stock', 'Coin', 20.0, 40.0, 2.0, 10, 200000, 0.5, 30, 2, 'TraderInvestment4'),
+ (105, '', 'bond_icon', 'Bond', 'Coin', 100.0, 120.0, 2.0, 5, 200000, 0.5, 30, 2, 'TraderInvestment5'),
+ (106, '', 'artifact_icon', 'Artifact', 'Gem', 2.0, 6.0, 2.0, 1, 200000, 0.5, 30, 2, 'TraderInvestment6'),
+ (107, '', 'stock_icon', 'Stock', 'Coin', 30.0, 60.0, 3.0, 10, 300000, 0.5, 30, 3, 'TraderInvestment7'),
+ (108, '', 'bond_icon', 'Bond', 'Coin', 150.0, 180.0, 3.0, 5, 300000, 0.5, 30, 3, 'TraderInvestment8'),
+ (109, '', 'artifact_icon', 'Artifact', 'Gem', 3.0, 9.0, 3.0, 1, 300000, 0.5, 30, 3, 'TraderInvestment9'),
+ (110, '', 'stock_icon', 'Stock', 'Coin', 40.0, 80.0, 4.0, 10, 400000, 0.5, 30, 4, 'TraderInvestment10'),
+ (111, '', 'bond_icon', 'Bond', 'Coin', 200.0, 240.0, 4.0, 5, 400000, 0.5, 30, 4, 'TraderInvestment11'),
+ (112, '', 'artifact_icon', 'Artifact', 'Gem', 4.0, 12.0, 4.0, 1, 400000, 0.5, 30, 4, 'TraderInvestment12'),
+ (113, '', 'stock_icon', 'Stock', 'Coin', 50.0, 100.0, 5.0, 10, 500000, 0.5, 30, 5, 'TraderInvestment13'),
+ (114, '', 'bond_icon', 'Bond', 'Coin', 250.0, 300.0, 5.0, 5, 500000, 0.5, 30, 5, 'TraderInvestment14'),
+ (115, '', 'artifact_icon', 'Artifact', 'Gem', 5.0, 15.0, 5.0, 1, 500000, 0.5, 30, 5, 'TraderInvestment15');
 
 -- One config per (map, investment type, currency, trader rank); accuracy 0 so every trader matches for buy and sell.
 INSERT INTO trader_investment_config (investment_type, currency_type, trader_rank, buy_accuracy, sell_accuracy, buy_change_price_unit_multiplier, sell_change_price_unit_multiplier, coin_portion_buy_multiplier, coin_portion_sell_multiplier, investment_duration, min_portion, max_portion, min_marginal_portion, max_marginal_portion, recover_gem, world_map_id) VALUES
