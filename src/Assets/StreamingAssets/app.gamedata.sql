@@ -83,14 +83,15 @@ INSERT INTO initial_config (initial_coin, initial_gem, initial_learning, first_g
 
 -- Maps 1-5 (ids as IXNETEC.Business.WorldMap: US, Japan, Spooky, Egypt, England); map 1 is the default.
 -- Map N>1 unlocks with unlock_amount coins earned on map N-1 (unlock_By_world_may_id_currency) plus the key
--- (WorldMap.UnlockWorldKeyAmount); gain_key_target = coins on that map that earn the key. display_name and info_*
+-- (WorldMap.UnlockWorldKeyAmount); gain_key_target = coins on that map that earn the key: 1, 100 or
+-- 500 billion or trillion, the amounts EarnKeyPanelView shows (the world-map button comes at 1M coins). display_name and info_*
 -- are not mapped (keys LocationName{id}, InfoInvestorDialogue{id}, InfoFeatureTitle{id}, InfoFeatureDescription{id}).
 INSERT INTO world_map (world_map_id, sequence, location, unlock_By_world_may_id_currency, unlock_currency, unlock_requirement, unlock_amount, gain_key_target, difficulty, icon_name, min_gem_investment_cap, max_gem_investment_cap, min_trader_investment_cap, max_trader_investment_cap, initial_trader_id, "default", is_hidden) VALUES
- (1, 1, 'US', 0, '', 'Coin', 0, 5000, 'Easy', 'icon_us', 5, 20, 500, 5000, 101, 1, 0),
- (2, 2, 'Japan', 1, 'Coin', 'Coin', 4000, 10000, 'Easy', 'icon_japan', 5, 20, 500, 10000, 111, 0, 0),
- (3, 3, 'Spooky', 2, 'Coin', 'Coin', 6000, 15000, 'Medium', 'icon_spooky', 5, 20, 500, 15000, 121, 0, 0),
- (4, 4, 'Egypt', 3, 'Coin', 'Coin', 8000, 20000, 'Medium', 'icon_egypt', 5, 20, 500, 20000, 131, 0, 0),
- (5, 5, 'England', 4, 'Coin', 'Coin', 10000, 25000, 'Hard', 'icon_england', 5, 20, 500, 25000, 141, 0, 0);
+ (1, 1, 'US', 0, '', 'Coin', 0, 1000000000, 'Easy', 'icon_us', 5, 20, 500, 5000, 101, 1, 0),
+ (2, 2, 'Japan', 1, 'Coin', 'Coin', 4000, 100000000000, 'Easy', 'icon_japan', 5, 20, 500, 10000, 111, 0, 0),
+ (3, 3, 'Spooky', 2, 'Coin', 'Coin', 6000, 500000000000, 'Medium', 'icon_spooky', 5, 20, 500, 15000, 121, 0, 0),
+ (4, 4, 'Egypt', 3, 'Coin', 'Coin', 8000, 1000000000000, 'Medium', 'icon_egypt', 5, 20, 500, 20000, 131, 0, 0),
+ (5, 5, 'England', 4, 'Coin', 'Coin', 10000, 100000000000000, 'Hard', 'icon_england', 5, 20, 500, 25000, 141, 0, 0);
 
 -- Map 1: 101-107 (101 = first hire, TutorialView reads its base_accuracy); maps 2-5: ids 1M1-1M5 (M = map-1), one per rank 1-5,
 -- so every trader_getcha rank has a trader on every map. Ranks 1-3 Normal, 4-5 Premium. Platform '' (all platforms).
@@ -267,23 +268,24 @@ INSERT INTO trader_dialog (trader_id, trader_dialog_type, dialog) VALUES
  (105, 'SellProfit', 'TraderDialogSellProfit105'),
  (105, 'SellLoss', 'TraderDialogSellLoss105');
 
--- Per map a coin stock, a coin bond and a gem artifact; tid = translation key of the name.
+-- Per map a coin stock, a coin bond and a gem artifact; tid = translation key of the name. Ids 101-115, apart from the player
+-- investments' ids: a news row's investment_id is read as a player investment, and a trader's buy/sell news holds one of these.
 INSERT INTO trader_investment (trader_investment_id, investment_name, icon, investment_type, currency_type, min_price, max_price, change_price_unit, lot, max_total_price, max_total_price_reduce_portion, investment_recommend_time, world_map_id, tid) VALUES
- (1, '', 'stock_icon', 'Stock', 'Coin', 10.0, 20.0, 1.0, 10, 100000, 0.5, 30, 1, 'TraderInvestment1'),
- (2, '', 'bond_icon', 'Bond', 'Coin', 50.0, 60.0, 1.0, 5, 100000, 0.5, 30, 1, 'TraderInvestment2'),
- (3, '', 'artifact_icon', 'Artifact', 'Gem', 1.0, 3.0, 1.0, 1, 100000, 0.5, 30, 1, 'TraderInvestment3'),
- (4, '', 'stock_icon', 'Stock', 'Coin', 20.0, 40.0, 2.0, 10, 200000, 0.5, 30, 2, 'TraderInvestment4'),
- (5, '', 'bond_icon', 'Bond', 'Coin', 100.0, 120.0, 2.0, 5, 200000, 0.5, 30, 2, 'TraderInvestment5'),
- (6, '', 'artifact_icon', 'Artifact', 'Gem', 2.0, 6.0, 2.0, 1, 200000, 0.5, 30, 2, 'TraderInvestment6'),
- (7, '', 'stock_icon', 'Stock', 'Coin', 30.0, 60.0, 3.0, 10, 300000, 0.5, 30, 3, 'TraderInvestment7'),
- (8, '', 'bond_icon', 'Bond', 'Coin', 150.0, 180.0, 3.0, 5, 300000, 0.5, 30, 3, 'TraderInvestment8'),
- (9, '', 'artifact_icon', 'Artifact', 'Gem', 3.0, 9.0, 3.0, 1, 300000, 0.5, 30, 3, 'TraderInvestment9'),
- (10, '', 'stock_icon', 'Stock', 'Coin', 40.0, 80.0, 4.0, 10, 400000, 0.5, 30, 4, 'TraderInvestment10'),
- (11, '', 'bond_icon', 'Bond', 'Coin', 200.0, 240.0, 4.0, 5, 400000, 0.5, 30, 4, 'TraderInvestment11'),
- (12, '', 'artifact_icon', 'Artifact', 'Gem', 4.0, 12.0, 4.0, 1, 400000, 0.5, 30, 4, 'TraderInvestment12'),
- (13, '', 'stock_icon', 'Stock', 'Coin', 50.0, 100.0, 5.0, 10, 500000, 0.5, 30, 5, 'TraderInvestment13'),
- (14, '', 'bond_icon', 'Bond', 'Coin', 250.0, 300.0, 5.0, 5, 500000, 0.5, 30, 5, 'TraderInvestment14'),
- (15, '', 'artifact_icon', 'Artifact', 'Gem', 5.0, 15.0, 5.0, 1, 500000, 0.5, 30, 5, 'TraderInvestment15');
+ (101, '', 'stock_icon', 'Stock', 'Coin', 10.0, 20.0, 1.0, 10, 100000, 0.5, 30, 1, 'TraderInvestment1'),
+ (102, '', 'bond_icon', 'Bond', 'Coin', 50.0, 60.0, 1.0, 5, 100000, 0.5, 30, 1, 'TraderInvestment2'),
+ (103, '', 'artifact_icon', 'Artifact', 'Gem', 1.0, 3.0, 1.0, 1, 100000, 0.5, 30, 1, 'TraderInvestment3'),
+ (104, '', 'stock_icon', 'Stock', 'Coin', 20.0, 40.0, 2.0, 10, 200000, 0.5, 30, 2, 'TraderInvestment4'),
+ (105, '', 'bond_icon', 'Bond', 'Coin', 100.0, 120.0, 2.0, 5, 200000, 0.5, 30, 2, 'TraderInvestment5'),
+ (106, '', 'artifact_icon', 'Artifact', 'Gem', 2.0, 6.0, 2.0, 1, 200000, 0.5, 30, 2, 'TraderInvestment6'),
+ (107, '', 'stock_icon', 'Stock', 'Coin', 30.0, 60.0, 3.0, 10, 300000, 0.5, 30, 3, 'TraderInvestment7'),
+ (108, '', 'bond_icon', 'Bond', 'Coin', 150.0, 180.0, 3.0, 5, 300000, 0.5, 30, 3, 'TraderInvestment8'),
+ (109, '', 'artifact_icon', 'Artifact', 'Gem', 3.0, 9.0, 3.0, 1, 300000, 0.5, 30, 3, 'TraderInvestment9'),
+ (110, '', 'stock_icon', 'Stock', 'Coin', 40.0, 80.0, 4.0, 10, 400000, 0.5, 30, 4, 'TraderInvestment10'),
+ (111, '', 'bond_icon', 'Bond', 'Coin', 200.0, 240.0, 4.0, 5, 400000, 0.5, 30, 4, 'TraderInvestment11'),
+ (112, '', 'artifact_icon', 'Artifact', 'Gem', 4.0, 12.0, 4.0, 1, 400000, 0.5, 30, 4, 'TraderInvestment12'),
+ (113, '', 'stock_icon', 'Stock', 'Coin', 50.0, 100.0, 5.0, 10, 500000, 0.5, 30, 5, 'TraderInvestment13'),
+ (114, '', 'bond_icon', 'Bond', 'Coin', 250.0, 300.0, 5.0, 5, 500000, 0.5, 30, 5, 'TraderInvestment14'),
+ (115, '', 'artifact_icon', 'Artifact', 'Gem', 5.0, 15.0, 5.0, 1, 500000, 0.5, 30, 5, 'TraderInvestment15');
 
 -- One config per (map, investment type, currency, trader rank); accuracy 0 so every trader matches for buy and sell.
 INSERT INTO trader_investment_config (investment_type, currency_type, trader_rank, buy_accuracy, sell_accuracy, buy_change_price_unit_multiplier, sell_change_price_unit_multiplier, coin_portion_buy_multiplier, coin_portion_sell_multiplier, investment_duration, min_portion, max_portion, min_marginal_portion, max_marginal_portion, recover_gem, world_map_id) VALUES
@@ -363,13 +365,15 @@ INSERT INTO trader_investment_config (investment_type, currency_type, trader_ran
  ('Artifact', 'Gem', 4, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5),
  ('Artifact', 'Gem', 5, 0.0, 0.0, 2, 2, 1.0, 1.0, 30, 0.1, 0.3, 0.3, 0.6, 3, 5);
 
--- Player investments on maps 1, 2 and 4 (stocks, bonds, artifacts); unlock_currency_amount 0 = unlocked at start. name/description not mapped (PlayerInvestmentName{id}, PlayerInvestmentDescription{id}).
+-- Player investments on maps 1, 2 and 4, a stock, a bond and an artifact on each (the menu shows one of each type of the map); unlock_currency_amount 0 = unlocked at start. name/description not mapped (PlayerInvestmentName{id}, PlayerInvestmentDescription{id}).
 INSERT INTO player_investment (player_investment_id, icon, investment_type, unlock_currency_type, unlock_currency_amount, max_price, min_price, accuracy_price, change_price_unit, lot, max_lot, max_coin_portion, investment_refresh_time, world_map_id) VALUES
  (1, 'stock_1', 'Stock', 'Coin', 0, 30.0, 10.0, 0.5, 1.0, 1, 20, 0.5, 30, 1),
  (2, 'bond_2', 'Bond', 'Coin', 500, 60.0, 40.0, 0.5, 2.0, 1, 20, 0.5, 30, 1),
  (3, 'artifact_3', 'Artifact', 'Coin', 500, 200.0, 100.0, 0.5, 10.0, 1, 20, 0.5, 30, 1),
  (4, 'stock_4', 'Stock', 'Coin', 1000, 30.0, 10.0, 0.5, 1.0, 1, 20, 0.5, 30, 2),
  (5, 'artifact_5', 'Artifact', 'Coin', 1000, 200.0, 100.0, 0.5, 10.0, 1, 20, 0.5, 30, 2),
+ (8, 'bond_8', 'Bond', 'Coin', 1000, 60.0, 40.0, 0.5, 2.0, 1, 20, 0.5, 30, 2),
+ (9, 'stock_9', 'Stock', 'Coin', 2000, 30.0, 10.0, 0.5, 1.0, 1, 20, 0.5, 30, 4),
  (6, 'bond_6', 'Bond', 'Coin', 2000, 60.0, 40.0, 0.5, 2.0, 1, 20, 0.5, 30, 4),
  (7, 'artifact_7', 'Artifact', 'Coin', 2000, 200.0, 100.0, 0.5, 10.0, 1, 20, 0.5, 30, 4);
 
@@ -385,6 +389,10 @@ INSERT INTO player_investment_pattern (investment_id, pattern, accuracy, change_
  (4, 2, 0.3, 2, 4),
  (5, 1, 0.7, 2, 4),
  (5, 2, 0.3, 2, 4),
+ (8, 1, 0.7, 2, 4),
+ (8, 2, 0.3, 2, 4),
+ (9, 1, 0.7, 2, 4),
+ (9, 2, 0.3, 2, 4),
  (6, 1, 0.7, 2, 4),
  (6, 2, 0.3, 2, 4),
  (7, 1, 0.7, 2, 4),
@@ -414,7 +422,8 @@ INSERT INTO index_chart_pattern (pattern_id, pattern_type, index_price, price_fl
  (3, 'Stable', 115, 0.8, 5, 1, 0.5, 5, 'Index'),
  (3, 'Stable', 120, 0.8, 5, 1, 0.5, 5, 'Index');
 
--- One recommendation per (company, reachable index price).
+-- One recommendation per (company, reachable index price). A coin bonus is a fraction of the stake; Ghost Group's token bonus is a
+-- whole amount, as the views show it truncated (its win_bonus, which the claim pays, is the same 2 tokens).
 INSERT INTO index_recommendation_config (index_company_id, index_trading_price, target_price_refresh_count, target_index_price, high_bonus, low_bonus, bonus_currency_type, appear_chance, win_bonus) VALUES
  (1, 100, 3, 110, 0.2, 0.2, 'Coin', 1.0, 0.0),
  (1, 105, 3, 115, 0.2, 0.2, 'Coin', 1.0, 0.0),
@@ -426,11 +435,11 @@ INSERT INTO index_recommendation_config (index_company_id, index_trading_price, 
  (2, 110, 3, 120, 0.2, 0.2, 'Coin', 1.0, 0.0),
  (2, 115, 3, 105, 0.2, 0.2, 'Coin', 1.0, 0.0),
  (2, 120, 3, 110, 0.2, 0.2, 'Coin', 1.0, 0.0),
- (3, 100, 3, 110, 0.2, 0.2, 'Token', 1.0, 1.0),
- (3, 105, 3, 115, 0.2, 0.2, 'Token', 1.0, 1.0),
- (3, 110, 3, 120, 0.2, 0.2, 'Token', 1.0, 1.0),
- (3, 115, 3, 105, 0.2, 0.2, 'Token', 1.0, 1.0),
- (3, 120, 3, 110, 0.2, 0.2, 'Token', 1.0, 1.0);
+ (3, 100, 3, 110, 2.0, 2.0, 'Token', 1.0, 2.0),
+ (3, 105, 3, 115, 2.0, 2.0, 'Token', 1.0, 2.0),
+ (3, 110, 3, 120, 2.0, 2.0, 'Token', 1.0, 2.0),
+ (3, 115, 3, 105, 2.0, 2.0, 'Token', 1.0, 2.0),
+ (3, 120, 3, 110, 2.0, 2.0, 'Token', 1.0, 2.0);
 
 -- Class 1 opens at start (requirement 0); class 2 costs 5000 coins. Names LenderClassName{n}, LenderClassDescription{n}.
 INSERT INTO lender_class_type_unlock (lender_class_type, requirement_type, requirement_amount) VALUES
@@ -1056,6 +1065,10 @@ INSERT INTO translation_new ("key", eng) VALUES
  ('PlayerInvestmentDescription4', 'A stock you can buy in lots and sell when the price is up.'),
  ('PlayerInvestmentName5', 'Japan Vase'),
  ('PlayerInvestmentDescription5', 'An artifact you can buy in lots and sell when the price is up.'),
+ ('PlayerInvestmentName8', 'Japan Treasury'),
+ ('PlayerInvestmentDescription8', 'A bond you can buy in lots and sell when the price is up.'),
+ ('PlayerInvestmentName9', 'Egypt Motors'),
+ ('PlayerInvestmentDescription9', 'A stock you can buy in lots and sell when the price is up.'),
  ('PlayerInvestmentName6', 'Egypt Treasury'),
  ('PlayerInvestmentDescription6', 'A bond you can buy in lots and sell when the price is up.'),
  ('PlayerInvestmentName7', 'Egypt Vase'),
@@ -1099,17 +1112,17 @@ INSERT INTO translation_new ("key", eng) VALUES
  ('SkillName104', 'Bond Licence'),
  ('SkillDescription104', 'Hold [AMOUNT]% more bond lots.'),
  ('SkillName105', 'Katching Moment'),
- ('SkillDescription105', 'Every tap earns [AMOUNT]% more coins for [DURATION].'),
+ ('SkillDescription105', 'Every tap earns [AMOUNT]% more coins for [DURATION] seconds.'),
  ('SkillName106', 'Major Trade'),
- ('SkillDescription106', 'Traders earn [AMOUNT]% more for [DURATION].'),
+ ('SkillDescription106', 'Traders earn [AMOUNT]% more for [DURATION] seconds.'),
  ('SkillName107', 'Automated Trading'),
- ('SkillDescription107', 'Taps itself [AMOUNT] times a second for [DURATION].'),
+ ('SkillDescription107', 'Taps itself [AMOUNT] times a second for [DURATION] seconds.'),
  ('SkillName108', 'Motivational Speech'),
- ('SkillDescription108', 'Traders earn [AMOUNT]% more for [DURATION].'),
+ ('SkillDescription108', 'Traders earn [AMOUNT]% more for [DURATION] seconds.'),
  ('SkillName109', 'Learn and Share'),
- ('SkillDescription109', 'Traders earn more learning for [DURATION].'),
+ ('SkillDescription109', 'Traders earn more learning for [DURATION] seconds.'),
  ('SkillName110', 'Inspirational Leadership'),
- ('SkillDescription110', 'Traders are [AMOUNT]% more accurate for [DURATION].'),
+ ('SkillDescription110', 'Traders are [AMOUNT]% more accurate for [DURATION] seconds.'),
  ('SkillName111', 'Power of Holding'),
  ('SkillDescription111', 'Coins are held [AMOUNT]% longer.'),
  ('SkillName126', 'Holding Honor'),
