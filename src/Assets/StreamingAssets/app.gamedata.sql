@@ -423,7 +423,7 @@ INSERT INTO index_chart_pattern (pattern_id, pattern_type, index_price, price_fl
  (3, 'Stable', 120, 0.8, 5, 1, 0.5, 5, 'Index');
 
 -- One recommendation per (company, reachable index price). A coin bonus is a fraction of the stake; Ghost Group's token bonus is a
--- whole amount, as the views show it truncated (its win_bonus, which the claim pays, is the same 2 tokens).
+-- whole amount, as the views show it truncated (its win_bonus, which the claim pays, is the same 1 token).
 INSERT INTO index_recommendation_config (index_company_id, index_trading_price, target_price_refresh_count, target_index_price, high_bonus, low_bonus, bonus_currency_type, appear_chance, win_bonus) VALUES
  (1, 100, 3, 110, 0.2, 0.2, 'Coin', 1.0, 0.0),
  (1, 105, 3, 115, 0.2, 0.2, 'Coin', 1.0, 0.0),
@@ -435,11 +435,11 @@ INSERT INTO index_recommendation_config (index_company_id, index_trading_price, 
  (2, 110, 3, 120, 0.2, 0.2, 'Coin', 1.0, 0.0),
  (2, 115, 3, 105, 0.2, 0.2, 'Coin', 1.0, 0.0),
  (2, 120, 3, 110, 0.2, 0.2, 'Coin', 1.0, 0.0),
- (3, 100, 3, 110, 2.0, 2.0, 'Token', 1.0, 2.0),
- (3, 105, 3, 115, 2.0, 2.0, 'Token', 1.0, 2.0),
- (3, 110, 3, 120, 2.0, 2.0, 'Token', 1.0, 2.0),
- (3, 115, 3, 105, 2.0, 2.0, 'Token', 1.0, 2.0),
- (3, 120, 3, 110, 2.0, 2.0, 'Token', 1.0, 2.0);
+ (3, 100, 3, 110, 1.0, 1.0, 'Token', 1.0, 1.0),
+ (3, 105, 3, 115, 1.0, 1.0, 'Token', 1.0, 1.0),
+ (3, 110, 3, 120, 1.0, 1.0, 'Token', 1.0, 1.0),
+ (3, 115, 3, 105, 1.0, 1.0, 'Token', 1.0, 1.0),
+ (3, 120, 3, 110, 1.0, 1.0, 'Token', 1.0, 1.0);
 
 -- Class 1 opens at start (requirement 0); class 2 costs 5000 coins. Names LenderClassName{n}, LenderClassDescription{n}.
 INSERT INTO lender_class_type_unlock (lender_class_type, requirement_type, requirement_amount) VALUES
