@@ -76,6 +76,7 @@ namespace TTB.Services
                     || userTrader.ActionType == UserTrader.IDLE_FRENZY;
                 if (!atWork)
                 {
+                    UserTraderDao.Save(userTrader);
                     continue;
                 }
                 if (userTrader.ActionType == UserTrader.IDLE_FRENZY && userTrader.Trader.FrenzyCoinPerSecond > 0)

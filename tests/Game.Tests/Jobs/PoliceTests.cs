@@ -70,9 +70,11 @@ namespace Game.Tests.Jobs
             int duplicateLearning = 0, duplicateToken = 0;
             var trader = userService.GetUserTraderByTraderId(userService.HireTrader(CurrencyType.Coin, 0, ref duplicateLearning, ref duplicateToken).TraderId);
             userService.DismissUserTrader(trader, false);
-            userService.JailUserTrader(trader, 2);
+            userService.JailUserTrader(trader, 3);
             Assert.Equal("Jail", trader.ActionType);
 
+            // The save keeps the countdown as it runs, so a restart goes on from it.
+            Assert.True(GameScene.RunUntil(() => GameDatabase.OnSave("SELECT action_remain_time AS Value FROM user_trader WHERE trader_id = ? AND action_type = 'Jail'", trader.TraderId).Any(x => x != "3"), 10));
             Assert.True(GameScene.RunUntil(() => trader.ActionType == "Idle", 10));
             GameScene.Quit();
         }
