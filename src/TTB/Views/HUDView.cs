@@ -209,6 +209,8 @@ namespace TTB.Views
 					() => CurrentUserInvestor.InvestorAmount,
 					OnTapEventAmountChanged)
 			);
+			TapEventCompleteContainer.SetActive(false);
+			OnInvestorChange();
 			var skills = UserService.UserSkillDictionary.Values;
 			List = skills.Where(x => x.IsActivePlayerSkill()).Select(x => CreateSkillButtonView(x)).ToList();
 			AddDisposable(

@@ -44,6 +44,7 @@ namespace Game.Tests.Jobs
             var investor = userService.CurrentUserInvestor.UserInvestor;
             Assert.Equal(1, investor.InvestorId);
             Assert.True(hud.TapEventActiveContainer.activeSelf);
+            Assert.Equal((true, false), (hud.TapEventCoinText.text.EndsWith(investor.RequireAmount + "!"), hud.TapEventCompleteContainer.activeSelf));
             var gem = userService.UserData.UserGem;
 
             hud.OnGiveUpButtonClick();
