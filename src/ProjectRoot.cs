@@ -30,6 +30,7 @@ public class ProjectRoot : MonoBehaviour
 
     private void Awake()
     {
+        Melsatra.GameTime.Calculate(0, DateTime.Now, DateTime.Now);
         Application.targetFrameRate = 30;
 
         // Each skin is registered only once, so a scene reload (after a cloud restore or

@@ -26,10 +26,6 @@ namespace Game.Tests
             GameDatabase.ClearDaoCaches();
             Stubs.GameServer.Start();
             SC.RegisterSingleton<UserService>(null);
-            // The game clock is static: a boot starts it at zero, as a new process does, so the
-            // last test's game time counts for nothing here.
-            GameTime.Calculate(0, DateTime.Now, DateTime.Now);
-            GameTime.Reset();
             Runner.Boot(Scene.Build);
             RunUntil(() => Loaded, 10f);
             return SC.Resolve<ViewManager>();

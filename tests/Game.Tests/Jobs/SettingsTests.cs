@@ -53,12 +53,16 @@ namespace Game.Tests.Jobs
             userService.EarnCoin(5000);
             panel.OnLanguageButtonClick();
             panel.OnBtnEnglishClick();
+            // An hour into the game: the restored game's clock starts afresh all the same.
+            GameTime.Calculate(3600, DateTime.Now, DateTime.Now);
 
             panel.OnCloudBackupButtonClick();
 
             UserService restored = null;
             Assert.True(GameScene.RunUntil(() => SC.TryResolve(out restored) && restored != userService && restored.UserData.LoadUIFinish, 10f));
             Assert.Equal(coin, restored.GetCurrentCoin());
+            var news = restored.UserData.NewsRemainTime;
+            Assert.True(GameScene.RunUntil(() => restored.UserData.NewsRemainTime != news, 3));
             Assert.Equal(TTB.Business.Translation.Language.zhcn, restored.GetLang());
             sound = SC.Resolve<SoundManager>();
             Assert.Equal((1f, 0f), (sound.MusicVolume, sound.SoundVolume));
