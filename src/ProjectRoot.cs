@@ -89,6 +89,7 @@ public class ProjectRoot : MonoBehaviour
                     if (data != null && data.HasFileKey("cloud_db"))
                     {
                         TTB.Managers.ViewManager viewManager = GameObject.Find("ViewManager").GetComponent<TTB.Managers.ViewManager>();
+                        Melsatra.SC.RegisterSingleton<TTB.Managers.ViewManager>(viewManager);
                         viewManager.iCloudBackupRestorePanelView.Show();
                         // If the player restores, the save file is replaced and the scene is
                         // reloaded instead of calling cb. Awake then runs again, and this time the
