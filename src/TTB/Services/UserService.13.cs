@@ -23,7 +23,7 @@ namespace TTB.Services
             {
                 if (CurrentGameTime - _lastProgressTime >= 1f)
                 {
-                    _lastProgressTime = CurrentGameTime;
+                    _lastProgressTime = CurrentGameTime - (CurrentGameTime - _lastProgressTime) % 1f;
                     UpdateUserTraderProgress();
                     UpdatePlayerProgress();
                     UpdatePlayerSkillRemainTime();

@@ -86,6 +86,14 @@ namespace Game.Tests.Rules
             Assert.Equal(userTrader.Trader.EarnCoinPeriod, userTrader.EarnCoinRemainTime);
             Assert.Equal(99, userTrader.ActionRemainTime);
             Assert.Equal(newsRemainTime - 1, _userService.UserData.NewsRemainTime);
+
+            // Three seconds in steps of 0.75 are three seconds of progress.
+            for (var i = 0; i < 4; i++)
+            {
+                Melsatra.GameTime.Time += 0.75f;
+                _userService.UpdateGameProgress();
+            }
+            Assert.Equal(96, userTrader.ActionRemainTime);
         }
     }
 }
