@@ -355,6 +355,7 @@ namespace TTB.Services
 						userSkill.HoldingLastUpdateTime = CurrentGameTime;
 					}
 					var timeSpace = CurrentGameTime - userSkill.HoldingLastUpdateTime;
+					userSkill.HoldingLastUpdateTime = CurrentGameTime;
 					userSkill.HoldingCoolDownRemainTime -= timeSpace;
 					// When the hold cooldown passes zero, it restarts and a burst of taps is
 					// credited as if tapped.

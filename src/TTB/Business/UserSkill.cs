@@ -88,7 +88,7 @@ namespace TTB.Business
         }
 
         /// <summary>
-        /// Game time the coin-hold tapping started; negative while unset.
+        /// Game time the coin-hold tapping was last counted; negative while unset.
         /// </summary>
         public float HoldingLastUpdateTime
         {

@@ -61,6 +61,26 @@ namespace Game.Tests.Rules
         }
 
         [Fact]
+        public void TheHoldingSkillOnceActivePaysABurstOfTapsEachHoldIntervalWhileTheFingerIsDown()
+        {
+            var skill = _userService.GetUserSkill(111);
+            _userService.UpdateSkillInfo(skill, 1);
+            skill.Locked = false;
+            _userService.ActivePlayerSkill(skill);
+            Assert.Equal("Active", skill.ActionType);
+            var taps = _userService.UserData.CurrentGemTapCount;
+
+            _userService.UpdateFingerDown(true);
+            for (var i = 0; i < 10; i++)
+            {
+                Melsatra.GameTime.Time += 0.3f;
+                _userService.UpdateCoinHoldBuffRemainTime();
+            }
+
+            Assert.Equal(taps + 3, _userService.UserData.CurrentGemTapCount);
+        }
+
+        [Fact]
         public void AStoreBuffAndAMailBuffRunOutAndFreeTheirSlots()
         {
             _userService.AddUserBuff(StoreProductDao.GetAll().First(x => x.ProductType == "CoinHold"));
