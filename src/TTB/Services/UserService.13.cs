@@ -23,7 +23,7 @@ namespace TTB.Services
             {
                 if (CurrentGameTime - _lastProgressTime >= 1f)
                 {
-                    _lastProgressTime = CurrentGameTime;
+                    _lastProgressTime = CurrentGameTime - (CurrentGameTime - _lastProgressTime) % 1f;
                     UpdateUserTraderProgress();
                     UpdatePlayerProgress();
                     UpdatePlayerSkillRemainTime();
@@ -76,6 +76,7 @@ namespace TTB.Services
                     || userTrader.ActionType == UserTrader.IDLE_FRENZY;
                 if (!atWork)
                 {
+                    UserTraderDao.Save(userTrader);
                     continue;
                 }
                 if (userTrader.ActionType == UserTrader.IDLE_FRENZY && userTrader.Trader.FrenzyCoinPerSecond > 0)
