@@ -160,7 +160,7 @@ namespace Player
 			foreach (var c in go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == go))
 				foreach (var method in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
 					if (method.Name == name && method.GetParameters().Length == values.Length) {
-						var button = WiredButton(c, name);
+						var button = WiredButton(c, method);
 						if (button != null && !button.activeInHierarchy)
 							return "refused: " + name + "'s button " + button.name + " is hidden";
 						var parameters = method.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
@@ -186,16 +186,21 @@ namespace Player
 
 		/// <summary>
 		/// The button wired to the handler: of the component's fields named Btn…, …Button or …Btn, the one with the handler's words,
-		/// else one whose words the handler holds all of, else one holding all the handler's words.
+		/// else one whose words the handler holds all of, else one holding all the handler's words. A button whose own handler (On…
+		/// with its words) stands in the handler's class or a subclass is wired to that one alone; a subclass's handler may take a
+		/// button of its base class.
 		/// </summary>
-		private static GameObject WiredButton(Component c, string handler)
+		private static GameObject WiredButton(Component c, MethodInfo handler)
 		{
-			var words = Words(handler);
+			var words = Words(handler.Name);
+			var handlers = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+				.Where(m => m.Name.StartsWith("On") && handler.DeclaringType.IsAssignableFrom(m.DeclaringType)).Select(m => Words(m.Name)).ToList();
 			var buttons = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => Regex.IsMatch(f.Name, "^Btn|(Button|Btn)$"))
 				.Select(f => new { Words = Words(f.Name), Object = f.GetValue(c) as GameObject ?? (f.GetValue(c) as Component)?.gameObject })
 				.Where(b => b.Object != null && b.Words.Count > 0 && words.Count > 0).ToList();
-			var button = buttons.FirstOrDefault(b => b.Words.SetEquals(words)) ?? buttons.FirstOrDefault(b => b.Words.IsSubsetOf(words))
-				?? buttons.FirstOrDefault(b => b.Words.IsSupersetOf(words));
+			var loose = buttons.Where(b => !handlers.Any(h => h.SetEquals(b.Words))).ToList();
+			var button = buttons.FirstOrDefault(b => b.Words.SetEquals(words)) ?? loose.FirstOrDefault(b => b.Words.IsSubsetOf(words))
+				?? loose.FirstOrDefault(b => b.Words.IsSupersetOf(words));
 			return button?.Object;
 		}
 
