@@ -141,7 +141,7 @@ namespace Player
 
 		/// <summary>
 		/// Calls the public method on a component of the object, as a button wired in the editor does; without a method, presses its Button.
-		/// A handler is refused while the button wired to it (WiredButton) is hidden, as no finger can press it.
+		/// A handler is refused while the button wired to it (WiredButton) is hidden or its Button disabled, as no finger can press it.
 		/// </summary>
 		private static string Tap(string path, List<string> args)
 		{
@@ -152,6 +152,8 @@ namespace Player
 				var button = go.GetComponent<Button>();
 				if (button == null)
 					return path + " has no Button";
+				if (!button.enabled)
+					return "refused: " + path + "'s Button is disabled";
 				button.onClick.Invoke();
 				return "pressed " + path;
 			}
@@ -163,6 +165,8 @@ namespace Player
 						var button = WiredButton(c, method);
 						if (button != null && !button.activeInHierarchy)
 							return "refused: " + name + "'s button " + button.name + " is hidden";
+						if (button != null && button.GetComponent<Button>()?.enabled == false)
+							return "refused: " + name + "'s button " + button.name + " is disabled";
 						var parameters = method.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
 						object result;
 						try {
@@ -185,10 +189,10 @@ namespace Player
 		}
 
 		/// <summary>
-		/// The button wired to the handler: of the component's fields named Btn…, …Button or …Btn, the one with the handler's words,
-		/// else one whose words the handler holds all of, else one holding all the handler's words. A button whose own handler (On…
-		/// with its words) stands in the handler's class or a subclass is wired to that one alone; a subclass's handler may take a
-		/// button of its base class.
+		/// The button wired to the handler: of the component's fields named Btn…, …Button or …Btn, the one with the handler's words, else
+		/// a Button below the component named with the handler's words (one that no field holds), else a field whose words the handler
+		/// holds all of, else one holding all the handler's words. A button whose own handler (On… with its words) stands in the
+		/// handler's class or a subclass is wired to that one alone; a subclass's handler may take a button of its base class.
 		/// </summary>
 		private static GameObject WiredButton(Component c, MethodInfo handler)
 		{
@@ -199,9 +203,9 @@ namespace Player
 				.Select(f => new { Words = Words(f.Name), Object = f.GetValue(c) as GameObject ?? (f.GetValue(c) as Component)?.gameObject })
 				.Where(b => b.Object != null && b.Words.Count > 0 && words.Count > 0).ToList();
 			var loose = buttons.Where(b => !handlers.Any(h => h.SetEquals(b.Words))).ToList();
-			var button = buttons.FirstOrDefault(b => b.Words.SetEquals(words)) ?? loose.FirstOrDefault(b => b.Words.IsSubsetOf(words))
-				?? loose.FirstOrDefault(b => b.Words.IsSupersetOf(words));
-			return button?.Object;
+			return buttons.FirstOrDefault(b => b.Words.SetEquals(words))?.Object
+				?? c.GetComponentsInChildren<Button>(true).Select(b => b.gameObject).FirstOrDefault(go => words.Count > 0 && Words(go.name).SetEquals(words))
+				?? loose.FirstOrDefault(b => b.Words.IsSubsetOf(words))?.Object ?? loose.FirstOrDefault(b => b.Words.IsSupersetOf(words))?.Object;
 		}
 
 		private static object Convert(string value, Type type)

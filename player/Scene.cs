@@ -51,6 +51,18 @@ namespace Player
 			(typeof(HUDView), "TapEventActiveContainer", typeof(CanvasGroup)),
 			(typeof(HUDView), "TapEventCompleteContainer", typeof(CanvasGroup)),
 			(typeof(HUDView), "TapButton", typeof(UnityEngine.UI.Image)),
+			(typeof(HUDView), "BtnQuest", typeof(UnityEngine.UI.Button)),
+			(typeof(HUDView), "BtnWorldMap", typeof(UnityEngine.UI.Button)),
+		};
+
+		/// <summary>
+		/// The buttons that no field holds, wired to a handler of the view: the view, the field they stand in, the handler (the
+		/// button is named after it: OnSettingButtonClick gives SettingButton).
+		/// </summary>
+		private static readonly (Type View, string Parent, string Handler)[] Buttons = {
+			(typeof(HUDView), "TopRightContainer", "OnSettingButtonClick"),
+			(typeof(HUDView), "TopRightContainer", "OnAchievementButtonClick"),
+			(typeof(HUDView), "TopRightContainer", "OnServerMailButtonClick"),
 		};
 
 		/// <summary>The containers the views hide to hide what is inside: the view, the container, the fields inside it.</summary>
@@ -76,6 +88,9 @@ namespace Player
 			(typeof(TraderElementView), "TraderContainer", new[] { "TraderHead", "TraderBody", "TraderGradeBg", "TraderGradeFrame", "TraderRankText",
 				"TraderLevelText", "TraderNameText", "AccuracyText", "EarnCoinText", "UpgradeText", "UpgradeCostText", "UpgradeBackground",
 				"UpgradeButton", "UpgradeCostIcon", "ImageWorld", "ImageEarnIcon", "MaxContainer" }),
+			(typeof(HUDView), "TopLeftContainer", new[] { "PoliceButton", "TraderBuyButton", "TraderSellButton", "DecorationOfferButton",
+				"RecommendTraderButton", "MailButton", "OfflineVaultButton", "BundleButton" }),
+			(typeof(HUDView), "TopRightContainer", new[] { "BtnQuest", "BtnWorldMap" }),
 		};
 
 		/// <summary>The lists the views read entries of: the view, the field, the entries.</summary>
@@ -308,6 +323,12 @@ namespace Player
 				if (container.View.IsInstanceOfType(view))
 					foreach (var field in container.Fields)
 						Field(view, field).transform.SetParent(Field(view, container.Container).transform, false);
+			foreach (var button in Buttons)
+				if (button.View.IsInstanceOfType(view)) {
+					var handler = button.View.GetMethod(button.Handler);
+					var name = button.Handler.Substring(2).Replace("Click", "");
+					Child(Field(view, button.Parent).transform, name).gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler.Invoke(view, null));
+				}
 			foreach (var list in Lists)
 				if (list.View.IsInstanceOfType(view))
 					for (int i = 1; i <= list.Count; i++)

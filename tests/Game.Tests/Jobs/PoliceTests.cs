@@ -1,4 +1,5 @@
 using System.Linq;
+using Player;
 using TTB.Business;
 using TTB.Views;
 using Xunit;
@@ -29,6 +30,8 @@ namespace Game.Tests.Jobs
 
             Assert.True(GameScene.RunUntil(() => viewManager.HUDView.PoliceButton.gameObject.activeSelf, 20));
             Assert.Equal("Active", police.ActionType);
+            Assert.StartsWith("refused", Runner.Execute("tap ViewManager/HUDView OnSettingButtonClick"));
+            Assert.True(viewManager.HUDView.PoliceButton.enabled);
             viewManager.HUDView.OnPoliceButtonClick();
             var panel = viewManager.PolicePanelView;
             Assert.True(panel.gameObject.activeSelf);
@@ -45,6 +48,8 @@ namespace Game.Tests.Jobs
             Assert.InRange(trader.ActionRemainTime, userService.GetCurrentPoliceConfig().JailTime * 2 - 2, userService.GetCurrentPoliceConfig().JailTime * 2);
             Assert.Equal("Cooldown", police.ActionType);
             Assert.Null(userService.GetUserTraderSpot(trader, false));
+            Assert.Equal("HUDView.OnSettingButtonClick done", Runner.Execute("tap ViewManager/HUDView OnSettingButtonClick"));
+            viewManager.SettingPanelView.OnCloseButtonClick();
 
             viewManager.MenuButtonView.OnTraderButtonClick();
             viewManager.TraderMenuPanelView.GetComponentsInChildren<TraderElementView>().First(x => x.UserTrader == null).OnSwitchButtonClick();
