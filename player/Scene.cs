@@ -65,6 +65,12 @@ namespace Player
 			(typeof(HUDView), "TopRightContainer", "OnServerMailButtonClick"),
 		};
 
+		/// <summary>The objects saved hidden, which the views open when their time comes: the view, the field.</summary>
+		private static readonly (Type View, string Field)[] Hidden = {
+			(typeof(HUDView), "TapEventActiveContainer"),
+			(typeof(HUDView), "TapEventCompleteContainer"),
+		};
+
 		/// <summary>The containers the views hide to hide what is inside: the view, the container, the fields inside it.</summary>
 		private static readonly (Type View, string Container, string[] Fields)[] Containers = {
 			(typeof(DailyBonusPanelView), "NextBonusContainer", new[] { "NextBonusTimeText" }),
@@ -85,12 +91,82 @@ namespace Player
 			(typeof(PolicePanelView), "AdsWatchedContainer", new[] { "AdsWatchedRemainTimeText" }),
 			(typeof(PolicePanelView), "BribeButton", new[] { "BribeBackground", "BribeButtonText", "BribeCostText" }),
 			(typeof(PolicePanelView), "AdsButton", new[] { "AdsText" }),
+			(typeof(PolicePanelView), "PoliceContainer", new[] { "PoliceDialogText" }),
 			(typeof(TraderElementView), "TraderContainer", new[] { "TraderHead", "TraderBody", "TraderGradeBg", "TraderGradeFrame", "TraderRankText",
-				"TraderLevelText", "TraderNameText", "AccuracyText", "EarnCoinText", "UpgradeText", "UpgradeCostText", "UpgradeBackground",
-				"UpgradeButton", "UpgradeCostIcon", "ImageWorld", "ImageEarnIcon", "MaxContainer" }),
+				"TraderLevelText", "TraderNameText", "AccuracyText", "EarnCoinText", "UpgradeButton", "ImageWorld", "ImageEarnIcon", "MaxContainer" }),
+			(typeof(TraderElementView), "UpgradeButton", new[] { "UpgradeText", "UpgradeCostText", "UpgradeBackground", "UpgradeCostIcon" }),
 			(typeof(HUDView), "TopLeftContainer", new[] { "PoliceButton", "TraderBuyButton", "TraderSellButton", "DecorationOfferButton",
 				"RecommendTraderButton", "MailButton", "OfflineVaultButton", "BundleButton" }),
 			(typeof(HUDView), "TopRightContainer", new[] { "BtnQuest", "BtnWorldMap" }),
+			(typeof(HUDView), "PoliceButton", new[] { "PoliceHead", "PoliceBody" }),
+			(typeof(HUDView), "TraderBuyButton", new[] { "TraderBuyHead", "TraderBuyBody" }),
+			(typeof(HUDView), "TraderSellButton", new[] { "TraderSellHead", "TraderSellBody" }),
+			(typeof(HUDView), "RecommendTraderButton", new[] { "RecommendTraderHead", "RecommendTraderBody" }),
+			(typeof(HUDView), "MailButton", new[] { "MailIcon" }),
+			(typeof(HUDView), "OfflineVaultButton", new[] { "OfflineVaultIcon" }),
+			(typeof(HUDView), "BundleButton", new[] { "BundleRemainTimeText" }),
+			(typeof(HUDView), "BtnQuest", new[] { "ImageNewQuest", "ImageCompleteQuest" }),
+			(typeof(IndexForcastPanelView), "RecoverContainer", new[] { "RecoverButton", "RecoverGemText" }),
+			(typeof(TraderInvestmentPanelView), "BuyContainer", new[] { "BuyCurrencyIcon", "TargetCurrencyIcon", "BuyCurrencyText",
+				"TargetCurrencyText", "ShareOfferText", "TargetProfitText", "AccuracyText" }),
+			(typeof(TraderInvestmentPanelView), "SellContainer", new[] { "SellTitleText", "SellBuyCurrencyIcon", "SellCurrencyIcon",
+				"SellBuyCurrencyText", "SellCurrencyText" }),
+			(typeof(TraderInvestmentPanelView), "BuyButton", new[] { "BuyText", "BuyButtonIcon", "BuyBackground", "BuyButtonText" }),
+			(typeof(TraderInvestmentPanelView), "RecoverButton", new[] { "RecoverGemText" }),
+			(typeof(TraderInvestmentMarginalPanelView), "BuyContainer", new[] { "BorrowDebitCurrencyIcon", "BorrowDebitCurrencyText" }),
+			(typeof(TraderInvestmentMarginalPanelView), "SellContainer", new[] { "SellDebitCurrencyIcon", "SellDebitCurrencyText" }),
+			(typeof(TraderInvestmentMarginalPanelView), "PanelAlert", new[] { "ToggleDontShowAgain" }),
+			(typeof(BuyPlayerInvestmentPanelView), "TradeContainer", new[] { "InvestmentIcon", "NameText", "PriceText", "PriceCoinIcon" }),
+			(typeof(BuyPlayerInvestmentPanelView), "UnlockContainer", new[] { "UnlockNameText", "UnlockCostText", "UnlockCurrencyIcon", "UnlockBackground" }),
+			(typeof(IndexChartElementView), "LockedContainer", new[] { "UnlockCostText", "UnlockCurrencyIcon" }),
+			(typeof(IndexChartElementView), "OfferContainer", new[] { "TradingPriceText", "TargetPriceText", "HighBonusText", "LowBonusText",
+				"OwnedLotText", "RemainTimeText", "LotCostText", "LotCostCurrencyIcon", "BuyHighButton", "BuyLowButton", "BuyHighBackground",
+				"BuyLowBackground" }),
+			(typeof(IndexChartElementView), "CooldownContainer", new[] { "CooldownText", "RefreshCostText" }),
+			(typeof(IndexChartPanelView), "IndexTradePanel", new[] { "IndexChartGrid" }),
+			(typeof(IndexChartPanelView), "LicensePanel", new[] { "IndexPlayerSkillGrid" }),
+			(typeof(TraderDetailPanelView), "DismissBlock", new[] { "DismissText" }),
+			(typeof(TraderDetailPanelView), "WorldLockBg", new[] { "WorldLockText", "WorldLockFlagIcon", "EventLockIcon", "EventLockText" }),
+			(typeof(PlayerCustomElementView), "BottomInfo", new[] { "CurrencyInfo", "OtherInfo" }),
+			(typeof(PlayerCustomElementView), "CurrencyInfo", new[] { "ImageCurrency", "TextCurrency" }),
+			(typeof(PlayerCustomElementView), "OtherInfo", new[] { "TextOtherInfo" }),
+			(typeof(PlayerCustomElementView), "TopInfo", new[] { "TextTopInfo" }),
+			(typeof(PlayerCustomPanelView), "BuyContainer", new[] { "BuyText", "BuyCostText", "BuyCurrencyIcon", "BuyBackground" }),
+			(typeof(PlayerSkillElementView), "LockedContainer", new[] { "RequireText", "LockedText" }),
+			(typeof(PlayerSkillElementView), "UpgradeButton", new[] { "UpgradeBackground", "UpgradeText", "UpgradeCostText", "UpgradeCostIcon" }),
+			(typeof(SwitchTraderElementView), "JailContainer", new[] { "RemainTimeText", "RescueCostText" }),
+			(typeof(SwitchTraderElementView), "NotInSameWorldContainer", new[] { "TextNotInSameWorld" }),
+			(typeof(LendRecordElementView), "LockedContainer", new[] { "ClassDescriptionText", "UnlockCostText", "UnlockCurrencyIcon" }),
+			(typeof(LendRecordElementView), "WaitContainer", new[] { "NextLenderTimeText" }),
+			(typeof(LendRecordElementView), "LenderContainer", new[] { "LenderHead", "LenderBody", "LenderNameText", "LenderDialogText",
+				"LendAmountText", "LendCurrencyIcon", "InterestRateText", "InterestText", "PeriodText" }),
+			(typeof(LendRecordElementView), "CollectingContainer", new[] { "CollectAmountText", "CollectedAmountText", "RemainTimeText",
+				"NextCollectTimeText" }),
+			(typeof(LoanElementView), "LockedContainer", new[] { "LockedText" }),
+			(typeof(LoanElementView), "LendContainer", new[] { "LendAmountText", "LendCurrencyIcon" }),
+			(typeof(AchievementElementView), "RewardContainer", new[] { "RewardAmountText", "RewardButton" }),
+			(typeof(AchievementElementView), "AmountBar", new[] { "AmountProgress", "AmountText" }),
+			(typeof(AchievementMenuPanelView), "SocialAchievementButton", new[] { "SocialAchievementText" }),
+			(typeof(ConfirmDebtPanelView), "PayButton", new[] { "RecoverCostText", "RecoverCurrencyIcon", "PayBackground" }),
+			(typeof(RecommendTraderPanelView), "SkillContainer", new[] { "SkillIcon", "SkillNameText", "SkillDescriptionText" }),
+			(typeof(ServerMailElementView), "ImageRewardBg", new[] { "ImageRewardCurrency", "TextRewardCurrency" }),
+			(typeof(StoreElementView), "PurchaseCooldownContainer", new[] { "PurchaseCooldownText" }),
+			(typeof(EventMenuElementView), "ImageRightStartedBar", new[] { "TextEventCountDown" }),
+			(typeof(EventMenuElementView), "ImageRightStartInBar", new[] { "TextStartCountDown" }),
+			(typeof(EventStorePanelView), "BtnEventGacha", new[] { "TextEventGachaAmount" }),
+			(typeof(EventStorePanelView), "ImageLockEventGacha", new[] { "TextLockEventGachaAmount" }),
+			(typeof(EarnCurrencyPanelView), "BundleCoin", new[] { "BundleCoinCurrencyIcon", "BundleCoinAmountText", "BundleCoinRotateBg" }),
+			(typeof(EarnCurrencyPanelView), "BundleLearning", new[] { "BundleLearningCurrencyIcon", "BundleLearningAmountText", "BundleLearningRotateBg" }),
+			(typeof(EarnCurrencyPanelView), "BundleGem", new[] { "BundleGemAmountText", "BundleGemRotateBg" }),
+			(typeof(EarnCurrencyPanelView), "BundleToken", new[] { "BundleTokenAmountText", "BundleTokenRotateBg" }),
+			(typeof(EarnCurrencyPanelView), "BundleKey", new[] { "BundleKeyAmountText", "BundleKeyRotateBg" }),
+			(typeof(EarnTraderOverlayView), "OverlayContainer", new[] { "Door1", "Door2", "Door3", "Bubble", "Glow", "TraderSprite" }),
+			(typeof(SettingPanelView), "ContentLanguage", new[] { "BtnEnglish", "BtnChineseTW", "BtnChineseCN", "BtnJapan", "ImageBtnJp" }),
+			(typeof(SettingPanelView), "ContentCloudSave", new[] { "UploadContainer", "FailContainer", "TextCloudDescription" }),
+			(typeof(PlayerInvestmentPanelView), "NewsContainer", new[] { "NewsText" }),
+			(typeof(QuestPanelView), "Content", new[] { "TextQuestTitle", "Grid", "RewardGrid", "ImageCountDown", "ImageDisableCollect", "BtnCollect" }),
+			(typeof(QuestPanelView), "ImageCountDown", new[] { "TextCountDown" }),
+			(typeof(QuestPanelView), "NoWaitQuestContent", new[] { "TextNoQuestDetail" }),
 		};
 
 		/// <summary>The lists the views read entries of: the view, the field, the entries.</summary>
@@ -329,6 +405,9 @@ namespace Player
 					var name = button.Handler.Substring(2).Replace("Click", "");
 					Child(Field(view, button.Parent).transform, name).gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler.Invoke(view, null));
 				}
+			foreach (var hidden in Hidden)
+				if (hidden.View.IsInstanceOfType(view))
+					Field(view, hidden.Field).SetActive(false);
 			foreach (var list in Lists)
 				if (list.View.IsInstanceOfType(view))
 					for (int i = 1; i <= list.Count; i++)

@@ -209,6 +209,7 @@ namespace TTB.Views
 					() => CurrentUserInvestor.InvestorAmount,
 					OnTapEventAmountChanged)
 			);
+			OnTapEventActionTypeChanged();
 			var skills = UserService.UserSkillDictionary.Values;
 			List = skills.Where(x => x.IsActivePlayerSkill()).Select(x => CreateSkillButtonView(x)).ToList();
 			AddDisposable(
