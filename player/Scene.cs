@@ -174,11 +174,14 @@ namespace Player
 			(typeof(PoliceOverlayView), "ScreenList", 3),
 		};
 
-		/// <summary>Every animation name the views play: the string constants of the characters, the world and AnimationInfo.</summary>
+		/// <summary>
+		/// Every animation name the views play: the string constants of the characters, the world and AnimationInfo, and the literal
+		/// that EarnTraderOverlayView plays.
+		/// </summary>
 		private static readonly string[] AnimationNames = typeof(CharacterView).Assembly.GetTypes()
 			.Where(t => typeof(CharacterView).IsAssignableFrom(t) || t == typeof(CharacterListView) || t == typeof(AnimationInfo))
 			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-			.Where(f => f.IsLiteral && f.FieldType == typeof(string)).Select(f => (string)f.GetRawConstantValue()).Distinct().ToArray();
+			.Where(f => f.IsLiteral && f.FieldType == typeof(string)).Select(f => (string)f.GetRawConstantValue()).Append("StandStill").Distinct().ToArray();
 
 		/// <summary>The sprite names the code asks of the atlases as they stand.</summary>
 		private static readonly string[] SpriteNames = { "button_frame_bg_normal", "button_frame_bg_premium", "button_frame_gold",
@@ -200,6 +203,7 @@ namespace Player
 				+ " UNION SELECT 'icon_' || lower(location) FROM world_map UNION SELECT 'icon_coin_' || lower(location) FROM world_map"
 				+ " UNION SELECT 'icon_learning_' || lower(location) FROM world_map UNION SELECT 'panel_world_info_' || lower(location) FROM world_map"
 				+ " UNION SELECT 'police_0' || world_map_id || '_head_front_3' FROM world_map"
+				+ " UNION SELECT 'police_0' || world_map_id || '_stand_body_front_3' FROM world_map UNION SELECT 'police_bg_0' || world_map_id FROM world_map"
 				+ " UNION SELECT 'event_banner_' || event_id FROM event_gacha UNION SELECT 'event_button_banner_' || event_id FROM event_gacha", new[] { "" }),
 			("SELECT image AS Name FROM decoration", new[] { "", "_front", "_chair" }),
 			("SELECT 'trader_' || trader_id AS Name FROM trader UNION SELECT 'trader_' || body FROM trader",
