@@ -1,8 +1,9 @@
 // Stand-in for the Tapjoy Unity plug-in (namespace TapjoyUnity): events are logged; the offerwall
 // placement loads, is shown and dismissed, and the currency answers come, each on a later frame as
 // the SDK answers from its own thread; no offer is completed here, so the virtual
-// currency balance stays 0; the failure events never fire. The internals that
-// src/TapjoyUnity/*.cs use (TapjoyRuntimeCallbacks, Internal.ApiBindingAndroid) are here too.
+// currency balance stays 0 unless a test's own Credit call adds to it; the failure events never
+// fire. The internals that src/TapjoyUnity/*.cs use (TapjoyRuntimeCallbacks,
+// Internal.ApiBindingAndroid) are here too.
 using System;
 using UnityEngine;
 
@@ -18,6 +19,12 @@ namespace TapjoyUnity
 		public static event Action<string> OnSpendCurrencyResponseFailure;
 
 		static int _balance;
+
+		/// <summary>For tests only: adds to the currency balance, as offers done on the offerwall would.</summary>
+		public static void Credit(int amount)
+		{
+			_balance += amount;
+		}
 
 		public static void TrackEvent(string category, string name, string parameter1, string parameter2, long value)
 		{

@@ -10,7 +10,7 @@ namespace Game.Tests.Jobs
     public class OfferwallTests
     {
         [Fact]
-        public void TheOfferwallOpensBehindTheLoadingScreenAndClosingItWithNoOfferDoneLeavesTheGame()
+        public void TheOfferwallOpensBehindTheLoadingScreenClosingItWithNoOfferDoneLeavesTheGameAndOffersDonePayGems()
         {
             var viewManager = GameScene.BootPlayed();
             var userService = viewManager.UserService;
@@ -25,6 +25,12 @@ namespace Game.Tests.Jobs
             Assert.True(GameScene.RunUntil(() => !loading.gameObject.activeSelf));
             Assert.False(viewManager.AlertPanelView.gameObject.activeSelf);
             Assert.Equal(gem, userService.UserData.UserGem);
+
+            TapjoyUnity.Tapjoy.Credit(7);
+            offerwall.OnTapjoyButtonClicked();
+            Assert.True(GameScene.RunUntil(() => !loading.gameObject.activeSelf));
+            Assert.True(viewManager.EarnCurrencyPanelView.gameObject.activeSelf);
+            Assert.Equal(gem + 7, userService.UserData.UserGem);
             GameScene.Quit();
         }
     }
