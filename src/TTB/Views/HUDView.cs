@@ -209,7 +209,6 @@ namespace TTB.Views
 					() => CurrentUserInvestor.InvestorAmount,
 					OnTapEventAmountChanged)
 			);
-			TapEventCompleteContainer.SetActive(false);
 			OnInvestorChange();
 			var skills = UserService.UserSkillDictionary.Values;
 			List = skills.Where(x => x.IsActivePlayerSkill()).Select(x => CreateSkillButtonView(x)).ToList();
