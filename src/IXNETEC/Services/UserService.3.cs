@@ -582,6 +582,8 @@ namespace TTB.Services
 						totalInvestmentValue = UnityEngine.Random.Range ((float)worldMap.MinGemInvestmentCap, (float)worldMap.MaxGemInvestmentCap);
 					}
 				}
+				// Gems are whole: the stake is a whole number of gems, at least one.
+				totalInvestmentValue = Math.Max (1, (long)totalInvestmentValue);
 			} else if (traderInvestment.CurrencyType == "Learning") {
 				totalInvestmentValue = invesmentPortion * GetCurrentLearning ();
 			}

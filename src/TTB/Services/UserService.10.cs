@@ -60,11 +60,12 @@ namespace TTB.Services
         }
 
         /// <summary>
-        /// A unique skill, shared by every map, is locked until the player has bought it.
+        /// A unique skill, shared by every map, locks as the others do: it requires no other
+        /// skill, so its first level is bought like theirs.
         /// </summary>
         public void UpdateUniqueUserSkillLocked(UserSkill userSkill)
         {
-            userSkill.Locked = userSkill.Level <= 0;
+            UpdateUserSkillLocked(userSkill);
         }
 
         /// <summary>

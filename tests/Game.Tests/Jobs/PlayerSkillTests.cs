@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests.Jobs
 {
     /// <summary>
-    /// Player skills: bought in the skill menu, their HUD button, and Katching Moment's taps.
+    /// Player skills: bought in the skill menu (the unique Power of Holding too), their HUD button, and Katching Moment's taps.
     /// </summary>
     public class PlayerSkillTests
     {
@@ -35,6 +35,12 @@ namespace Game.Tests.Jobs
             Assert.Equal("Active", skill.ActionType);
             Assert.True(button.ActiveEffect.activeSelf);
             Assert.Equal((long)(idleTap * (1 + skill.CurrentSkillUpgrade.Amount * 0.01f)), Tap(viewManager));
+
+            var holding = viewManager.PlayerSkillMenuPanelView.List.Single(x => x.UserSkill != null && x.UserSkill.SkillId == 111);
+            var gem = userService.UserData.UserGem;
+            Assert.True(holding.UpgradeButton.gameObject.activeSelf);
+            holding.OnUpgradeButtonClick();
+            Assert.Equal((1, gem - holding.UserSkill.CurrentSkillUpgrade.CurrencyCost), (holding.UserSkill.Level, userService.UserData.UserGem));
             GameScene.Quit();
         }
 

@@ -64,8 +64,8 @@ namespace Game.Tests.Rules
         public void TheHoldingSkillOnceActivePaysABurstOfTapsEachHoldIntervalWhileTheFingerIsDown()
         {
             var skill = _userService.GetUserSkill(111);
-            _userService.UpdateSkillInfo(skill, 1);
-            skill.Locked = false;
+            _userService.EarnGem(skill.NextSkillUpgrade.CurrencyCost);
+            _userService.UpgradeUserSkill(skill, 1);
             _userService.ActivePlayerSkill(skill);
             Assert.Equal("Active", skill.ActionType);
             var taps = _userService.UserData.CurrentGemTapCount;

@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests.Rules
 {
     /// <summary>
-    /// A trader's offer turned down, and what a margin trader borrows on a later map.
+    /// A trader's offer turned down, what a margin trader borrows on a later map, and a later-map gem offer's whole gems.
     /// </summary>
     public class TraderInvestmentRulesTests : RulesTest
     {
@@ -28,8 +28,8 @@ namespace Game.Tests.Rules
             Assert.True(_userService.UserData.BuyRecommendRemainTime > 0);
         }
 
-        [Fact]
-        public void OnALaterMapAMarginTraderBorrowsHisShareOfACoinStakeAndNoneOfAGemStake()
+        /// <summary>On Japan, the first trader and the margin trader 112; returns 112.</summary>
+        private UserTrader JapanMarginTrader()
         {
             var japan = _userService.GetWorldMap(WorldMap.Japan);
             _userService.EarnCoin(japan.UnlockAmount);
@@ -39,7 +39,13 @@ namespace Game.Tests.Rules
             HireFirstTrader();
             int duplicateLearning = 0, duplicateToken = 0;
             _userService.HireTrader(CurrencyType.Coin, 0, ref duplicateLearning, ref duplicateToken, 112);
-            var trader = _userService.GetUserTraderByTraderId(112);
+            return _userService.GetUserTraderByTraderId(112);
+        }
+
+        [Fact]
+        public void OnALaterMapAMarginTraderBorrowsHisShareOfACoinStakeAndNoneOfAGemStake()
+        {
+            var trader = JapanMarginTrader();
             _userService.EarnCoin(100000);
             _userService.EarnGem(100);
 
@@ -53,6 +59,18 @@ namespace Game.Tests.Rules
             offer = _userService.RecommendBuyTraderInvestmentNew(_userService.GetTraderInvestmentList(0).First(x => x.CurrencyType == CurrencyType.Gem), trader);
             Assert.Equal((0, 0f), (offer.InvestmentType, offer.Debit));
             Assert.True(offer.TotalBuyPrice > 0);
+        }
+
+        [Fact]
+        public void OnALaterMapAGemOfferWithFewGemsAsksAWholeGemAtLeast()
+        {
+            var trader = JapanMarginTrader();
+            _userService.SpendGem(_userService.UserData.UserGem - 3);
+
+            var offer = _userService.RecommendBuyTraderInvestmentNew(_userService.GetTraderInvestmentList(0).First(x => x.CurrencyType == CurrencyType.Gem), trader);
+
+            Assert.Equal((1f, 1L), (offer.BuyPrice, offer.TotalBuyPrice));
+            Assert.Equal(offer.BuyPrice * offer.TraderInvestmentConfig.CoinPortionBuyMultiplier, offer.TargetPrice, 3);
         }
     }
 }
