@@ -4,7 +4,8 @@ using Xunit;
 namespace Game.Tests.Jobs
 {
     /// <summary>
-    /// Player skills: bought in the skill menu (the unique Power of Holding too), their HUD button, and Katching Moment's taps.
+    /// Player skills: bought in the skill menu (the unique Power of Holding too), their HUD
+    /// button, and Katching Moment's taps.
     /// </summary>
     public class PlayerSkillTests
     {

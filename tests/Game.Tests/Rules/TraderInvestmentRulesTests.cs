@@ -5,7 +5,8 @@ using Xunit;
 namespace Game.Tests.Rules
 {
     /// <summary>
-    /// A trader's offer turned down, what a margin trader borrows on a later map, and a later-map gem offer's whole gems.
+    /// A trader's offer turned down, what a margin trader borrows on a later map, and a later-map
+    /// gem offer's whole gems.
     /// </summary>
     public class TraderInvestmentRulesTests : RulesTest
     {
