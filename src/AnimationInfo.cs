@@ -127,6 +127,7 @@ public class AnimationInfo
                     _detailsIndexDictioanry[Details[i].Name] = i;
                     Details[i].ResetFrame();
                 }
+                CalcMaxRefFrame();
             }
         }
 
