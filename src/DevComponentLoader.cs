@@ -118,7 +118,8 @@ public class DevComponentLoader : DevMonoBehaviour
 						DestroyImmediate( _obj.createdObject[i]);
 						_obj.createdObject.RemoveAt(i);
 						// Break right after removing so this pass draws no more rows; the
-						// EndHorizontal below is skipped for this row.
+						// row's horizontal group is closed first.
+						GUILayout.EndHorizontal();
 						break;
 					}
 					GUILayout.EndHorizontal();
