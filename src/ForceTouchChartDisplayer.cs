@@ -211,7 +211,7 @@ public class ForceTouchChartDisplayer : MonoBehaviour {
                 // at 2.5; e.g. pressure 1.8 gives 0.5 and scale 0.6.
                 var currentStep = (_currentPressure - MIN_TOUCH_PRESSURE) / 1.4f;
 
-                if (_currentPressure > TOUCH_SUCCESS_PRESSURE) {
+                if (_currentPressure > TOUCH_SUCCESS_PRESSURE && _hasTriggeredBounce) {
                     if (_hasTriggeredBounce) {
                         if (isBouncing == false) {
                                 // Success past pressure 6 fires only after the bounce tween has
@@ -228,7 +228,7 @@ public class ForceTouchChartDisplayer : MonoBehaviour {
                         }
                     }
                     else {
-                        //If _currentPressure >= 3f but <= 6f.
+                        //If _currentPressure >= 3f but <= 6f, or above 6f before the bounce has been triggered.
                         if (_currentPressure >= ANIMATE_TOUCH_PRESSURE) {
                             if (_hasTriggeredBounce == false) {
                                 _hasTriggeredBounce = true;
