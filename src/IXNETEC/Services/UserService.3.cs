@@ -576,9 +576,8 @@ namespace TTB.Services
 			} else if (traderInvestment.CurrencyType == "Gem") {
 				totalInvestmentValue = invesmentPortion * this.UserData.UserGem;
 				if (worldMap != null) {
-					if (totalInvestmentValue > worldMap.MaxTraderInvestmentCap) {
-						// The gem amount is compared with MaxTraderInvestmentCap, but it is
-						// redrawn from the gem cap range.
+					if (totalInvestmentValue > worldMap.MaxGemInvestmentCap) {
+						// Above the gem cap, the gem amount is redrawn from the gem cap range.
 						totalInvestmentValue = UnityEngine.Random.Range ((float)worldMap.MinGemInvestmentCap, (float)worldMap.MaxGemInvestmentCap);
 					}
 				}
