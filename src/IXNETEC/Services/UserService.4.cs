@@ -446,7 +446,7 @@ namespace TTB.Services
                         {
                             var tc = GetTraderConfigByTraderCount(fraudMarginalTradingCount);
                             float coolDownTime = tc.MarginalTradeCoolDownTime * (1f - GetMarginalTradingCooldownReduceAmount());
-                            UserData.MarginalTraderCoolDownRemainTime = tc.MarginalTradeCoolDownTime;
+                            UserData.MarginalTraderCoolDownRemainTime = coolDownTime;
                         }
                     }
                     UserData.TraderSleepRemainTime = GetCurrentTraderConfig().TraderSleepCooldownTime;
