@@ -132,7 +132,7 @@ namespace Melsatra.EventService
                         break;
                 }
 
-                if (cb != null)
+                if (cb != null && req.State == HTTPRequestStates.Finished)
                 {
                     cb(ActiveEventInfo);
                 }
