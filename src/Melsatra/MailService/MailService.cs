@@ -330,6 +330,8 @@ namespace Melsatra.MailService
                 _connection.BeginTransaction();
                 doTransaction = true;
             }
+            try
+            {
             for (int i=0;i<dataList.Count;++i)
             {
                 Dictionary<string, object> dataDict = dataList[i] as Dictionary<string, object>;
@@ -368,9 +370,13 @@ namespace Melsatra.MailService
                     _maxMailId = usm.ServerMailId;
                 }
             }
-            if (doTransaction)
+            }
+            finally
             {
-                _connection.Commit();
+                if (doTransaction)
+                {
+                    _connection.Commit();
+                }
             }
         }
 
