@@ -81,10 +81,9 @@ namespace TTB.Business
 				return null;
 			}
 
-			// The walk starts at the full total, not at a random value inside it. With weights 2
-			// and 3 and a total of 5, the first item is skipped (5 > 2), leaving 3, and the second
-			// item matches (3 <= 3).
-			float randomNumber = TotalChance;
+			// The walk starts at a random value inside the total, so each item matches in
+			// proportion to its weight.
+			float randomNumber = UnityEngine.Random.value * TotalChance;
 
 			// Random order means the item that matches depends on the shuffle.
 			List<EventGacha> shuffleList = CanGachaList.OrderBy (x => UnityEngine.Random.value).ToList ();
