@@ -233,7 +233,7 @@ namespace TTB.Services
                             UserQuestDao.Save (uq);
                         } else {
                             AddToAvailQuestList (uq);
-                            ResetCurrentQuest ();
+                            _currentQuest = null;
                         }
                     }
                     if (TapjoyTrackEventCB != null && IsNewUser ()) {
