@@ -325,9 +325,9 @@ namespace TTB.Services
 					// gives 6000.
 					float offlineCap		= uwm.PlayerMaxCoin * GeneralConfig.OfflineVaultCapPercentage * 0.01f * GetTraderOfflineBuff(worldMapId);
 					float offlineEarn		= earnCoinPerSecond * elapsedOfflineGameTime;
-					// Earnings add to the coin already stored, then clamp to the cap; the int cast
+					// Earnings add to the coin already stored, then clamp to the cap; the long cast
 					// truncates fractions.
-					long fixedOfflineCoin	= (int)Math.Min(offlineCap, uwm.OfflineCoin + offlineEarn);
+					long fixedOfflineCoin	= (long)Math.Min(offlineCap, uwm.OfflineCoin + offlineEarn);
 					
 					// A result of zero or less leaves the stored coin and database row untouched.
 					if (fixedOfflineCoin > 0) {
