@@ -79,8 +79,8 @@ namespace TTB.Views
                         || _lastRemainTime == 0)
                     {
                         // _lastRemainTime is shared by the start and end countdowns, so when the
-                        // event starts, the end branch redraws only once the under-a-day or
-                        // 60-second rule is met, or the value is zero.
+                        // event starts, the end branch redraws because the saved value is below
+                        // the time left.
                         _lastRemainTime = timeToStart;
                         string displayText = UserService.GetTranslatedNewMessage("UI_EventElement_StartIn");
                         // Values above int.MaxValue seconds would overflow in the cast.
@@ -90,6 +90,7 @@ namespace TTB.Views
                 }
                 else if ((timeLeft >= OneDayInSecond && _lastRemainTime - timeLeft >= 60) 
                     || (timeLeft < OneDayInSecond && timeLeft != _lastRemainTime)
+                    || _lastRemainTime < timeLeft
                     || _lastRemainTime == 0)
                 {
                     //turn off start in bar
