@@ -130,10 +130,10 @@ namespace TTB.Views
                     {
                         List.Remove(EventEndList[i]);
                         // Subscriptions are cleared and the element is moved under the panel so
-                        // that GetElement can reuse it cleanly. It stays active until it is reused
-                        // or Close runs.
+                        // that GetElement can reuse it cleanly. It stays hidden until it is reused.
                         EventEndList[i].ClearDisposables();
                         EventEndList[i].transform.SetParent(transform, false);
+                        EventEndList[i].gameObject.SetActive(false);
                         CacheElementQueue.Enqueue(EventEndList[i]);
                     }
                     EventEndList.Clear();
