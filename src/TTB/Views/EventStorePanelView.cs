@@ -153,6 +153,7 @@ namespace TTB.Views
                             var esev = GetCacheElement();
                             esev.Init(_activeEventData.CanGachaList[i], DisplayItemDetailsPanel);
                             esev.transform.SetParent(Grid.transform);
+                            esev.transform.localScale = Vector3.one;
                             EsevList.Add(esev);
                         }
 
@@ -509,10 +510,11 @@ namespace TTB.Views
                     {
                         // This uses the same throttle as the preview branch, now against the event
                         // end. _lastRemainTime is shared by both branches, so each draw stores
-                        // whichever countdown was shown.
+                        // whichever countdown was shown; when buying opens, the end countdown is
+                        // above the stored start countdown and redraws at once.
                         if (remainTime >= OneDayInSecond && _lastRemainTime - remainTime >= 60 ||
                             remainTime < OneDayInSecond && remainTime != _lastRemainTime ||
-                            _lastRemainTime == 0)
+                            _lastRemainTime == 0 || remainTime > _lastRemainTime)
 
                         {
                             if (!BtnEventGacha.IsActive())
