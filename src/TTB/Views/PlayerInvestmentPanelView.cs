@@ -137,11 +137,11 @@ namespace TTB.Views
 
             OnNewsIdChanged();
             UpdateButtonBackground();
-            // For languages other than English, the news body is blanked after the title is
-            // refreshed, even though Init filled it with translated text.
+            // For languages other than English, the news body is translated again after the title
+            // is refreshed.
             if (!UserService.IsEnglish())
             {
-                NewsText.text = string.Empty;
+                NewsText.text = UserPlayerInvestment != null && UserPlayerInvestment.News != null ? UserService.GetTranslatedNewMessage(UserPlayerInvestment.News.Description) : string.Empty;
             }
         }
 
