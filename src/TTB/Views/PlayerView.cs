@@ -132,10 +132,10 @@ namespace TTB.Views
 		
 			// KneeFail
 			kneeFailAnimInfo.AssignSprite(AnimationPartType.Body, AnimationLayerType.Accessory, GetSpriteArr(UserService.GetPlayerCustomAnimationSpriteName(accessoryPlayerCustomId, AnimationInfo.KneeFail, true)));
-			// KneeFail takes its body layer from the head custom id and its head layer from the
-			// body custom id. The other animations pair them the other way round.
-			kneeFailAnimInfo.AssignSprite(AnimationPartType.Body, AnimationLayerType.Body, GetSpriteArr(UserService.GetPlayerCustomAnimationSpriteName(headPlayerCustomId, AnimationInfo.KneeFail, true)));
-            kneeFailAnimInfo.AssignSprite(AnimationPartType.Body, AnimationLayerType.Head, GetSpriteArr(UserService.GetPlayerCustomAnimationSpriteName(bodyPlayerCustomId, AnimationInfo.KneeFail, true)));
+			// KneeFail takes its body layer from the body custom id and its head layer from the
+			// head custom id, the same pairing as the other animations.
+			kneeFailAnimInfo.AssignSprite(AnimationPartType.Body, AnimationLayerType.Body, GetSpriteArr(UserService.GetPlayerCustomAnimationSpriteName(bodyPlayerCustomId, AnimationInfo.KneeFail, true)));
+            kneeFailAnimInfo.AssignSprite(AnimationPartType.Body, AnimationLayerType.Head, GetSpriteArr(UserService.GetPlayerCustomAnimationSpriteName(headPlayerCustomId, AnimationInfo.KneeFail, true)));
 
 			PlayerAnimator.UpdateSprite();
 		}
