@@ -36,7 +36,11 @@ namespace TTB.Views
 
             // The volume is saved before being lowered and put back only when the dialog ends;
             // muted music stays muted.
-            _originalMusicVolume = SoundManager.MusicVolume;
+            if (!_isDialogRunning)
+            {
+                _originalMusicVolume = SoundManager.MusicVolume;
+            }
+            _isDialogRunning = true;
             if (SoundManager.MusicVolume > 0)
             {
                 SoundManager.MusicVolume = 0.01f;
@@ -50,6 +54,20 @@ namespace TTB.Views
         }
 
         private float _originalMusicVolume;
+        private bool _isDialogRunning;
+
+        /// <summary>
+        /// A dialog closed before it ends, by the back button, puts the saved volume back.
+        /// </summary>
+        public override void Close(bool transition = true)
+        {
+            if (_isDialogRunning)
+            {
+                SoundManager.MusicVolume = _originalMusicVolume;
+                _isDialogRunning = false;
+            }
+            base.Close(transition);
+        }
 
         private IEnumerator AnimateDialog()
         {
@@ -75,6 +93,7 @@ namespace TTB.Views
                 yield return new WaitForSeconds(duration2 + 3f);
 
                 SoundManager.MusicVolume = _originalMusicVolume;
+                _isDialogRunning = false;
 
                 Close(true);
 
