@@ -27,8 +27,8 @@ namespace TTB.Views
             TextTitle.text = info.Title;
             TextDecription.text = info.Message;
 
-            // With an empty reward list nothing below runs, so a reused element keeps the reward
-            // badge and text from the mail it showed before.
+            // With an empty reward list the reward badge is hidden and its text cleared, so a
+            // reused element does not keep the badge from the mail it showed before.
             if (info.RewardList.Count > 0)
             {
                 Melsatra.MailService.MailRewardInfo firstReawrdInfo = info.RewardList[0];
@@ -57,6 +57,11 @@ namespace TTB.Views
                     // Cleared so a pooled element does not keep the previous mail's amount.
                     TextRewardCurrency.text = string.Empty;
                 }
+            }
+            else
+            {
+                ImageRewardBg.gameObject.SetActive(false);
+                TextRewardCurrency.text = string.Empty;
             }
         }
 
