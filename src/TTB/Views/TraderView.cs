@@ -517,11 +517,12 @@ namespace TTB.Views
 
 		public void OnTriggerPopLearningChanged()
 		{
-			// The credit reads TriggerPopLearning when the effect completes, not when it starts.
-			EffectManager.PopLearningEffect(this.CharacterAnimator.transform.position, UserTrader.TriggerPopLearning,
+			// The credit uses the TriggerPopLearning value read when the effect starts.
+			var popLearning = UserTrader.TriggerPopLearning;
+			EffectManager.PopLearningEffect(this.CharacterAnimator.transform.position, popLearning,
 				delegate ()
 				{
-					UserService.EarnLearning(UserTrader.TriggerPopLearning);
+					UserService.EarnLearning(popLearning);
 				});
 		}
 
