@@ -33,17 +33,21 @@ public class TapButtonNew : MonoBehaviour
 			// Slots hold -1 when free and 1 when held, so the check is "> 0".
 			if(_touchIdArray[i] > 0)
 			{
-				// Slot i is matched to touch index i, not to fingerId; a slot past touchCount
+				// Slot i is matched to the touch whose fingerId is i; a slot with no such touch
 				// counts as released.
-				if(i < Input.touchCount)//不同ID依序判断，从而达到精准检测touch状态
+				bool found = false;
+				for(int t = 0; t < Input.touchCount; t++)//不同ID依序判断，从而达到精准检测touch状态
 				{
-					Touch tempTouch = Input.GetTouch(i);
+					Touch tempTouch = Input.GetTouch(t);
+					if(tempTouch.fingerId != i) continue;
+					found = true;
 					if((tempTouch.phase == TouchPhase.Ended || tempTouch.phase == TouchPhase.Canceled))
 					{
 						TapUp(i);
 					}
+					break;
 				}
-				else
+				if(!found)
 				{
 					TapUp(i);
 				}
@@ -70,7 +74,7 @@ public class TapButtonNew : MonoBehaviour
 		_touchId = eventData.pointerId;
 		// Pointer ids of 3 or more, and negative mouse ids, still fire the down callback but are
 		// never tracked, so they never fire the up callback.
-		if(eventData.pointerId < ACCEPT_FINGER)
+		if(eventData.pointerId >= 0 && eventData.pointerId < ACCEPT_FINGER)
 		{
 			_touchIdArray[eventData.pointerId] = 1;
 		}

@@ -35,6 +35,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
+		public int fingerId { get; set; }
 		public TouchPhase phase { get; set; }
 		public float pressure { get; set; }
 	}
