@@ -75,6 +75,7 @@ namespace TTB.Views
                             // Elements come out of the pool with no parent and must be put under
                             // the grid before they show in the layout.
                             smev.transform.SetParent(Grid.transform);
+                            smev.transform.localScale = Vector3.one;
 
                             smev.Init(mailInfoList[i]);
                             SmevList.Add(smev);
