@@ -6,8 +6,9 @@ using Xunit;
 namespace Game.Tests.Jobs
 {
     /// <summary>
-    /// The event store: an event running on the server is listed, its store draws with tokens,
-    /// and the bonus item comes once every item is drawn.
+    /// The event store: an event running on the server is listed, its store draws with tokens once
+    /// buying opens, and the bonus item comes once every item is drawn; an ended event leaves the
+    /// menu.
     /// </summary>
     public class EventStoreTests
     {
@@ -47,6 +48,50 @@ namespace Game.Tests.Jobs
             Assert.True(userService.IsOwnedGachaItem(data.BonusItem));
             Assert.Equal(userService.GetTranslatedNewMessage("UI_EventStore_Collected"), store.TextCollectionReward.text);
             Assert.True(viewManager.DecorationDetailPanelView.gameObject.activeSelf);
+            GameScene.Quit();
+        }
+
+        /// <summary>Event 1 on the server, buying from now + startBuy s to its end at now + end s.</summary>
+        private static void ServerEvent(long startBuy, long end)
+        {
+            var now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            File.WriteAllText(GameServer.DataPath, "{\"events\":[{\"event_id\":1,\"start_time\":0,\"start_buy_time\":" + (now + startBuy) + ",\"end_time\":" + (now + end) + "}]}");
+        }
+
+        [Fact]
+        public void WhenBuyingOpensTheMenuRowAndTheOpenStoreSwitchToTheEndCountdownAndTheDraw()
+        {
+            var viewManager = GameScene.BootPlayed();
+            viewManager.UserService.EarnToken(1000);
+            ServerEvent(3, 10 * 86400);
+            var menu = viewManager.EventMenuPanelView;
+            var store = viewManager.EventStorePanelView;
+
+            viewManager.MenuButtonView.OnEventStoreButtonClick();
+            Assert.True(GameScene.RunUntil(() => menu.GetComponentsInChildren<EventMenuElementView>().Length == 1));
+            var element = menu.GetComponentInChildren<EventMenuElementView>();
+            Assert.True(element.ImageRightStartInBar.gameObject.activeSelf);
+            element.OnBtnSelfClick();
+            Assert.True(GameScene.RunUntil(() => store.MainPanel.gameObject.activeSelf));
+            Assert.False(store.BtnEventGacha.gameObject.activeSelf);
+
+            Assert.True(GameScene.RunUntil(() => store.BtnEventGacha.gameObject.activeSelf, 6));
+            Assert.Equal(viewManager.UserService.GetTranslatedNewMessage("UI_EventStore_ExpireIn"), store.TextExpiresOrPrepare.text);
+            Assert.True(element.ImageRightStartedBar.gameObject.activeSelf);
+            Assert.False(element.ImageRightStartInBar.gameObject.activeSelf);
+            GameScene.Quit();
+        }
+
+        [Fact]
+        public void AnEventThatEndsWhileTheMenuIsOpenLeavesIt()
+        {
+            var viewManager = GameScene.BootPlayed();
+            ServerEvent(0, 3);
+            var menu = viewManager.EventMenuPanelView;
+
+            viewManager.MenuButtonView.OnEventStoreButtonClick();
+            Assert.True(GameScene.RunUntil(() => menu.GetComponentsInChildren<EventMenuElementView>().Length == 1));
+            Assert.True(GameScene.RunUntil(() => menu.GetComponentsInChildren<EventMenuElementView>().Length == 0, 6));
             GameScene.Quit();
         }
 

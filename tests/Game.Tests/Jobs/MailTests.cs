@@ -6,7 +6,8 @@ using Xunit;
 namespace Game.Tests.Jobs
 {
     /// <summary>
-    /// The mailman's mail (here the ad-gated gem mail, so also the rewarded ad) and the server's.
+    /// The mailman's mail (here the ad-gated gem mail, so also the rewarded ad) and the server's,
+    /// where a mail with no reward shows no reward badge.
     /// </summary>
     public class MailTests
     {
@@ -46,21 +47,23 @@ namespace Game.Tests.Jobs
             var panel = viewManager.ServerMailPanelView;
             File.WriteAllText(GameServer.DataPath, "{\"mail\":{\"" + UnityEngine.SystemInfo.deviceUniqueIdentifier + "\":[{\"mail_id\":7,\"title\":\"Gift\",\"message\":\"Hello\","
                 + "\"mail_type\":\"gift\",\"display_icon\":\"icon\",\"sender_info\":\"Studio\",\"reward_detail\":[{\"type\":\"gem\",\"value\":10,\"icon\":\"gem\"}]},"
-                + "{\"mail_id\":8,\"title\":\"Free\",\"message\":\"\",\"mail_type\":\"gift\",\"display_icon\":\"icon\",\"sender_info\":\"Studio\",\"reward_detail\":[{\"type\":\"jail_trader\",\"value\":101,\"icon\":\"\"}]}]}}");
+                + "{\"mail_id\":8,\"title\":\"Free\",\"message\":\"\",\"mail_type\":\"gift\",\"display_icon\":\"icon\",\"sender_info\":\"Studio\",\"reward_detail\":[{\"type\":\"jail_trader\",\"value\":101,\"icon\":\"\"}]},"
+                + "{\"mail_id\":9,\"title\":\"News\",\"message\":\"\",\"mail_type\":\"notice\",\"display_icon\":\"icon\",\"sender_info\":\"Studio\",\"reward_detail\":[]}]}}");
             var gem = userService.UserData.UserGem;
 
             viewManager.HUDView.OnServerMailButtonClick();
-            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 2));
-            Assert.StartsWith("2 / ", panel.TextReceiveMail.text);
+            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 3));
+            Assert.StartsWith("3 / ", panel.TextReceiveMail.text);
+            Assert.False(panel.SmevList.Single(x => x.TextTitle.text == "News").ImageRewardBg.gameObject.activeSelf);
             var gift = panel.SmevList.Single(x => x.TextTitle.text == "Gift");
             Assert.Equal("icon_gem", gift.ImageRewardCurrency.sprite.name);
             gift.OnBtnCollectClick();
 
-            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 1));
+            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 2));
             Assert.Equal(gem + 10, userService.UserData.UserGem);
             Assert.DoesNotContain("Gift", File.ReadAllText(GameServer.DataPath));
-            panel.SmevList[0].OnBtnCollectClick();
-            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 0));
+            panel.SmevList.Single(x => x.TextTitle.text == "Free").OnBtnCollectClick();
+            Assert.True(GameScene.RunUntil(() => panel.SmevList.Count == 1));
             Assert.Equal("Sam Tapper has been released from jail", viewManager.AlertPanelView.AlertText.text);
             GameScene.Quit();
         }

@@ -8,7 +8,8 @@ namespace Game.Tests.Jobs
 {
     /// <summary>
     /// Police raids: the police comes for the accused trader, a failed bribe takes him to jail,
-    /// and a jailed trader is rescued with gems or set free when his time runs out.
+    /// and a jailed trader is rescued with gems or set free when his time runs out; the back
+    /// button during the bribe dialog puts the music back.
     /// </summary>
     public class PoliceTests
     {
@@ -64,6 +65,23 @@ namespace Game.Tests.Jobs
             var gem = userService.UserData.UserGem;
             row.OnRescueButtonClick();
             Assert.Equal(("Idle", gem - rescue), (trader.ActionType, userService.UserData.UserGem));
+            GameScene.Quit();
+        }
+
+        [Fact]
+        public void TheBackButtonDuringTheBribeDialogPutsTheMusicBack()
+        {
+            var viewManager = GameScene.BootPlayed();
+            var overlay = viewManager.PoliceOverlayView;
+            var volume = overlay.SoundManager.MusicVolume;
+            Assert.True(volume > 0.01f);
+
+            overlay.Show();
+            overlay.Init(viewManager.UserService.GetNpcText("PoliceBriberyFail"), viewManager.UserService.GetUserPolice().UserPoliceId);
+            Assert.Equal(0.01f, overlay.SoundManager.MusicVolume);
+            Runner.Execute("key Escape");
+            Assert.False(overlay.gameObject.activeSelf);
+            Assert.Equal(volume, overlay.SoundManager.MusicVolume);
             GameScene.Quit();
         }
 

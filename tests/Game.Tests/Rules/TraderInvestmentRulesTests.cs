@@ -6,7 +6,7 @@ namespace Game.Tests.Rules
 {
     /// <summary>
     /// A trader's offer turned down, what a margin trader borrows on a later map, and a later-map
-    /// gem offer's whole gems.
+    /// gem offer's whole gems within the gem cap.
     /// </summary>
     public class TraderInvestmentRulesTests : RulesTest
     {
@@ -63,15 +63,22 @@ namespace Game.Tests.Rules
         }
 
         [Fact]
-        public void OnALaterMapAGemOfferWithFewGemsAsksAWholeGemAtLeast()
+        public void OnALaterMapAGemOfferAsksWholeGemsFromOneToTheGemCap()
         {
             var trader = JapanMarginTrader();
             _userService.SpendGem(_userService.UserData.UserGem - 3);
+            var gemInvestment = _userService.GetTraderInvestmentList(0).First(x => x.CurrencyType == CurrencyType.Gem);
 
-            var offer = _userService.RecommendBuyTraderInvestmentNew(_userService.GetTraderInvestmentList(0).First(x => x.CurrencyType == CurrencyType.Gem), trader);
+            var offer = _userService.RecommendBuyTraderInvestmentNew(gemInvestment, trader);
 
             Assert.Equal((1f, 1L), (offer.BuyPrice, offer.TotalBuyPrice));
             Assert.Equal(offer.BuyPrice * offer.TraderInvestmentConfig.CoinPortionBuyMultiplier, offer.TargetPrice, 3);
+            _userService.RejectBuyTraderInvestment(offer, false);
+
+            _userService.EarnGem(1000);
+            offer = _userService.RecommendBuyTraderInvestmentNew(gemInvestment, trader);
+            var japan = _userService.GetWorldMap(WorldMap.Japan);
+            Assert.InRange(offer.TotalBuyPrice, japan.MinGemInvestmentCap, japan.MaxGemInvestmentCap);
         }
     }
 }
