@@ -31,27 +31,25 @@ public class WorldInfoPanelView : TTB.Views.BasePanelView
 		
 		// The investor portrait is taken from the world map's id.
 		var investorId = UserService.GetWorldInfoInvestorId (_userWorldMap.WorldMapId);
-		string[] bodyArray =UserService.GetInvestorAnimationSpriteName(investorId,true);
-		string[] headArray = UserService.GetInvestorAnimationSpriteName(investorId,false);
-		
-		Sprite[] bodySprite = new Sprite[bodyArray.Length];
-		for(int i = 0;i<bodyArray.Length;i ++)
-		{
-			bodySprite[i] = ViewManager.MapAtlas.GetSprite(bodyArray[i]);
-		}
+		string[] headArray =UserService.GetInvestorAnimationSpriteName(investorId,true);
+		string[] bodyArray = UserService.GetInvestorAnimationSpriteName(investorId,false);
 		
 		Sprite[] headSprite = new Sprite[headArray.Length];
-		for(int i=0;i<headArray.Length;i ++)
+		for(int i = 0;i<headArray.Length;i ++)
 		{
 			headSprite[i] = ViewManager.MapAtlas.GetSprite(headArray[i]);
 		}
 		
+		Sprite[] bodySprite = new Sprite[bodyArray.Length];
+		for(int i=0;i<bodyArray.Length;i ++)
+		{
+			bodySprite[i] = ViewManager.MapAtlas.GetSprite(bodyArray[i]);
+		}
+		
 		string animationSpritnName = "idle";
 		var animationInfo = InvestorAnimation.GetAnimationInfo (animationSpritnName);
-		// These AssignSprite calls feed the body names to the "head" slot and the head names to
-		// the "body" slot.
-		animationInfo.AssignSprite("body","head",bodySprite);
-		animationInfo.AssignSprite("body","body",headSprite);
+		animationInfo.AssignSprite("body","head",headSprite);
+		animationInfo.AssignSprite("body","body",bodySprite);
 		
 		InvestorAnimation.UpdateSprite();
 		
