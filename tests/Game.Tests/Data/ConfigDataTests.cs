@@ -11,8 +11,8 @@ using Xunit;
 namespace Game.Tests.Data
 {
     /// <summary>
-    /// Issue 3: every config table of the shipped app.gamedata maps through its DAO. GetAll returns
-    /// the rows, and two columns of each row equal a raw read of the same file, so a table or
+    /// Every config table of the shipped app.gamedata maps through its DAO. GetAll returns the
+    /// rows, and two columns of each row equal a raw read of the same file, so a table or
     /// column name that differs from the [Table]/[Column] attributes fails here.
     /// </summary>
     public class ConfigDataTests : IDisposable
