@@ -4,7 +4,8 @@ using Xunit;
 namespace Game.Tests.Rules
 {
     /// <summary>
-    /// Decorations that earn while placed, and the event gacha's bonus item and duplicates.
+    /// Decorations that earn while placed, and the event gacha's bonus item, duplicates and draw
+    /// weights.
     /// </summary>
     public class DecorationAndEventRulesTests : RulesTest
     {
@@ -57,6 +58,18 @@ namespace Game.Tests.Rules
             Assert.NotEqual(112, item.ItemId);
             Assert.Equal(gem + _userService.GeneralConfig.TokenGachaDuplicateGem, _userService.UserData.UserGem);
             Assert.Equal(token - _userService.GeneralConfig.EventStartGachaRequirement, _userService.UserData.UserToken);
+        }
+
+        [Fact]
+        public void TheEventGachaDrawsEachItemInProportionToItsChance()
+        {
+            var data = _userService.GetEventData(1);
+            _userService.MakeEventGachaList(data);
+            var rare = data.CanGachaList.Single(x => x.ItemRareType == TTB.Business.EventGachaItemRareType.Rare);
+
+            var draws = Enumerable.Range(0, 2000).Count(_ => data.GetRandomEventGacha() == rare);
+
+            Assert.InRange(draws, 2000 * rare.Chance / data.TotalChance * 0.5f, 2000 * rare.Chance / data.TotalChance * 1.5f);
         }
     }
 }
