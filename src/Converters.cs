@@ -164,7 +164,7 @@ public static class Converters
 
     /// <summary>
     /// Sets the longer side to its maximum and scales the other side to keep the aspect ratio. A
-    /// 200x100 sprite in 50x80 gives 50x40. A null sprite gets the full box.
+    /// 200x100 sprite in 50x80 gives 50x25. A null sprite gets the full box.
     /// </summary>
     public static Vector2 GetSpriteResize(this Sprite sprite, float maxWidth, float maxHeight)
     {
@@ -176,11 +176,11 @@ public static class Converters
         if (sprite.rect.width >= sprite.rect.height)
         {
             size.x = maxWidth;
-            size.y = maxHeight * sprite.rect.height / sprite.rect.width;
+            size.y = maxWidth * sprite.rect.height / sprite.rect.width;
         }
         else
         {
-            size.x = maxWidth * sprite.rect.width / sprite.rect.height;
+            size.x = maxHeight * sprite.rect.width / sprite.rect.height;
             size.y = maxHeight;
         }
         return size;
