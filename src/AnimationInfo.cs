@@ -76,6 +76,17 @@ public class AnimationInfo
     }
 
     /// <summary>
+    /// Puts every layer on the given frame with its timer cleared, so that a play starts there.
+    /// </summary>
+    public void SetFrame(int frame)
+    {
+        foreach (Info info in Infos)
+        {
+            info.SetFrame(frame);
+        }
+    }
+
+    /// <summary>
     /// Reports true only when every layer sits on its last frame. It is also true when there are no
     /// Infos.
     /// </summary>
@@ -165,6 +176,19 @@ public class AnimationInfo
                 if (loop && _currecntRefFrame >= _maxRefFrame)
                 {
                     _currecntRefFrame = 0;
+                }
+            }
+        }
+
+        public void SetFrame(int frame)
+        {
+            _timer = 0f;
+            _currecntRefFrame = frame;
+            if (Details != null)
+            {
+                foreach (Detail detail in Details)
+                {
+                    detail.ResetFrame(frame);
                 }
             }
         }
@@ -284,9 +308,9 @@ public class AnimationInfo
                 }
             }
 
-            public void ResetFrame()
+            public void ResetFrame(int frame = 0)
             {
-                _currentFrame = 0;
+                _currentFrame = frame;
             }
 
             public bool IsLastFrame()

@@ -91,6 +91,7 @@ public class ImageCharaterAnimator : MonoBehaviour
 		CurrentAnimation = GetAnimationInfo(name);
 		if(CurrentAnimation != null) {
 			Loop = loop;
+			CurrentAnimation.SetFrame(startFrame);
 			Playing = true;
 
 			UpdateSprite();

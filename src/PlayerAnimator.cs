@@ -119,6 +119,7 @@ public class PlayerAnimator : MonoBehaviour
         if(CurrentAnimation != null)
         {
             Loop = loop;
+            CurrentAnimation.SetFrame(startFrame);
 
             Playing = true;
 
