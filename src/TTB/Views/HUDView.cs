@@ -1016,7 +1016,7 @@ namespace TTB.Views
 				tempString = tempString.Replace("[FUTUREPOINT]",((UserData.CurrentNewsRecord.IndexPredictPoint + 1) * UserService.GeneralConfig.IndexChartRefreshInterval).UnitTimerText(true, 1));
 				if (UserData.CurrentNewsRecord.IndexPrice > 0)
 				{
-					if (UserData.CurrentNewsRecord.IndexPrice >= UserData.CurrentNewsRecord.IndexPrice)
+					if (UserData.CurrentNewsRecord.IndexPrice >= UserData.CurrentNewsRecord.CurrentIndexPrice)
 					{
 						tempString = "<color=lime>" + tempString + "</color>";
 					}
