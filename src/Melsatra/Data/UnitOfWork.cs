@@ -110,8 +110,8 @@ namespace Melsatra.Data
         }
 
         /// <summary>
-        /// Writes inserts, then updates, then deletes, in one transaction. Each set is cleared
-        /// after its own loop.
+        /// Writes inserts, then updates, then deletes, in one transaction. The sets are cleared
+        /// once it commits; a failed one rolls back and keeps them all for a later Commit.
         /// </summary>
         public void Commit()
         {
@@ -129,20 +129,20 @@ namespace Melsatra.Data
                             {
                                 Insert(entity);
                             }
-                            this.Inserted.Clear();
 
                             foreach(var entity in this.Updated)
                             {
                                 Update(entity);
                             }
-                            this.Updated.Clear();
 
                             foreach(var entity in this.Deleted)
                             {
                                 Delete(entity);
                             }
-                            this.Deleted.Clear();
                         });
+                    this.Inserted.Clear();
+                    this.Updated.Clear();
+                    this.Deleted.Clear();
                 }
             }
         }
