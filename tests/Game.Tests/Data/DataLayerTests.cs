@@ -57,6 +57,27 @@ namespace Game.Tests.Data
         }
 
         [Fact]
+        public void ACommitThatFailsAfterItsInsertsKeepsThemForTheNextCommit()
+        {
+            var unitOfWork = (UnitOfWork)SC.Resolve<IUnitOfWork>();
+            var skill = new TTB.Models.DB.UserSkill { SkillId = 3, Level = 1 };
+            unitOfWork.MarkNew(skill);
+            unitOfWork.Commit();
+
+            unitOfWork.MarkNew(new TTB.Models.DB.UserIndexCompany { IndexCompanyId = 2 });
+            skill.Level = 2;
+            unitOfWork.MarkDirty(skill);
+            unitOfWork.Connection.Execute("ALTER TABLE user_skill RENAME TO user_skill_away");
+            Assert.Throws<SQLiteException>(() => unitOfWork.Commit());
+            Assert.Empty(UserIndexCompanyDao.GetAll());
+
+            unitOfWork.Connection.Execute("ALTER TABLE user_skill_away RENAME TO user_skill");
+            unitOfWork.Commit();
+            Assert.Equal(new[] { 2 }, UserIndexCompanyDao.GetAll().Select(x => x.IndexCompanyId).ToArray());
+            Assert.Equal(2, UserSkillDao.GetAll().Single().Level);
+        }
+
+        [Fact]
         public void ReconnectKeepsTheSaveAndReplacesTheAppFile()
         {
             new UserSkill { SkillId = 3, Level = 4 }.Create();

@@ -23,6 +23,19 @@ namespace Game.Tests.Jobs
             var shown = viewManager.NewsMenuPanelView.List.Select(x => x.UserNewsRecord).ToList();
             Assert.Contains(userData.CurrentNewsRecord, shown);
             Assert.Equal(userService.UserNewsRecordList.Where(x => x.News != null && userService.IsCorrectWorldMapNew(x.News)).OrderByDescending(x => x.PublishGameTime), shown);
+
+            // An index forecast reads green when it sees the index at or above its price then, else red.
+            userService.PushNews("IndexTrading", true);
+            var forecast = userData.CurrentNewsRecord;
+            Assert.Equal(userService.GetUserIndexChart().ChartIndexCurrent, forecast.CurrentIndexPrice);
+            forecast.IndexPrice = forecast.CurrentIndexPrice - 1;
+            userService.ClearCurrentNewsRecord();
+            userService.ForceAssignCurrentNewsRecord(forecast);
+            Assert.StartsWith("<color=#f63f2b>", viewManager.HUDView.HeadlineText.text);
+            forecast.IndexPrice = forecast.CurrentIndexPrice;
+            userService.ClearCurrentNewsRecord();
+            userService.ForceAssignCurrentNewsRecord(forecast);
+            Assert.StartsWith("<color=lime>", viewManager.HUDView.HeadlineText.text);
             GameScene.Quit();
         }
 
